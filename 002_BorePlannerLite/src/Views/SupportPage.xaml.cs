@@ -1,0 +1,28 @@
+using System;
+using BorePlannerLite.Services;
+using BorePlannerLite.ViewModels;
+using Xamarin.Forms;
+
+namespace BorePlannerLite.Views
+{
+    public partial class SupportPage : ContentPage
+    {
+        private SupportPageViewModel viewModel;
+        public SupportPage()
+        {
+            InitializeComponent();
+
+            var appVersion = DependencyService.Resolve<IAppVersion>().GetVersion();
+            viewModel = new SupportPageViewModel(appVersion, DependencyService.Resolve<IConfiguration>());
+            this.BindingContext = viewModel;
+
+            var usergroup = Authentication.AuthenticationState.UserInformation.UserTier == Galrinor.BoreAssist.Enums.UserTier.Green ? "G" : Authentication.AuthenticationState.UserInformation.UserTier == Galrinor.BoreAssist.Enums.UserTier.Yellow ? "S" : "B";
+            VersionLabel.Text += usergroup;
+        }
+
+        private void CloseSupportModal(object sender, EventArgs e)
+        {
+            Application.Current.MainPage.Navigation.PopModalAsync();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Galrinor.BoreAssist.Exceptions
+{
+    /// <summary>
+    /// Thrown when topography data cannot be used.
+    /// </summary>
+    class InvalidTopographyException : Exception
+    {
+    }
+}
