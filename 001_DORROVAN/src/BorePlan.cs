@@ -225,7 +225,7 @@ namespace DORROVAN {
 				} else { // Rod end is beyond this prim
 					// Records the bend over the rod's remaining length in this primitive before
 					// moving to the next one.
-					bendRadiusEntr = prim.BendRadiusOverPast(alongRodBaseInPrim, prim.Len);
+					bendRadiusEntr = Math.Min(bendRadiusEntr, prim.BendRadiusOverPast(alongRodBaseInPrim, prim.Len));
 					// When the primitives run out, the loop ends with alongRodEnd at or past the
 					// bore end.
 					if (idxPrim + 1 >= Prims.Count) break;

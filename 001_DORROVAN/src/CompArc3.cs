@@ -62,11 +62,11 @@ namespace DORROVAN
             foreach (double ang in angs)
             {
                 double angA = Math.Abs(ang);
-                if (angA <= DORROVANMath.HalfPI)
+                if (angA <= DORROVANMath.HalfPi)
                 {
                     reqUp = true;
                 }
-                if (angA > DORROVANMath.HalfPI)
+                if (angA > DORROVANMath.HalfPi)
                 {
                     reqDown = true;
                 }
@@ -131,7 +131,7 @@ namespace DORROVAN
             {
                 throw new DORROVANException("CompArc3: Invalid radius");
             }
-            if (DORROVANMath.LessEqual(angProj, 0, Tol) || DORROVANMath.GreaterEqual(angProj, DORROVANMath.TwoPI, Tol))
+            if (DORROVANMath.LessEqual(angProj, 0, Tol) || DORROVANMath.GreaterEqual(angProj, DORROVANMath.TwoPi, Tol))
             {
                 throw new DORROVANException("CompArc3: Invalid angle");
             }
@@ -376,8 +376,8 @@ namespace DORROVAN
             {
                 double t = DORROVANMath.AngModPos(rots[i]);
                 if (
-                        DORROVANMath.LessEqual(t, DORROVANMath.HalfPI, 1E-3) ||
-                        DORROVANMath.GreaterEqual(t, DORROVANMath.ThreeHalfPI, 1E-3)
+                        DORROVANMath.LessEqual(t, DORROVANMath.HalfPi, 1E-3) ||
+                        DORROVANMath.GreaterEqual(t, (DORROVANMath.Pi + DORROVANMath.HalfPi), 1E-3)
                     )
                 {
                     tsBase.Add(t);
@@ -401,8 +401,8 @@ namespace DORROVAN
             {
                 double t = DORROVANMath.AngModPos(angsRot[i]);
                 if (
-                        DORROVANMath.GreaterEqual(t, DORROVANMath.HalfPI, 1E-3) &&
-                        DORROVANMath.LessEqual(t, DORROVANMath.ThreeHalfPI, 1E-3)
+                        DORROVANMath.GreaterEqual(t, DORROVANMath.HalfPi, 1E-3) &&
+                        DORROVANMath.LessEqual(t, (DORROVANMath.Pi + DORROVANMath.HalfPi), 1E-3)
                    )
                 {
                     tsBase.Add(t);
@@ -424,15 +424,15 @@ namespace DORROVAN
             // of the dividend, so negative results need π added. Example: tTarg 3.5 and t 0.3 fold
             // to 0.3584 and 0.3, giving 0.0584. A NaN tTarg gives NaN, which RotZNearCurv checks
             // for.
-            tTarg %= DORROVANMath.PI;
+            tTarg %= DORROVANMath.Pi;
             if (tTarg < 0)
             {
-                tTarg += DORROVANMath.PI;
+                tTarg += DORROVANMath.Pi;
             }
-            t %= DORROVANMath.PI;
+            t %= DORROVANMath.Pi;
             if (t < 0)
             {
-                t += DORROVANMath.PI;
+                t += DORROVANMath.Pi;
             }
             return Math.Abs(t - tTarg);
         }
@@ -791,18 +791,18 @@ namespace DORROVAN
             CkThrowAlong(alongStart, alongEnd);
 
             // check for minimum bend radii
-            double lenMin = CompArcMath.LenFromT(RadiusProj, DORROVANMath.HalfPI);
+            double lenMin = CompArcMath.LenFromT(RadiusProj, DORROVANMath.HalfPi);
             // lenMin and lenMax are ellipse lengths measured from T zero to the quarter and
             // three-quarter turns. If either lies in the requested span within Tol, the radius at
             // π/2 is returned; otherwise the smaller of the two end radii is returned.
-            double lenMax = CompArcMath.LenFromT(RadiusProj, DORROVANMath.ThreeHalfPI);
+            double lenMax = CompArcMath.LenFromT(RadiusProj, (DORROVANMath.Pi + DORROVANMath.HalfPi));
             if (
                     DORROVANMath.Inside(lenMin, alongStart, alongEnd, Tol) ||
                     DORROVANMath.Inside(lenMax, alongStart, alongEnd, Tol)
                 )
             {
                 // bend radius is minimum
-                return CompArcMath.BendFromT(RadiusProj, DORROVANMath.HalfPI);
+                return CompArcMath.BendFromT(RadiusProj, DORROVANMath.HalfPi);
             }
 
             // give maximum (minimum bend radius) at start or end

@@ -91,7 +91,7 @@ namespace DORROVAN
             // 2π).
             if (ang < 0)
             {
-                ang += DORROVANMath.TwoPI;
+                ang += DORROVANMath.TwoPi;
             }
             return ang;
         }
@@ -164,11 +164,11 @@ namespace DORROVAN
         public static double LenFromT(double radius, double t)
         {
             // subdivide by integer part
-            double tRem = t % DORROVANMath.TwoPI;
+            double tRem = t % DORROVANMath.TwoPi;
             // C# % keeps the sign of t, so tRem has the sign of t and tInt counts whole turns.
             // Example: t = 7 gives tRem ≈ 0.717 and tInt = 1, so the length is one full-ellipse
             // length plus the series at 0.717. t = -1 gives tRem -1 and tInt 0.
-            double tInt = (t - tRem) / DORROVANMath.TwoPI;
+            double tInt = (t - tRem) / DORROVANMath.TwoPi;
 
             // find length
             double len1 = LenFromTBase(radius, tRem);
@@ -317,7 +317,7 @@ namespace DORROVAN
             angs.Add(ang1);
 
             // add second alternative
-            double angSec2 = DORROVANMath.PI - DORROVANMath.ASinTol(slope, Tol);
+            double angSec2 = DORROVANMath.Pi - DORROVANMath.ASinTol(slope, Tol);
             double ang2 = DORROVANMath.AngModNear(angSec2 - angPri);
             // At slope ±1 the two solutions coincide and only one is kept. Exact equality is used,
             // so values that differ only by rounding both stay. Example: tangent (1, 0, 0) has

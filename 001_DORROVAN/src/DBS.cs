@@ -163,7 +163,7 @@ namespace DORROVAN
 
             // Azimuth is limited to the closed range from -pi/2 to pi/2.
             if (!DORROVANMath.IsFinite(azi)
-                || (azi < -DORROVANMath.PIOVER2) || (azi > DORROVANMath.PIOVER2))
+                || (azi < -DORROVANMath.HalfPi) || (azi > DORROVANMath.HalfPi))
             {
                 throw new DORROVANException(
                     "DBSStart.DBSStart: Invalid starting azimuth");

@@ -258,6 +258,16 @@ namespace DORROVAN
             return PosTanConn(posTan1, posTan2, ValsD);
         }
 
+        // Connection point of the biarc with tangent distances d1, d2: the middle of the leg
+        // from q1 = p1 + d1·t1 to q2 = p2 − d2·t2, split d1 : d2.
+        private static PosTan3 PosTanConn(PosTan3 posTan1, PosTan3 posTan2, PairDbl valsD)
+        {
+            Vec3 q1 = posTan1.Pos + posTan1.Tan * valsD.Val1;
+            Vec3 q2 = posTan2.Pos - posTan2.Tan * valsD.Val2;
+            Vec3 tan = (q2 - q1) / (valsD.Val1 + valsD.Val2);
+            return new PosTan3(q1 + tan * valsD.Val1, tan);
+        }
+
         private PosTan3 PosTanConn(PosTan3 posTan1, PosTan3 posTan2, DBTBiarcRule ruleBiarc)
         {
             // EqualRadius searches for a connection point whose two arcs have a radius ratio near

@@ -233,7 +233,7 @@ namespace DORROVAN
             // turning CW gives bend axis (0, -1, 0), radius axis (0, 0, 1), and a centre
             // seg.Radius along +Z. A tangent parallel to Z gives a zero cross product.
             Vec3 axisB;
-            if (seg.PlanShape == DBSSegShape.CW)
+            if (seg.PlanShape == DBSSegShape.ClockwiseArc)
             {
                 axisB = tanPrim.Cross(axisZ).ToUnit();
             }
@@ -267,7 +267,7 @@ namespace DORROVAN
             // 0, 1), radius axis (0, 1, 0), and a centre seg.Radius along +Y. A tangent parallel
             // to Y gives a zero cross product.
             Vec3 axisB;
-            if (seg.ProfileShape == DBSSegShape.CW)
+            if (seg.ProfileShape == DBSSegShape.ClockwiseArc)
             {
                 axisB = tanPrim.Cross(axisY).ToUnit();
             }
@@ -298,10 +298,10 @@ namespace DORROVAN
         {
             switch (shape)
             {
-                case DBSSegShape.CCW:
+                case DBSSegShape.CounterclockwiseArc:
                     return DirCirc.CCW;
 
-                case DBSSegShape.CW:
+                case DBSSegShape.ClockwiseArc:
                     return DirCirc.CW;
 
                 // Straight has no turning direction, so it is refused.

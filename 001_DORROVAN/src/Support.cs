@@ -16,13 +16,6 @@ namespace DORROVAN
     Prod
     }
 
-  public enum DBSSegShape
-    {
-    CCW,
-    Straight,
-    CW
-    }
-
   public enum DBTAngType
     {
     Spec,
