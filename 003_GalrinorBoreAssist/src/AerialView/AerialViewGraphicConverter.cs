@@ -53,7 +53,7 @@ namespace Galrinor.BoreAssist.AerialView
           else return new AerialUtility(utility, worksite);
         }
 
-        TieDown tieDown = worksite.TieDowns.FirstOrDefault(t => t.Id.Equals(graphic.Attributes["id"]));
+        TieDown tieDown = worksite.TieDowns.FirstOrDefault(t => t.Id.Equals(graphic.Attributes["Id"]));
         if (tieDown != null)
         {
           if (graphic.Attributes.ContainsKey("VertexId"))
@@ -95,7 +95,7 @@ namespace Galrinor.BoreAssist.AerialView
     /// </summary>
     public static IAerialScalable ConvertToAerialScalable(Worksite worksite, Graphic handleGraphic)
     {
-      if (!handleGraphic.Attributes.ContainsKey("id") || !handleGraphic.Attributes.ContainsKey("Bearing")) return null;
+      if (!handleGraphic.Attributes.ContainsKey("Id") || !handleGraphic.Attributes.ContainsKey("Bearing")) return null;
       // double.Parse uses the current culture and throws if the Bearing text is not numeric.
       AerialScaleHandle model = new AerialScaleHandle(worksite.Obstacles.FirstOrDefault(o => o.Id == handleGraphic.Attributes["Id"].ToString()), double.Parse(handleGraphic.Attributes["Bearing"].ToString()));
       // A handle whose Id matches no obstacle yields null rather than a model without an obstacle.

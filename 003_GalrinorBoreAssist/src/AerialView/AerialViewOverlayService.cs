@@ -9,8 +9,8 @@ namespace Galrinor.BoreAssist.AerialView
     using Esri.ArcGISRuntime.UI;
     using Esri.ArcGISRuntime.Geometry;
     using Esri.ArcGISRuntime.Symbology;
-    using Models;
-    using Services;
+    using Galrinor.BoreAssist.Models;
+    using Galrinor.BoreAssist.Services;
 
     public class AerialViewOverlayService : IAerialViewOverlayService
     {
@@ -215,7 +215,7 @@ namespace Galrinor.BoreAssist.AerialView
             graphics.ForEach(g => UtilityOverlay.Graphics.Remove(g));
         }
 
-        public Graphic AddTargetPoint(Models.Location targetLocation, TargetPoint newTarget)
+        public Graphic AddTargetPoint(Location targetLocation, TargetPoint newTarget)
         {
             Graphic target = new Graphic( 
                 new MapPoint(targetLocation.Longitude, targetLocation.Latitude, SpatialReferences.Wgs84), 
@@ -620,7 +620,7 @@ namespace Galrinor.BoreAssist.AerialView
             TieDownOverlay.Graphics.Add(tieDownEnd);
         }
 
-        public void AddToTemporaryGraphic(Models.Location nextLocation, System.Drawing.Color color)
+        public void AddToTemporaryGraphic(Location nextLocation, System.Drawing.Color color)
         {
             MapPoint next = nextLocation.AsWGS84MapPoint();
             Graphic vertex = new Graphic(next, new SimpleMarkerSymbol(SimpleMarkerSymbolStyle.Circle, color, 10));

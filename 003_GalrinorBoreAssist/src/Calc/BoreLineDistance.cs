@@ -1,7 +1,7 @@
 using Galrinor.BoreAssist.Models;
 using System;
 using System.Linq;
-using static Galrinor.BoreAssist.Calc.LineMathCalc;
+using Galrinor.BoreAssist.Calc.LineMathCalc;
 
 namespace Galrinor.BoreAssist.Calc
 {

@@ -3,7 +3,6 @@ using Esri.ArcGISRuntime.Geometry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Galrinor.BoreAssist.Mapping;
 using Galrinor.BoreAssist.Models;
 
 namespace Galrinor.BoreAssist.Calc

@@ -2,7 +2,6 @@ using SkiaSharp;
 using System.Collections.Generic;
 using Galrinor.BoreAssist.Dtos;
 using Galrinor.BoreAssist.Models;
-using Galrinor.BoreAssist.ProfileView.ExtensionMethods;
 
 namespace Galrinor.BoreAssist.ProfileView
 {

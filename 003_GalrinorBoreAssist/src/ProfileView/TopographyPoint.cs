@@ -5,7 +5,7 @@ using Galrinor.BoreAssist.Models;
 
 namespace Galrinor.BoreAssist.ProfileView
 {
-    public class TopographyPoint : BaseProfileViewItem, IDraggable, IOvalSymbol, ISelectable
+    public class TopographyPoint : BaseProfileViewItem, IDraggable, IOvalSymbol, ISelectable, IProfileViewItem
     {
         private readonly int _index;
         private readonly int _radius = 10;

@@ -8,7 +8,7 @@ using SkiaSharp;
 
 namespace Galrinor.BoreAssist.ProfileView
 {
-    public class UtilityPoint : BaseProfileViewItem, IDraggable, IOvalSymbol, ISelectable
+    public class UtilityPoint : BaseProfileViewItem, IDraggable, IOvalSymbol, ISelectable, IProfileViewItem
     {
         private float _yRadius;
         private float _xRadius;

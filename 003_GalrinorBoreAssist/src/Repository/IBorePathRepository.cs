@@ -1,12 +1,10 @@
 using Newtonsoft.Json;
 using UnitsNet;
 using UnitsNet.Units;
-using Galrinor.BoreAssist.AerialView.ExtensionMethods;
 using Galrinor.BoreAssist.Enums;
 using Galrinor.BoreAssist.Models;
 using Galrinor.BoreAssist.Repository;
 using Galrinor.BoreAssist.Services;
-using Galrinor.BoreAssist.Utilities;
 
 // ReSharper disable InconsistentNaming
 

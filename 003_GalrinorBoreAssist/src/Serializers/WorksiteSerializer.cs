@@ -8,6 +8,10 @@ using System.Linq;
 using Galrinor.BoreAssist.Dtos;
 using Galrinor.BoreAssist.Dtos.BorePlan;
 using Galrinor.BoreAssist.Models;
+using Utility = Galrinor.BoreAssist.Models.Utility;
+using TargetPoint = Galrinor.BoreAssist.Models.TargetPoint;
+using TopographyPoint = Galrinor.BoreAssist.Models.TopographyPoint;
+using ObstacleDto = Galrinor.BoreAssist.Dtos.BorePlan.ObstacleDto;
 
 namespace Galrinor.BoreAssist.Serializers
 {

@@ -9,7 +9,7 @@ namespace Galrinor.BoreAssist.Services
     /// Every UtilityType value used must be in both tables, or the indexer throws
     /// KeyNotFoundException.
     /// </summary>
-    public class UtilityColorMapper
+    public static class UtilityColorMapper
     {
         /// <summary>
         /// This table holds the profile view colours, as SkiaSharp colours.
@@ -44,12 +44,12 @@ namespace Galrinor.BoreAssist.Services
         };
 
 
-        public static SKColor ToSKColor(UtilityType type)
+        public static SKColor ToSKColor(this UtilityType type)
         {
             return _skcolorLookup[type];
         }
 
-        public static System.Drawing.Color ToColor(UtilityType type)
+        public static System.Drawing.Color ToColor(this UtilityType type)
         {
             return _colorLookup[type];
         }

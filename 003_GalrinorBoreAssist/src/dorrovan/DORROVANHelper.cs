@@ -29,15 +29,15 @@ namespace Galrinor.BoreAssist.dorrovan
         /// </summary>
         private static DBTAng ConvertPitch(TargetPoint point)
         {
-            DBTAng pitch = DBTAngType.Undefined;
+            DBTAng pitch = DBTAngType.Unspec;
 
             if (point.PitchType == Models.PitchType.LinkNext)
 			{
-                pitch = DBTAngType.LinkWithNext;
+                pitch = DBTAngType.LinkNext;
             }
             else if (point.PitchType == Models.PitchType.LinkPrevious)
             {
-                pitch = DBTAngType.LinkWithPrev;
+                pitch = DBTAngType.LinkPrev;
             }
             else if (point.Pitch != null)
             {
@@ -51,15 +51,15 @@ namespace Galrinor.BoreAssist.dorrovan
         /// </summary>
         private static DBTAng ConvertAzimuth(TargetPoint point)
         {
-            DBTAng azimuth = DBTAngType.Undefined;
+            DBTAng azimuth = DBTAngType.Unspec;
 
             if (point.AzimuthType == Models.AzimuthType.LinkNext)
             {
-                azimuth = DBTAngType.LinkWithNext;
+                azimuth = DBTAngType.LinkNext;
             }
             else if (point.AzimuthType == Models.AzimuthType.LinkPrevious)
             {
-                azimuth = DBTAngType.LinkWithPrev;
+                azimuth = DBTAngType.LinkPrev;
             }
             else if (point.Azimuth != null)
             {
