@@ -24,7 +24,7 @@ namespace BorePlannerLite
 		/// <summary>
 		/// Data of the logged-in user.
 		/// </summary>
-		public static UserInformation UserInformation = new UserInformation(UserTier.EXPLORE, "", "", "", "");
+		public static UserInformation UserInformation = new UserInformation(UserTier.Base, "", "", "", "");
 
 		/// <summary>
 		/// Fetch the user information with the account held in the token store.
@@ -124,17 +124,17 @@ namespace BorePlannerLite
 		private static UserTier DecodeUserTier(UserAccount user)
 		{
 			// Users with none of the listed roles stay on EXPLORE.
-			var tier = UserTier.EXPLORE;
+			var tier = UserTier.Base;
 
 			// Silver is checked first, so a user holding both the silver and gold roles is decoded
 			// as SILVER.
 			if (user.Roles.Contains("cn=boreplan-silver,ou=groups,o=data"))
 			{
-				tier = UserTier.SILVER;
+				tier = UserTier.Silver;
 			}
 			else if (user.Roles.Contains("cn=boreplan-gold,ou=groups,o=data"))
 			{
-				tier = UserTier.GOLD;
+				tier = UserTier.Gold;
 			}
 
 			return tier;

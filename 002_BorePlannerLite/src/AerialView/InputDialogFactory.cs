@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Galrinor.BoreAssist.AerialView.Interfaces;
 using Galrinor.BoreAssist.Models;
-using Galrinor.BoreAssist.Models.SensorData;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BorePlannerLite.AerialView.Views;

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System;
 using System.Drawing;
 using Galrinor.BoreAssist.Calc;
-using Galrinor.BoreAssist.Converters;
 using Galrinor.BoreAssist.Exceptions;
 using Galrinor.BoreAssist.Models;
 using Galrinor.BoreAssist.Services;

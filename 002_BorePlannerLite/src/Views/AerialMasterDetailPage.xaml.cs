@@ -11,7 +11,7 @@ using BorePlannerLite.ViewModels;
 
 namespace BorePlannerLite.Views
 {
-    [XamlCompilation(options: XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AerialMasterDetailPage : MasterDetailPage
     {
         private readonly Worksite _worksite;

@@ -1,9 +1,5 @@
 using System;
 using BorePlannerLite.ViewModels;
-using BorePlannerLite.ViewModel;
-using BorePlannerLite.Model;
-using BorePlannerLite.Views.ViewInterface;
-using BorePlannerLite.Misc;
 using BorePlannerLite.Controls;
 using BorePlannerLite.Converter;
 using Xamarin.Forms;
@@ -441,7 +437,7 @@ namespace BorePlannerLite.Views
                     // When validation fails, the tray is closed and the negative-number flag is
                     // refreshed on the input that lost focus.
                     NavigationBar.CloseTray();
-                    input.HasNegativeNumber = HasNegativeNumberProperty();
+                    input.HasNegativeNumber = double.TryParse(input.EntryValue, out var number) && number < 0;
                 }
             }
         }
@@ -455,14 +451,6 @@ namespace BorePlannerLite.Views
         }
 
         public void OnEndCoordinateInputLostFocus(object sender, EventArgs e)
-        {
-        }
-
-        public void OnAngleChanged(object sender, TextChangedEventArgs e)
-        {
-        }
-
-        public async void OnSaveBoreSetupClicked(object sender, EventArgs e)
         {
         }
     }

@@ -1,15 +1,10 @@
 using Autofac;
-using BorePlannerLite.Annotations;
 using BorePlannerLite.Resources.Log;
 using BorePlannerLite.Services;
-using BorePlannerLite.Utilities;
-using Esri.ArcGISRuntime.Security;
 using System;
 using System.Runtime.CompilerServices;
 using Galrinor.BoreAssist.Enums;
 using Galrinor.BoreAssist.Models;
-using Galrinor.BoreAssist.Models.Account;
-using Galrinor.BoreAssist.Models.Response;
 using Galrinor.BoreAssist.Services;
 using Xamarin.Auth;
 using Xamarin.Essentials;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using BorePlannerLite.ViewModels;
 using SkiaSharp;
 using BorePlannerLite.Services;
-using BorePlannerLite.Common;
 using BorePlannerLite.Models;
 using System.IO.Abstractions;
 using Xamarin.Forms;

@@ -16,7 +16,7 @@ namespace BorePlannerLite.Views
             viewModel = new SupportPageViewModel(appVersion, DependencyService.Resolve<IConfiguration>());
             this.BindingContext = viewModel;
 
-            var usergroup = Authentication.AuthenticationState.UserInformation.UserTier == Galrinor.BoreAssist.Enums.UserTier.Green ? "G" : Authentication.AuthenticationState.UserInformation.UserTier == Galrinor.BoreAssist.Enums.UserTier.Yellow ? "S" : "B";
+            var usergroup = AuthenticationState.UserInformation.UserTier == Galrinor.BoreAssist.Enums.UserTier.Gold ? "G" : AuthenticationState.UserInformation.UserTier == Galrinor.BoreAssist.Enums.UserTier.Silver ? "S" : "B";
             VersionLabel.Text += usergroup;
         }
 
