@@ -107,6 +107,12 @@ namespace BorePlannerLite.Controls
         }
 
         /// <summary>
+        /// Whether the entry held a negative number when the page last checked it; the page sets
+        /// it.
+        /// </summary>
+        public bool HasNegativeNumber { get; set; }
+
+        /// <summary>
         /// The PropertyChanged subscription has to follow InitializeComponent, because UnitsEntry
         /// is created there and is null before it.
         /// </summary>

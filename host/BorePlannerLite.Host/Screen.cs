@@ -1,0 +1,203 @@
+// The start's plain stand-in for the phone's renderer and touch screen: prints the current page as
+// text and carries out typed commands on it (see README).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using SkiaSharp;
+using SkiaSharp.Views.Forms;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace BorePlannerLite.Host
+{
+    public sealed class Screen
+    {
+        readonly List<Element> numbered = new List<Element>();
+        AlertArguments alert;
+        ActionSheetArguments sheet;
+
+        public Screen()
+        {
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, a) => alert = a);
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (_, a) => sheet = a);
+        }
+
+        public static Page CurrentPage()
+        {
+            var main = Application.Current?.MainPage;
+            if (main == null) return null;
+            var modal = main.Navigation.ModalStack;
+            return Unwrap(modal.Count > 0 ? modal[modal.Count - 1] : main);
+        }
+
+        static Page Unwrap(Page page) => page switch
+        {
+            NavigationPage navigation => Unwrap(navigation.CurrentPage),
+            MasterDetailPage md => md.IsPresented ? md.Master : Unwrap(md.Detail),
+            FlyoutPage flyout => flyout.IsPresented ? flyout.Flyout : Unwrap(flyout.Detail),
+            _ => page,
+        };
+
+        public string Render()
+        {
+            numbered.Clear();
+            var text = new StringBuilder();
+            var page = CurrentPage();
+            text.AppendLine($"=== {page?.GetType().Name} {page?.Title}".TrimEnd());
+            if (page != null) Walk(page, text, 1);
+            if (alert != null) text.AppendLine($"[alert] {alert.Title}: {alert.Message} ({string.Join(" / ", new[] { alert.Accept, alert.Cancel }.Where(s => s != null))})");
+            if (sheet != null) text.AppendLine($"[choose] {sheet.Title}: {string.Join(" / ", sheet.Buttons.Concat(new[] { sheet.Destruction, sheet.Cancel }).Where(s => s != null))}");
+            return text.ToString();
+        }
+
+        string Number(Element element) { numbered.Add(element); return "#" + numbered.Count; }
+
+        void Walk(Element element, StringBuilder text, int depth)
+        {
+            if (element is VisualElement visual && !visual.IsVisible) return;
+            string pad = new string(' ', depth * 2), line = Describe(element);
+            if (line != null) text.Append(pad).AppendLine(line);
+            if (element is ListView list) { Rows(list.ItemsSource, list.ItemTemplate, text, pad); return; }
+            if (element is ItemsView items) { Rows(items.ItemsSource, items.ItemTemplate, text, pad); return; }
+            if (element is Picker) return;
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList()) Walk(child, text, depth + 1);
+        }
+
+        void Rows(IEnumerable source, DataTemplate template, StringBuilder text, string pad)
+        {
+            int index = 0;
+            foreach (var item in source ?? new object[0])
+            {
+                string row = item?.ToString();
+                if (template != null)
+                {
+                    var content = (template is DataTemplateSelector selector ? selector.SelectTemplate(item, null) : template).CreateContent();
+                    var view = content is ViewCell cell ? cell.View : content as View;
+                    if (content is TextCell textCell) { textCell.BindingContext = item; row = textCell.Text + " " + textCell.Detail; }
+                    else if (view != null) { view.BindingContext = item; var sub = new StringBuilder(); Walk(view, sub, 0); row = string.Join(" | ", sub.ToString().Split('\n').Select(s => s.Trim()).Where(s => s.Length > 0)); }
+                }
+                text.Append(pad).AppendLine($"  row {index++}: {row}");
+            }
+        }
+
+        string Describe(Element element)
+        {
+            string id = string.IsNullOrEmpty(element.AutomationId) ? "" : $" ({element.AutomationId})";
+            switch (element)
+            {
+                case Label label:
+                    string text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+                    bool tappable = label.GestureRecognizers.Count > 0 || (label.FormattedText?.Spans.Any(s => s.GestureRecognizers.Count > 0) ?? false);
+                    return string.IsNullOrWhiteSpace(text) ? null : (tappable ? $"{Number(label)} [{text}]" : text);
+                case Button button: return $"{Number(button)} [{button.Text}]{id}" + (button.IsEnabled ? "" : " (disabled)");
+                case ImageButton image: return $"{Number(image)} [image {(image.Source as FileImageSource)?.File}]{id}";
+                case Entry entry: return $"{Number(entry)} {entry.Placeholder}: \"{entry.Text}\"{id}";
+                case Editor editor: return $"{Number(editor)} {editor.Placeholder}: \"{editor.Text}\"{id}";
+                case Picker picker:
+                    var choices = picker.ItemsSource != null ? picker.ItemsSource.Cast<object>().Select(o => Display(picker, o)) : picker.Items;
+                    return $"{Number(picker)} {picker.Title}: <{(picker.SelectedItem != null ? Display(picker, picker.SelectedItem) : picker.SelectedIndex >= 0 && picker.Items.Count > picker.SelectedIndex ? picker.Items[picker.SelectedIndex] : "")}> of {string.Join(", ", choices)}{id}";
+                case Switch sw: return $"{Number(sw)} switch {(sw.IsToggled ? "on" : "off")}{id}";
+                case CheckBox box: return $"{Number(box)} check {(box.IsChecked ? "on" : "off")}{id}";
+                case ListView _:
+                case ItemsView _: return $"{Number(element)} list{id}";
+                case View view when view.GestureRecognizers.Count > 0 || view.GetType().Namespace?.StartsWith("Xamarin.Forms") == false:
+                    return $"{Number(view)} <{view.GetType().Name}>{id}";
+            }
+            return null;
+        }
+
+        static string Display(Picker picker, object item) =>
+            picker.ItemDisplayBinding is Binding binding && item != null ? item.GetType().GetProperty(binding.Path)?.GetValue(item)?.ToString() : item?.ToString();
+
+        public Element Find(string target)
+        {
+            if (target.StartsWith("#") && int.TryParse(target.Substring(1), out int n) && n >= 1 && n <= numbered.Count) return numbered[n - 1];
+            return numbered.FirstOrDefault(e => e.AutomationId == target || (e as Button)?.Text == target || (e as Label)?.Text == target
+                || (e as Entry)?.Placeholder == target || (e as ImageButton)?.Source is FileImageSource f && f.File == target);
+        }
+
+        public string Answer(string answer)
+        {
+            if (alert != null) { var a = alert; alert = null; a.SetResult(answer.Equals(a.Accept ?? "OK", StringComparison.OrdinalIgnoreCase)); return null; }
+            if (sheet != null) { var s = sheet; sheet = null; s.SetResult(answer); return null; }
+            return "no alert is open";
+        }
+
+        public static void Tap(Element element)
+        {
+            switch (element)
+            {
+                case Button button: ((IButtonController)button).SendClicked(); return;
+                case ImageButton image: ((IButtonController)image).SendClicked(); return;
+                case CheckBox box: box.IsChecked = !box.IsChecked; return;
+                case Switch sw: sw.IsToggled = !sw.IsToggled; return;
+            }
+            var view = (View)element;
+            var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+            if (view is Label label && label.FormattedText != null)
+                foreach (var span in label.FormattedText.Spans)
+                    foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>())
+                        tap.Command?.Execute(tap.CommandParameter);
+            foreach (var tap in taps) tap.SendTapped(view);
+        }
+
+        public static void Type(Element element, string text)
+        {
+            var view = (VisualElement)element;
+            view.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            if (view is Entry entry) entry.Text = text; else ((Editor)view).Text = text;
+            view.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+        }
+
+        public static void Pick(Element element, string choice)
+        {
+            var picker = (Picker)element;
+            var items = picker.ItemsSource != null ? picker.ItemsSource.Cast<object>().Select(o => Display(picker, o)).ToList() : picker.Items.ToList();
+            int index = items.FindIndex(s => string.Equals(s, choice, StringComparison.OrdinalIgnoreCase));
+            picker.SelectedIndex = index >= 0 ? index : int.Parse(choice);
+        }
+
+        public static void Select(Element element, int row)
+        {
+            if (element is ListView list)
+            {
+                var item = list.ItemsSource.Cast<object>().ElementAt(row);
+                list.SelectedItem = item;
+                list.NotifyRowTapped(row, null);
+            }
+            else if (element is SelectableItemsView items) items.SelectedItem = items.ItemsSource.Cast<object>().ElementAt(row);
+        }
+
+        /// A touch on a gesture layout or canvas: "down 10,20", "move 30,20 60,40", "up 30,20".
+        public static void Touch(Element element, string touch)
+        {
+            var words = touch.Split(' ');
+            var points = words.Skip(1).Select(p => p.Split(',')).Select(p => new Point(double.Parse(p[0], CultureInfo.InvariantCulture), double.Parse(p[1], CultureInfo.InvariantCulture))).ToArray();
+            if (element is MR.Gestures.AbsoluteLayout layout)
+            {
+                if (words[0] == "down") layout.RaiseDown(points); else if (words[0] == "move") layout.RaiseMove(points); else layout.RaiseUp(points);
+            }
+            else
+            {
+                var action = words[0] == "down" ? SKTouchAction.Pressed : words[0] == "move" ? SKTouchAction.Moved : SKTouchAction.Released;
+                for (int id = 0; id < points.Length; id++) ((SKCanvasView)element).RaiseTouch(id, action, new SKPoint((float)points[id].X, (float)points[id].Y));
+            }
+        }
+
+        public static void Back()
+        {
+            var main = Application.Current.MainPage;
+            if (main.Navigation.ModalStack.Count > 0) { main.Navigation.PopModalAsync(); return; }
+            NavigationPage deepest = null;
+            for (Page page = main; page != null;)
+            {
+                if (page is NavigationPage nav) { if (nav.StackDepth > 1) deepest = nav; page = nav.CurrentPage; }
+                else page = page is MasterDetailPage md ? md.Detail : null;
+            }
+            deepest?.PopAsync();
+        }
+    }
+}
