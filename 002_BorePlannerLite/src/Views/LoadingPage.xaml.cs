@@ -1,5 +1,4 @@
 using Autofac;
-using BorePlannerLite.Resources.Log;
 using BorePlannerLite.Services;
 using System;
 using System.Runtime.CompilerServices;
