@@ -55,11 +55,12 @@ namespace BorePlannerLite.Views
                 // The previous page decides the exit: when the page underneath is a profile or
                 // aerial view the saved plan returns to it, otherwise the aerial view is opened
                 // fresh. This assumes at least two pages on the stack.
-                if (pages[pages.Count - 2].GetType() == typeof(ProfileMasterDetailPage))
+                var previous = (pages[pages.Count - 2] as NavigationPage)?.CurrentPage ?? pages[pages.Count - 2];
+                if (previous.GetType() == typeof(ProfileMasterDetailPage))
                 {
                     await Application.Current.MainPage.Navigation.PopAsync();
                 }
-                else if (pages[pages.Count - 2].GetType() == typeof(AerialMasterDetailPage))
+                else if (previous.GetType() == typeof(AerialMasterDetailPage))
                 {
                     await Application.Current.MainPage.Navigation.PopAsync();
                 }

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BorePlannerLite.Services;
+using Galrinor.BoreAssist.Models;
+using Galrinor.BoreAssist.Services;
+using Xamarin.Forms;
+
+namespace BorePlannerLite.ViewModels
+{
+    /// <summary>
+    /// The settings page: angle and distance units, the machine and rod, and the first rod length.
+    /// Nothing is stored until HandleSave; lengths show in the units chosen on the page.
+    /// </summary>
+    public class RigSetupViewModel : BaseViewModel
+    {
+        private const string SELECTED_IMAGE = "radio_selected";
+        private const string UNSELECTED_IMAGE = "radio_unselected";
+
+        private readonly IRigSettingsService _rigSettingsService;
+        private readonly DrillingEquipmentService _drillingEquipmentService = new DrillingEquipmentService();
+        private RigConfiguration _config;
+        private UnitsService _units;
+        private Machine selectedMachine;
+        private List<Rod> rodList;
+        private Rod selectedRod;
+        private string rodDiameter;
+        private string rodLength;
+        private string rodBend;
+        private string firstRodLength;
+
+        public RigSetupViewModel(IRigSettingsService rigSettingsService)
+        {
+            _rigSettingsService = rigSettingsService;
+            _config = rigSettingsService.GetRigConfiguration();
+            _units = new UnitsService(_config);
+            MachineList = _drillingEquipmentService.FindMachines().ToList();
+            var machineId = _config.MachineId;
+            SelectedMachine = MachineList.FirstOrDefault(machine => machine.Id == machineId) ?? MachineList.FirstOrDefault();
+            var rodId = _config.RodId;
+            SelectedRod = RodList?.FirstOrDefault(rod => rod.Id == rodId) ?? RodList?.FirstOrDefault();
+            FirstRodLength = _config.FirstRodLength is double length ? ShowNumber(_units.ConvertToDisplayDecimal(length)) : "";
+        }
+
+        public bool IsDegrees => _config.AngleUnitType == RigConfigurationEnums.AngleUnitType.Degrees;
+
+        public bool IsImperial => _config.DistanceUnitType == RigConfigurationEnums.DistanceUnitType.Imperial;
+
+        public ImageSource AnglePercentImage => RadioImage(!IsDegrees);
+
+        public ImageSource AngleDegreeImage => RadioImage(IsDegrees);
+
+        public ImageSource DistanceImperialImage => RadioImage(IsImperial);
+
+        public ImageSource DistanceMetricImage => RadioImage(!IsImperial);
+
+        public string PartUnitsLabel => _units.GetPartUnitsLabel();
+
+        public string WholeUnitsLabel => _units.GetWholeUnitsLabel();
+
+        public List<Machine> MachineList { get; }
+
+        /// <summary>
+        /// Choosing a machine lists its rods and picks its default rod. A null from the picker
+        /// (while its list is replaced) keeps the current machine.
+        /// </summary>
+        public Machine SelectedMachine
+        {
+            get => selectedMachine;
+            set
+            {
+                if (value == null)
+                {
+                    return;
+                }
+                var changed = value != selectedMachine;
+                selectedMachine = value;
+                OnPropertyChanged();
+                if (changed)
+                {
+                    RodList = _drillingEquipmentService.FindRods(value).ToList();
+                    SelectedRod = RodList.FirstOrDefault();
+                }
+            }
+        }
+
+        public List<Rod> RodList { get => rodList; private set => SetProperty(ref rodList, value); }
+
+        public Rod SelectedRod
+        {
+            get => selectedRod;
+            set
+            {
+                if (value == null)
+                {
+                    return;
+                }
+                selectedRod = value;
+                OnPropertyChanged();
+                ShowRod();
+            }
+        }
+
+        public string RodDiameter { get => rodDiameter; set => SetProperty(ref rodDiameter, value); }
+
+        public string RodLength { get => rodLength; set => SetProperty(ref rodLength, value); }
+
+        public string RodBend { get => rodBend; set => SetProperty(ref rodBend, value); }
+
+        public string FirstRodLength { get => firstRodLength; set => SetProperty(ref firstRodLength, value); }
+
+        public void HandleAngleToggle()
+        {
+            _config.AngleUnitType = IsDegrees ? RigConfigurationEnums.AngleUnitType.Percent : RigConfigurationEnums.AngleUnitType.Degrees;
+            _units = new UnitsService(_config);
+            OnPropertyChanged(nameof(IsDegrees));
+            OnPropertyChanged(nameof(AnglePercentImage));
+            OnPropertyChanged(nameof(AngleDegreeImage));
+        }
+
+        /// <summary>
+        /// Switches imperial and metric; the lengths on the page are shown again in the new units.
+        /// </summary>
+        public void HandleDistanceToggle()
+        {
+            var firstRodLengthInMeters = FirstRodLengthInMeters();
+            _config.DistanceUnitType = IsImperial ? RigConfigurationEnums.DistanceUnitType.Metric : RigConfigurationEnums.DistanceUnitType.Imperial;
+            _units = new UnitsService(_config);
+            if (firstRodLengthInMeters is double meters)
+            {
+                FirstRodLength = ShowNumber(_units.ConvertToDisplayDecimal(meters));
+            }
+            ShowRod();
+            OnPropertyChanged(nameof(IsImperial));
+            OnPropertyChanged(nameof(DistanceImperialImage));
+            OnPropertyChanged(nameof(DistanceMetricImage));
+            OnPropertyChanged(nameof(PartUnitsLabel));
+            OnPropertyChanged(nameof(WholeUnitsLabel));
+        }
+
+        /// <summary>
+        /// Stores the units, machine, rod and first rod length (none when the entry is not a
+        /// number).
+        /// </summary>
+        public void HandleSave()
+        {
+            _config.MachineId = SelectedMachine?.Id;
+            _config.RodId = SelectedRod?.Id;
+            _config.FirstRodLength = FirstRodLengthInMeters();
+            _rigSettingsService.SaveRigConfiguration(_config);
+        }
+
+        private double? FirstRodLengthInMeters()
+        {
+            return double.TryParse(FirstRodLength, out var length) ? _units.ConvertToMetricDoubleValue(length) : (double?)null;
+        }
+
+        private void ShowRod()
+        {
+            if (SelectedRod == null)
+            {
+                return;
+            }
+            RodDiameter = ShowNumber(_units.ConvertEntirelyToDisplayPartWithDecimals(SelectedRod.Diameter, 2));
+            RodLength = ShowNumber(_units.ConvertToDisplayDecimal(SelectedRod.Length));
+            RodBend = ShowNumber(_units.ConvertToDisplayDecimal(SelectedRod.BendRadius));
+        }
+
+        private static string ShowNumber(double value)
+        {
+            return Math.Round(value, 2).ToString();
+        }
+
+        private static ImageSource RadioImage(bool isSelected)
+        {
+            return ImageSource.FromFile(isSelected ? SELECTED_IMAGE : UNSELECTED_IMAGE);
+        }
+    }
+}
