@@ -81,7 +81,7 @@ namespace Galrinor.BoreAssist.Calc
                     * Math.Sin(sinAlpha) 
                         * (sigma + bigC * Math.Sin(sigma)
                             * (secondDerivitive + bigC * Math.Cos(sigma)
-                            * (-2 * Math.Pow(Math.Cos(secondDerivitive), 2))));
+                            * (-1 + 2 * Math.Pow(secondDerivitive, 2))));
             }
 
             var uSquared = GetUSquared(sinAlpha);

@@ -24,10 +24,12 @@ namespace Galrinor.BoreAssist.Services
             var modifiedTargets = NewTargetPoints(pathCopy, modifiedEnd.X);
 
             // An end can stay linked only if the neighbouring target still links back to it.
-            // Otherwise its pitch is cleared so that RodByRod does not follow a dangling link.
+            // Otherwise its pitch and azimuth links are cleared so that RodByRod does not follow a
+            // dangling link.
             if (StillLinked(path.Start, modifiedStart) && !FirstIsLinkedToStart(modifiedTargets))
             {
                 modifiedStart.PitchType = PitchType.Unspecified;
+                modifiedStart.AzimuthType = AzimuthType.Unspecified;
             }
             else if (NoLongerLinked(pathCopy.Start, modifiedStart) && FirstIsLinkedToStart(modifiedTargets))
             {
@@ -35,9 +37,10 @@ namespace Galrinor.BoreAssist.Services
                 TargetPointLinkingService.Unlink(modifiedTargets.First(), pathCopy);
             }
 
-            if (StillLinked(pathCopy.End, modifiedEnd) && !LastIsLinkedToEnd(modifiedTargets))
+            if (StillLinked(path.End, modifiedEnd) && !LastIsLinkedToEnd(modifiedTargets))
             {
                 modifiedEnd.PitchType = PitchType.Unspecified;
+                modifiedEnd.AzimuthType = AzimuthType.Unspecified;
             }
             else if (NoLongerLinked(pathCopy.End, modifiedEnd) && LastIsLinkedToEnd(modifiedTargets))
             {
