@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Xamarin.Forms;
 
 namespace BorePlannerLite.Host
@@ -16,7 +15,7 @@ namespace BorePlannerLite.Host
             Services.Register();
             App.BuildContainer();
             var app = new App();
-            typeof(Application).GetMethod("SendStart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app, null);
+            app.SendStart();
             var screen = new Screen();
             Page shown = null;
             string line = "";
@@ -48,6 +47,7 @@ namespace BorePlannerLite.Host
 
         static string Run(Screen screen, string[] words)
         {
+            if (words[0] == "tap" && words.Length > 2) words = new[] { words[0], words[1] + " " + words[2] };
             Element target = words.Length > 1 ? screen.Find(words[1]) : null;
             if (words.Length > 1 && target == null && words[0] != "answer") return $"no {words[1]} on this page\n";
             switch (words[0])

@@ -91,7 +91,10 @@ namespace BorePlannerLite.Host
                 case Label label:
                     string text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
                     bool tappable = label.GestureRecognizers.Count > 0 || (label.FormattedText?.Spans.Any(s => s.GestureRecognizers.Count > 0) ?? false);
-                    return string.IsNullOrWhiteSpace(text) ? null : (tappable ? $"{Number(label)} [{text}]" : text);
+                    if (string.IsNullOrWhiteSpace(text)) return null;
+                    text = text.Trim().Split('\n')[0];
+                    if (text.Length > 100) text = text.Substring(0, 100) + "...";
+                    return tappable ? $"{Number(label)} [{text}]" : text;
                 case Button button: return $"{Number(button)} [{button.Text}]{id}" + (button.IsEnabled ? "" : " (disabled)");
                 case ImageButton image: return $"{Number(image)} [image {(image.Source as FileImageSource)?.File}]{id}";
                 case Entry entry: return $"{Number(entry)} {entry.Placeholder}: \"{entry.Text}\"{id}";
