@@ -17,7 +17,6 @@ namespace BorePlannerLite.Host
     {
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         public int ThreadId { get; } = Environment.CurrentManagedThreadId;
-        int pending;
 
         public override void Post(SendOrPostCallback d, object state) => Enqueue(() => d(state));
         public override void Send(SendOrPostCallback d, object state)
@@ -25,7 +24,7 @@ namespace BorePlannerLite.Host
             if (Environment.CurrentManagedThreadId == ThreadId) d(state);
             else { var done = new ManualResetEventSlim(); Enqueue(() => { try { d(state); } finally { done.Set(); } }); done.Wait(); }
         }
-        public void Enqueue(Action action) { Interlocked.Increment(ref pending); queue.Add(action); }
+        public void Enqueue(Action action) => queue.Add(action);
 
         /// Runs queued work until nothing new has come for the quiet time (async work on the loopback
         /// services and timers may post later).
@@ -34,14 +33,8 @@ namespace BorePlannerLite.Host
             while (queue.TryTake(out var action, quietMs)) { Run(action); }
         }
 
-        public void RunUntil(Func<bool> done)
-        {
-            while (!done()) if (queue.TryTake(out var action, 50)) Run(action);
-        }
-
         void Run(Action action)
         {
-            Interlocked.Decrement(ref pending);
             try { action(); }
             catch (Exception e) { Console.WriteLine("! exception: " + e); }
         }

@@ -16,6 +16,7 @@ namespace BorePlannerLite.Host
     public sealed class Screen
     {
         readonly List<Element> numbered = new List<Element>();
+        readonly List<string> shownAs = new List<string>();
         AlertArguments alert;
         ActionSheetArguments sheet;
 
@@ -44,6 +45,7 @@ namespace BorePlannerLite.Host
         public string Render()
         {
             numbered.Clear();
+            shownAs.Clear();
             var text = new StringBuilder();
             var page = CurrentPage();
             text.AppendLine($"=== {page?.GetType().Name} {page?.Title}".TrimEnd());
@@ -53,7 +55,7 @@ namespace BorePlannerLite.Host
             return text.ToString();
         }
 
-        string Number(Element element) { numbered.Add(element); return "#" + numbered.Count; }
+        string Number(Element element, string shown = null) { numbered.Add(element); shownAs.Add(shown); return "#" + numbered.Count; }
 
         void Walk(Element element, StringBuilder text, int depth)
         {
@@ -90,14 +92,15 @@ namespace BorePlannerLite.Host
             {
                 case Label label:
                     string text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
-                    bool tappable = label.GestureRecognizers.Count > 0 || (label.FormattedText?.Spans.Any(s => s.GestureRecognizers.Count > 0) ?? false);
                     if (string.IsNullOrWhiteSpace(text)) return null;
                     text = text.Trim().Split('\n')[0];
                     if (text.Length > 100) text = text.Substring(0, 100) + "...";
-                    return tappable ? $"{Number(label)} [{text}]" : text;
-                case Button button: return $"{Number(button)} [{button.Text}]{id}" + (button.IsEnabled ? "" : " (disabled)");
-                case ImageButton image: return $"{Number(image)} [image {(image.Source as FileImageSource)?.File}]{id}";
-                case Entry entry: return $"{Number(entry)} {entry.Placeholder}: \"{entry.Text}\"{id}";
+                    if (label.GestureRecognizers.Count > 0) return $"{Number(label, text)} [{text}]";
+                    var links = label.FormattedText?.Spans.Where(span => span.GestureRecognizers.Count > 0).Select(span => $"{Number(span, span.Text.Trim())} [{span.Text.Trim()}]");
+                    return links != null && links.Any() ? text + " " + string.Join(" ", links) : text;
+                case Button button: return $"{Number(button, button.Text)} [{button.Text}]{id}" + (button.IsEnabled ? "" : " (disabled)");
+                case ImageButton image: return $"{Number(image, (image.Source as FileImageSource)?.File)} [image {(image.Source as FileImageSource)?.File}]{id}";
+                case Entry entry: return $"{Number(entry, entry.Placeholder)} {entry.Placeholder}: \"{entry.Text}\"{id}";
                 case Editor editor: return $"{Number(editor)} {editor.Placeholder}: \"{editor.Text}\"{id}";
                 case Picker picker:
                     var choices = picker.ItemsSource != null ? picker.ItemsSource.Cast<object>().Select(o => Display(picker, o)) : picker.Items;
@@ -118,8 +121,8 @@ namespace BorePlannerLite.Host
         public Element Find(string target)
         {
             if (target.StartsWith("#") && int.TryParse(target.Substring(1), out int n) && n >= 1 && n <= numbered.Count) return numbered[n - 1];
-            return numbered.FirstOrDefault(e => e.AutomationId == target || (e as Button)?.Text == target || (e as Label)?.Text == target
-                || (e as Entry)?.Placeholder == target || (e as ImageButton)?.Source is FileImageSource f && f.File == target);
+            int index = shownAs.IndexOf(target);
+            return numbered.FirstOrDefault(e => e.AutomationId == target) ?? (index >= 0 ? numbered[index] : null);
         }
 
         public string Answer(string answer)
@@ -131,6 +134,7 @@ namespace BorePlannerLite.Host
 
         public static void Tap(Element element)
         {
+            if (element is VisualElement visual && !visual.IsEnabled) return;
             switch (element)
             {
                 case Button button: ((IButtonController)button).SendClicked(); return;
@@ -138,13 +142,10 @@ namespace BorePlannerLite.Host
                 case CheckBox box: box.IsChecked = !box.IsChecked; return;
                 case Switch sw: sw.IsToggled = !sw.IsToggled; return;
             }
-            var view = (View)element;
-            var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
-            if (view is Label label && label.FormattedText != null)
-                foreach (var span in label.FormattedText.Spans)
-                    foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>())
-                        tap.Command?.Execute(tap.CommandParameter);
-            foreach (var tap in taps) tap.SendTapped(view);
+            if (element is Span span)
+                foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.Command?.Execute(tap.CommandParameter);
+            else
+                foreach (var tap in ((View)element).GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) tap.SendTapped((View)element);
         }
 
         public static void Type(Element element, string text)

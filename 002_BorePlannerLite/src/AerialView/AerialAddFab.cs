@@ -34,7 +34,7 @@ namespace BorePlannerLite.AerialView
             get => _isVisible;
             set
             {
-                _isVisible = false;
+                _isVisible = value;
             }
         }
 
@@ -46,6 +46,7 @@ namespace BorePlannerLite.AerialView
         {
             this.centerPoint = point;
             FabButtonManager.AddAsLeftButton(point, utilityAdd, parent);
+            IsVisible = true;
         }
 
         public void HideWheel()
@@ -56,6 +57,7 @@ namespace BorePlannerLite.AerialView
             {
                 parent.Children.RemoveAt(1);
             }
+            IsVisible = false;
         }
 
 

@@ -63,5 +63,29 @@ namespace BorePlannerLite.AerialView
             // state takes the callback given to AddUtilityStateManager.
             return new AerialEditWheelState(graphic, currentPoint, _worksite, _aerialViewManager, _editFab, _resetStateManager, _inputDialogFactory, _boreFileService, this);
         }
+
+        public IAerialMapStateManager RotatingObstacleStateManager(Graphic graphic)
+        {
+            return new RotatingObstacleStateManager(_worksite, _mapView, graphic, _aerialViewManager, _boreFileService, touchThresholds, this);
+        }
+
+        public IAerialMapStateManager ScaleObjectStateManager(AerialObstacle obstacle)
+        {
+            return new ScaleObjectStateManager(obstacle, _mapView, _aerialViewManager, _worksite, _editFab, _addFab, _boreFileService, touchThresholds, this);
+        }
+
+        /// <summary>
+        /// The target goes where the screen point lies on the map; the new state opens the target
+        /// dialog at once.
+        /// </summary>
+        public IAerialMapStateManager AddTargetStateManager(Point2D targetPoint, Action resetStateManager)
+        {
+            return new AddTargetStateManager(_aerialViewManager, _mapView.ToMapPoint(targetPoint), _addFab, resetStateManager, _inputDialogFactory);
+        }
+
+        public IAerialMapStateManager AddMetaDataStateManager(IToastDisplay toastDisplay, WorksiteMetadataType metaDataType)
+        {
+            return new AddMetaDataStateManager(_worksite, _mapView, toastDisplay, metaDataType, _aerialViewManager, _boreFileService, _inputDialogFactory, touchThresholds, this);
+        }
     }
 }

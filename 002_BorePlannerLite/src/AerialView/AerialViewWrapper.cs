@@ -46,6 +46,59 @@ namespace BorePlannerLite.AerialView
 
         public double CurrentRotation => CurrentViewPoint(ViewpointType.CenterAndScale).Rotation;
 
+        private Graphic _sketchGraphic;
+        private EventHandler<GeometryChangedEventArgs> _sketchGeometryChanged;
+        private TaskCompletionSource<Geometry> _sketchCompleted;
+        private Point2D? _sketchPress;
+        private Point2D? _sketchPointer;
+
+        /// <summary>
+        /// Rotation editor without a sketch layer: while it runs, a one-finger drag turns the
+        /// graphic about the centre of its extent by the angle the finger sweeps around that
+        /// centre. At the end of each drag the turned polygon (WGS84) is handed to the handler;
+        /// the handler decides whether to keep it. The task ends with the graphic's geometry when
+        /// the editor stops.
+        /// </summary>
+        public Task<Geometry> StartRotationSketchEditor(Graphic editingGraphic, EventHandler<GeometryChangedEventArgs> changedEventHandler)
+        {
+            StopSketchEditor();
+            _sketchGraphic = editingGraphic;
+            _sketchGeometryChanged = changedEventHandler;
+            _sketchCompleted = new TaskCompletionSource<Geometry>();
+            return _sketchCompleted.Task;
+        }
+
+        public void StopSketchEditor()
+        {
+            _sketchCompleted?.TrySetResult(_sketchGraphic?.Geometry);
+            _sketchGraphic = null;
+            _sketchGeometryChanged = null;
+            _sketchCompleted = null;
+            _sketchPress = null;
+            _sketchPointer = null;
+        }
+
+        /// <summary>
+        /// Turns every vertex on the screen about the extent's centre, so the turn looks the same
+        /// whatever the map's scale and rotation, and reads the vertices back as map points.
+        /// </summary>
+        private void RotateSketchGraphic(Point2D press, Point2D pointer)
+        {
+            if (!(_sketchGraphic?.Geometry is Polygon polygon))
+            {
+                return;
+            }
+            var center = ToScreenPoint(polygon.Extent.GetCenter());
+            var angle = Math.Atan2(pointer.Y - center.Y, pointer.X - center.X) - Math.Atan2(press.Y - center.Y, press.X - center.X);
+            var points = polygon.Parts[0].Points.Select(p =>
+            {
+                var screen = ToScreenPoint(p);
+                double dx = screen.X - center.X, dy = screen.Y - center.Y;
+                return ToMapPoint(new Point2D(center.X + dx * Math.Cos(angle) - dy * Math.Sin(angle), center.Y + dx * Math.Sin(angle) + dy * Math.Cos(angle)));
+            });
+            _sketchGeometryChanged?.Invoke(this, new GeometryChangedEventArgs(new Polygon(points, SpatialReferences.Wgs84)));
+        }
+
         public void DisablePan()
         {
             _mapView.InteractionOptions.IsPanEnabled = false;
@@ -173,6 +226,13 @@ namespace BorePlannerLite.AerialView
             origCenter = null;
             origTouch = null;
             Point2D initial = new Point2D(center.X, center.Y);
+            if (_sketchGraphic != null)
+            {
+                // The rotation editor takes the drag; the map does not pan.
+                _sketchPress = initial;
+                _sketchPointer = null;
+                return;
+            }
             Graphic namedGraphic = await NamedGraphic(initial);
 
             if (namedGraphic  != null)
@@ -197,6 +257,11 @@ namespace BorePlannerLite.AerialView
         /// </summary>
         public async Task PointerMove(Xamarin.Forms.Point totalDistance)
         {
+            if (_sketchPress is Point2D press)
+            {
+                _sketchPointer = new Point2D(press.X + totalDistance.X, press.Y + totalDistance.Y);
+                return;
+            }
             bool notMovingObstacle = origTouch != null;
             if (asyncViewpointChangeComplete && notMovingObstacle)
             {
@@ -216,6 +281,12 @@ namespace BorePlannerLite.AerialView
         public void Release()
         {
             asyncViewpointChangeComplete = true;
+            if (_sketchPress is Point2D press && _sketchPointer is Point2D pointer)
+            {
+                RotateSketchGraphic(press, pointer);
+            }
+            _sketchPress = null;
+            _sketchPointer = null;
         }
     }
 }

@@ -5,6 +5,9 @@ using Galrinor.BoreAssist.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BorePlannerLite.AerialView.Views;
+using BorePlannerLite.Services;
+using Galrinor.BoreAssist.Calc;
+using Galrinor.BoreAssist.Services;
 using Esri.ArcGISRuntime.Geometry;
 using Galrinor.BoreAssist.AerialView.Models;
 
@@ -56,6 +59,59 @@ namespace BorePlannerLite.AerialView
             UtilityInput input = new UtilityInput(_worksite, InProgressUtilityPoints);
             input.OnSaveComplete += SaveEvent;
             await Application.Current.MainPage.Navigation.PushModalAsync(input);
+        }
+
+        /// <summary>
+        /// Opens the target form at the map point's distance along the bore, at the depth the bore
+        /// now has there. Leaving the form without saving counts as cancelling.
+        /// </summary>
+        public async void ShowTargetInputDialog(MapPoint mapPoint,
+            System.EventHandler<SavedEventArgs> SaveEvent, System.EventHandler<System.EventArgs> CancelEvent)
+        {
+            var bore = _worksite.SelectedBore;
+            var distance = new CoordinateService().GetPoint3DFromLocation(bore, new Location(mapPoint)).X;
+            var boreHeight = LineMath.GetHeightOfLineAtX(bore.GetRodByRodPlan().Cast<Point3D>().ToList(), distance);
+            var units = new UnitsService(DependencyService.Resolve<IRigSettingsService>().GetRigConfiguration());
+            var saved = false;
+            var input = new BorePlannerLite.Views.TargetInput(bore, units, distance, boreHeight - bore.GetTopographyHeight(distance), (sender, e) =>
+            {
+                saved = true;
+                SaveEvent?.Invoke(sender, new SavedEventArgs());
+            });
+            input.Disappearing += (sender, e) =>
+            {
+                if (!saved)
+                    CancelEvent?.Invoke(sender, e);
+            };
+            await Application.Current.MainPage.Navigation.PushModalAsync(input);
+        }
+
+        /// <summary>
+        /// No form of its own: a prompt takes the annotation's text or the title of the pinpoint,
+        /// tie down (from the first to the last location) or obstacle, which is added to the
+        /// worksite at the locations. An obstacle starts as a 2 m square to be scaled on the map.
+        /// </summary>
+        public async void ShowMetadataInputDialog(List<MapPoint> locations, WorksiteMetadataType metadataType,
+            System.EventHandler<SavedEventArgs> SaveEvent, System.EventHandler<System.EventArgs> CancelEvent)
+        {
+            var places = locations.Select(p => new Location(p)).ToList();
+            var text = await Application.Current.MainPage.DisplayPromptAsync("Details", "Text or title for the new item", "SAVE", "CANCEL");
+            if (text == null)
+            {
+                CancelEvent?.Invoke(this, System.EventArgs.Empty);
+                return;
+            }
+
+            object item;
+            if (metadataType == WorksiteMetadataType.Annotation)
+                _worksite.Annotations.Add((Annotation)(item = new Annotation { Location = places[0], Text = text }));
+            else if (metadataType == WorksiteMetadataType.Pinpoint)
+                _worksite.Pinpoints.Add((Pinpoint)(item = new Pinpoint { Location = places[0], Title = text }));
+            else if (metadataType == WorksiteMetadataType.TieDown)
+                _worksite.TieDowns.Add((TieDown)(item = new TieDown { Title = text, StartLocation = new TieDownPoint(places[0]), EndLocation = new TieDownPoint(places.Last()) }));
+            else
+                _worksite.Obstacles.Add((IObstacle)(item = new RectangleObstacle(places[0]) { Label = text, Length = 2, Width = 2 }));
+            SaveEvent?.Invoke(this, new SavedEventArgs { SavedObject = item });
         }
     }
 }

@@ -171,7 +171,7 @@ namespace BorePlannerLite.Views
                 {
                     //This check is done in the state managers too; just as validation
                     //Only deal with a single touch in the map state managers
-                    await _stateManager.Press(new Point2D(e.Center.X, e.Center.Y));
+                    _stateManager = await _stateManager.Press(new Point2D(e.Center.X, e.Center.Y));
                 }
             }
         }
@@ -183,7 +183,7 @@ namespace BorePlannerLite.Views
             if (e.NumberOfTouches == 1)
             {
                 //Only deal with a single touch in the map state managers
-                await _stateManager.Move(new Point2D(e.Center.X, e.Center.Y));
+                _stateManager = await _stateManager.Move(new Point2D(e.Center.X, e.Center.Y));
             }
         }
 
@@ -196,7 +196,7 @@ namespace BorePlannerLite.Views
             if (e.NumberOfTouches == 1)
             {
                 //Only deal with a single touch in the map state managers
-                await _stateManager.Release(new Point2D(e.Center.X, e.Center.Y));
+                _stateManager = await _stateManager.Release(new Point2D(e.Center.X, e.Center.Y));
             }
         }
 
