@@ -61,6 +61,8 @@ namespace BorePlannerLite.Host
             if (page == shown) return;
             shown?.SendDisappearing();
             ShowChain();
+            var top = App.MainPage.Navigation.ModalStack.LastOrDefault() ?? App.MainPage;
+            top.Layout(new Rectangle(0, 0, 400, 700));
             shown = page;
             loop.RunUntilQuiet(QuietMs);
         }

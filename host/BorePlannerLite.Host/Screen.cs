@@ -19,11 +19,13 @@ namespace BorePlannerLite.Host
         readonly List<string> shownAs = new List<string>();
         AlertArguments alert;
         ActionSheetArguments sheet;
+        PromptArguments prompt;
 
         public Screen()
         {
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, a) => alert = a);
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (_, a) => sheet = a);
+            MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (_, a) => prompt = a);
         }
 
         public static Page CurrentPage()
@@ -51,6 +53,7 @@ namespace BorePlannerLite.Host
             text.AppendLine($"=== {page?.GetType().Name} {page?.Title}".TrimEnd());
             if (page != null) Walk(page, text, 1);
             if (alert != null) text.AppendLine($"[alert] {alert.Title}: {alert.Message} ({string.Join(" / ", new[] { alert.Accept, alert.Cancel }.Where(s => s != null))})");
+            if (prompt != null) text.AppendLine($"[prompt] {prompt.Title}: {prompt.Message} (answer text, or {prompt.Cancel})");
             if (sheet != null) text.AppendLine($"[choose] {sheet.Title}: {string.Join(" / ", sheet.Buttons.Concat(new[] { sheet.Destruction, sheet.Cancel }).Where(s => s != null))}");
             return text.ToString();
         }
@@ -129,6 +132,7 @@ namespace BorePlannerLite.Host
         {
             if (alert != null) { var a = alert; alert = null; a.SetResult(answer.Equals(a.Accept ?? "OK", StringComparison.OrdinalIgnoreCase)); return null; }
             if (sheet != null) { var s = sheet; sheet = null; s.SetResult(answer); return null; }
+            if (prompt != null) { var p = prompt; prompt = null; p.SetResult(answer == p.Cancel ? null : answer); return null; }
             return "no alert is open";
         }
 
@@ -150,11 +154,14 @@ namespace BorePlannerLite.Host
 
         public static void Type(Element element, string text)
         {
-            var view = (VisualElement)element;
+            var view = element as InputView ?? Descendants(element).OfType<InputView>().First();
             view.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
-            if (view is Entry entry) entry.Text = text; else ((Editor)view).Text = text;
+            view.Text = text;
             view.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         }
+
+        static IEnumerable<Element> Descendants(Element element) =>
+            ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
         public static void Pick(Element element, string choice)
         {
@@ -168,9 +175,7 @@ namespace BorePlannerLite.Host
         {
             if (element is ListView list)
             {
-                var item = list.ItemsSource.Cast<object>().ElementAt(row);
-                list.SelectedItem = item;
-                list.NotifyRowTapped(row, null);
+                list.SelectedItem = list.ItemsSource.Cast<object>().ElementAt(row);
             }
             else if (element is SelectableItemsView items) items.SelectedItem = items.ItemsSource.Cast<object>().ElementAt(row);
         }

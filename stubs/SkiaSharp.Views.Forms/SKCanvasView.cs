@@ -44,6 +44,13 @@ namespace SkiaSharp.Views.Forms
             }
         }
 
+        /// <summary>A canvas repaints when it gets a new size, as on a device when it first shows.</summary>
+        protected override void OnSizeAllocated(double width, double height)
+        {
+            base.OnSizeAllocated(width, height);
+            InvalidateSurface();
+        }
+
         /// <summary>The last painted picture, painting first if the view was never painted.</summary>
         public SKImage Snapshot()
         {

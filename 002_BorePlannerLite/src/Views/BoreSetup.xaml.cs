@@ -242,10 +242,13 @@ namespace BorePlannerLite.Views
             };
             commentsEditor.SetBinding(Editor.TextProperty, "Comments");
 
+            // The styles are merged from their own files, which only TryGetValue searches.
+            Application.Current.Resources.TryGetValue("BorderGreyWhite", out var borderGreyWhite);
+            Application.Current.Resources.TryGetValue("ButtonYellowStyle", out var buttonYellowStyle);
             var commentsFrame = new Frame
             {
                 HeightRequest = 150,
-                BorderColor = (Color)Application.Current.Resources["BorderGreyWhite"],
+                BorderColor = (Color)borderGreyWhite,
                 HasShadow = false,
                 Padding = new Thickness(5),
                 Content = commentsEditor
@@ -260,7 +263,7 @@ namespace BorePlannerLite.Views
             {
                 AutomationId = "SaveBore",
                 Text = "SAVE",
-                Style = (Style)Application.Current.Resources["ButtonYellowStyle"],
+                Style = (Style)buttonYellowStyle,
                 WidthRequest = 200
             };
             saveButton.Clicked += OnSaveBoreSetupClicked;
