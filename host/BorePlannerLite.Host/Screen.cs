@@ -6,6 +6,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using Esri.ArcGISRuntime.Geometry;
+using Esri.ArcGISRuntime.Mapping;
+using Esri.ArcGISRuntime.Toolkit.Xamarin.Forms;
+using Esri.ArcGISRuntime.Xamarin.Forms;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
@@ -110,6 +114,12 @@ namespace BorePlannerLite.Host
                     return $"{Number(picker)} {picker.Title}: <{(picker.SelectedItem != null ? Display(picker, picker.SelectedItem) : picker.SelectedIndex >= 0 && picker.Items.Count > picker.SelectedIndex ? picker.Items[picker.SelectedIndex] : "")}> of {string.Join(", ", choices)}{id}";
                 case Switch sw: return $"{Number(sw)} switch {(sw.IsToggled ? "on" : "off")}{id}";
                 case CheckBox box: return $"{Number(box)} check {(box.IsChecked ? "on" : "off")}{id}";
+                case MapView map:
+                    var viewpoint = map.GetCurrentViewpoint(ViewpointType.CenterAndScale);
+                    var centre = viewpoint?.TargetGeometry as MapPoint;
+                    return $"{Number(map)} <MapView>{id} {map.GraphicsOverlays.Sum(o => o.Graphics.Count)} graphics in {map.GraphicsOverlays.Count} overlays"
+                        + (centre == null ? "" : FormattableString.Invariant($", centre {centre.X:F1},{centre.Y:F1} scale {viewpoint.TargetScale:F0} rotation {viewpoint.Rotation:F0}"));
+                case Compass compass: return $"{Number(compass)} <Compass>{id} heading {compass.Heading:F0}";
                 case ListView _:
                 case ItemsView _: return $"{Number(element)} list{id}";
                 case View view when view.GestureRecognizers.Count > 0 || view.GetType().Namespace?.StartsWith("Xamarin.Forms") == false:
