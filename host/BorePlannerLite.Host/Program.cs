@@ -1,6 +1,7 @@
 // The start on this machine: what a phone's platform project does (Forms start, service
 // registration), then the text screen reading one command a line from standard input.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Xamarin.Forms;
@@ -28,7 +29,8 @@ namespace BorePlannerLite.Host
         public App App { get; private set; }
         public Screen Screen { get; } = new Screen();
         public int QuietMs { get; set; } = 300;
-        Page shown;
+        static readonly Rectangle Window = new Rectangle(0, 0, 400, 700);
+        List<Page> chain = new List<Page>();
 
         public static Session Start(string settingsPath = null, int quietMs = 300)
         {
@@ -57,28 +59,29 @@ namespace BorePlannerLite.Host
         void Settle()
         {
             loop.RunUntilQuiet(QuietMs);
-            var page = Screen.CurrentPage();
-            if (page == shown) return;
-            shown?.SendDisappearing();
-            ShowChain();
             var top = App.MainPage.Navigation.ModalStack.LastOrDefault() ?? App.MainPage;
-            top.Layout(new Rectangle(0, 0, 400, 700));
-            shown = page;
+            // A renderer enables what it shows (alerts run, layouts lay out) and gives a
+            // master-detail page the window as the bounds of both its parts.
+            foreach (var element in new Element[] { top }.Concat(Screen.Descendants(top)).OfType<VisualElement>())
+                PlatformEnabled.SetValue(element, true);
+            var now = Chain(top);
+            foreach (IMasterDetailPageController md in now.OfType<MasterDetailPage>())
+                md.MasterBounds = md.DetailBounds = Window;
+            top.Layout(Window);
+            if (now.SequenceEqual(chain)) return;
+            // Pages covered or left disappear; every page from the window's down to the shown one appears.
+            foreach (var page in chain.Except(now)) page.SendDisappearing();
+            foreach (var page in now) page.SendAppearing();
+            chain = now;
             loop.RunUntilQuiet(QuietMs);
         }
 
-        // A platform sends Appearing to every page on the way from the window's page to the one shown.
-        void ShowChain()
+        static List<Page> Chain(Page top)
         {
-            var main = App.MainPage;
-            var modal = main.Navigation.ModalStack;
-            for (Page page = modal.Count > 0 ? modal[modal.Count - 1] : main; page != null;)
-            {
-                // A page shown on a platform runs its alerts; here the text screen shows them.
-                PlatformEnabled.SetValue(page, true);
-                page.SendAppearing();
-                page = page switch { NavigationPage n => n.CurrentPage, MasterDetailPage md => md.IsPresented ? md.Master : md.Detail, _ => null };
-            }
+            var chain = new List<Page>();
+            for (var page = top; page != null; page = page switch { NavigationPage n => n.CurrentPage, MasterDetailPage md => md.IsPresented ? md.Master : md.Detail, _ => null })
+                chain.Add(page);
+            return chain;
         }
 
         string Run(string[] words)

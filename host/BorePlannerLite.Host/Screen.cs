@@ -118,7 +118,10 @@ namespace BorePlannerLite.Host
                     var viewpoint = map.GetCurrentViewpoint(ViewpointType.CenterAndScale);
                     var centre = viewpoint?.TargetGeometry as MapPoint;
                     return $"{Number(map)} <MapView>{id} {map.GraphicsOverlays.Sum(o => o.Graphics.Count)} graphics in {map.GraphicsOverlays.Count} overlays"
-                        + (centre == null ? "" : FormattableString.Invariant($", centre {centre.X:F1},{centre.Y:F1} scale {viewpoint.TargetScale:F0} rotation {viewpoint.Rotation:F0}"));
+                        + (centre == null ? "" : FormattableString.Invariant($", centre {centre.X:F1},{centre.Y:F1} scale {viewpoint.TargetScale:F0} rotation {viewpoint.Rotation:F0}"))
+                        + (centre == null ? "" : string.Concat(map.GraphicsOverlays.SelectMany(o => o.Graphics).Where(g => g.IsVisible && g.Geometry != null && g.Attributes.ContainsKey("Name"))
+                            .Select(g => (g.Attributes["Name"], map.LocationToScreen(g.Geometry as MapPoint ?? g.Geometry.Extent.GetCenter())))
+                            .Select(g => FormattableString.Invariant($"\n      {g.Item1} at {g.Item2.X:F0},{g.Item2.Y:F0}"))));
                 case Compass compass: return $"{Number(compass)} <Compass>{id} heading {compass.Heading:F0}";
                 case ListView _:
                 case ItemsView _: return $"{Number(element)} list{id}";
@@ -170,7 +173,7 @@ namespace BorePlannerLite.Host
             view.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         }
 
-        static IEnumerable<Element> Descendants(Element element) =>
+        public static IEnumerable<Element> Descendants(Element element) =>
             ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
         public static void Pick(Element element, string choice)
@@ -190,6 +193,8 @@ namespace BorePlannerLite.Host
             else if (element is SelectableItemsView items) items.SelectedItem = items.ItemsSource.Cast<object>().ElementAt(row);
         }
 
+        static readonly HashSet<long> unhandled = new HashSet<long>();
+
         /// A touch on a gesture layout or canvas: "down 10,20", "move 30,20 60,40", "up 30,20".
         public static void Touch(Element element, string touch)
         {
@@ -202,7 +207,13 @@ namespace BorePlannerLite.Host
             else
             {
                 var action = words[0] == "down" ? SKTouchAction.Pressed : words[0] == "move" ? SKTouchAction.Moved : SKTouchAction.Released;
-                for (int id = 0; id < points.Length; id++) ((SKCanvasView)element).RaiseTouch(id, action, new SKPoint((float)points[id].X, (float)points[id].Y));
+                for (int id = 0; id < points.Length; id++)
+                {
+                    // As on a device, a touch whose press went unhandled gets no move or release.
+                    if (action != SKTouchAction.Pressed && unhandled.Contains(id)) continue;
+                    bool handled = ((SKCanvasView)element).RaiseTouch(id, action, new SKPoint((float)points[id].X, (float)points[id].Y));
+                    if (action == SKTouchAction.Pressed) { if (handled) unhandled.Remove(id); else unhandled.Add(id); }
+                }
             }
         }
 
