@@ -60,20 +60,27 @@ namespace BorePlannerLite.Host
         {
             loop.RunUntilQuiet(QuietMs);
             var top = App.MainPage.Navigation.ModalStack.LastOrDefault() ?? App.MainPage;
-            // A renderer enables what it shows (alerts run, layouts lay out) and gives a
-            // master-detail page the window as the bounds of both its parts.
-            foreach (var element in new Element[] { top }.Concat(Screen.Descendants(top)).OfType<VisualElement>())
-                PlatformEnabled.SetValue(element, true);
-            var now = Chain(top);
-            foreach (IMasterDetailPageController md in now.OfType<MasterDetailPage>())
-                md.MasterBounds = md.DetailBounds = Window;
-            top.Layout(Window);
+            var now = LayOut(top);
             if (now.SequenceEqual(chain)) return;
             // Pages covered or left disappear; every page from the window's down to the shown one appears.
             foreach (var page in chain.Except(now)) page.SendDisappearing();
             foreach (var page in now) page.SendAppearing();
             chain = now;
             loop.RunUntilQuiet(QuietMs);
+            LayOut(top);
+        }
+
+        // A renderer enables what it shows (alerts run, layouts lay out) and gives a master-detail
+        // page the window as the bounds of both its parts.
+        static List<Page> LayOut(Page top)
+        {
+            foreach (var element in new Element[] { top }.Concat(Screen.Descendants(top)).OfType<VisualElement>())
+                PlatformEnabled.SetValue(element, true);
+            var now = Chain(top);
+            foreach (IMasterDetailPageController md in now.OfType<MasterDetailPage>())
+                md.MasterBounds = md.DetailBounds = Window;
+            top.Layout(Window);
+            return now;
         }
 
         static List<Page> Chain(Page top)
