@@ -16,7 +16,14 @@ namespace BorePlannerLite.Host
     public sealed class UiLoop : SynchronizationContext
     {
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
-        public int ThreadId { get; } = Environment.CurrentManagedThreadId;
+        public int ThreadId { get; private set; }
+
+        /// Makes the calling thread the UI thread: main-thread calls and await continuations come here.
+        public void Attach()
+        {
+            ThreadId = Environment.CurrentManagedThreadId;
+            SetSynchronizationContext(this);
+        }
 
         public override void Post(SendOrPostCallback d, object state) => Enqueue(() => d(state));
         public override void Send(SendOrPostCallback d, object state)
@@ -108,7 +115,7 @@ namespace BorePlannerLite.Host
         public static UiLoop Init()
         {
             var loop = new UiLoop();
-            SynchronizationContext.SetSynchronizationContext(loop);
+            loop.Attach();
             Device.PlatformServices = new HostPlatformServices(loop);
             Device.Info = new HostDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);

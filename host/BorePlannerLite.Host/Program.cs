@@ -40,6 +40,7 @@ namespace BorePlannerLite.Host
                 Services.Register(settingsPath);
                 App.BuildContainer();
             }
+            loop.Attach();
             var session = new Session { QuietMs = quietMs, App = new App() };
             session.App.SendStart();
             session.Settle();
@@ -51,6 +52,7 @@ namespace BorePlannerLite.Host
         {
             var words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             string said = "";
+            loop.Attach();
             if (words.Length > 0) loop.Enqueue(() => said = Run(words));
             Settle();
             return said + Screen.Render();
