@@ -107,7 +107,7 @@ namespace BorePlannerLite.Tests
             Assert.True(blank.LastNameIsValid);
             Assert.False(blank.EmailIsValid);
 
-            AppSession.Start();
+            Environment.SetEnvironmentVariable(StandInSettings.DataFolderVariable, Path.Combine(Path.GetTempPath(), "bp-tests-" + Guid.NewGuid().ToString("N")));
             var eula = new EulaPageViewModel(new EulaService(new Client(), down)) { PersonalInformationConfirm = true, AgeConfirmationChecked = true, PrivacyPolicyChecked = true };
             Assert.False(await eula.IsPostSuccessful());
             Assert.Null(new PersistedDataService().CurrentEulaVersion());

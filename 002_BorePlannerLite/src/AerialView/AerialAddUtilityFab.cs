@@ -70,6 +70,8 @@ namespace BorePlannerLite.AerialView
             {
                 parent.Children.RemoveAt(1);
             }
+            // The next utility again offers completion only after its second point.
+            ShowCompleteIcon = false;
         }
 
 

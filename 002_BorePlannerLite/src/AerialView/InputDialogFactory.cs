@@ -63,7 +63,8 @@ namespace BorePlannerLite.AerialView
 
         /// <summary>
         /// Opens the target form at the map point's distance along the bore, at the depth the bore
-        /// now has there. Leaving the form without saving counts as cancelling.
+        /// now has there. A saved target is written to the plan's file; leaving the form without
+        /// saving counts as cancelling.
         /// </summary>
         public async void ShowTargetInputDialog(MapPoint mapPoint,
             System.EventHandler<SavedEventArgs> SaveEvent, System.EventHandler<System.EventArgs> CancelEvent)
@@ -76,6 +77,7 @@ namespace BorePlannerLite.AerialView
             var input = new BorePlannerLite.Views.TargetInput(bore, units, distance, boreHeight - bore.GetTopographyHeight(distance), (sender, e) =>
             {
                 saved = true;
+                new BoreFileService(_worksite, new Galrinor.BoreAssist.Repository.BorePlanRepository.WorksiteRepository(null)).SaveBoreFile();
                 SaveEvent?.Invoke(sender, new SavedEventArgs());
             });
             input.Disappearing += (sender, e) =>

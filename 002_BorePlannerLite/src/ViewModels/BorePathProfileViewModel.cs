@@ -128,10 +128,12 @@ namespace BorePlannerLite.ViewModels
         }
 
         /// <summary>
-        /// Lets the next draw rebuild the rod table, after the plan changed.
+        /// Lets the next draw rebuild the rod table, after the plan changed. The view calls this
+        /// when its wheel closes, so the item the tap selected is no longer drawn selected.
         /// </summary>
         public void InvalidateRodByRod()
         {
+            _manager?.DeselectItem();
             _rodValuesAreCurrent = false;
         }
 
