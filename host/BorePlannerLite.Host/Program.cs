@@ -63,6 +63,7 @@ namespace BorePlannerLite.Host
             loop.RunUntilQuiet(QuietMs);
             var top = App.MainPage.Navigation.ModalStack.LastOrDefault() ?? App.MainPage;
             var now = LayOut(top);
+            loop.RunUntilQuiet(QuietMs); // the re-layouts Forms queued
             if (now.SequenceEqual(chain)) return;
             // Pages covered or left disappear; every page from the window's down to the shown one appears.
             foreach (var page in chain.Except(now)) page.SendDisappearing();
@@ -70,6 +71,7 @@ namespace BorePlannerLite.Host
             chain = now;
             loop.RunUntilQuiet(QuietMs);
             LayOut(top);
+            loop.RunUntilQuiet(QuietMs);
         }
 
         // A renderer enables what it shows (alerts run, layouts lay out) and gives a master-detail
