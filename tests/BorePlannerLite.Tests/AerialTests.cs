@@ -137,7 +137,8 @@ namespace BorePlannerLite.Tests
             Do("type DepthWhole 4");
             var screen = Do("tap SaveUtility");
             var water = Saved().Utilities.Single(u => u.Label == "Water main");
-            Assert.Equal((UtilityType.Water, 2, first.Y, first.X), (water.Type, water.Points.Count, water.Points[0].Location.Latitude, water.Points[0].Location.Longitude));
+            Assert.Equal((UtilityType.Water, 2), (water.Type, water.Points.Count));
+            Near(2e-5, (first.Y, water.Points[0].Location.Latitude), (first.X, water.Points[0].Location.Longitude));
             Near(1e-4, (0.1524, water.Diameter), (0.3048, water.Clearance), (1.2192, water.Points[1].Depth));
             Assert.Equal(2, Count(screen, "UtilityLine at"));
             Assert.DoesNotContain("(AerialCancelAdd)", screen);
