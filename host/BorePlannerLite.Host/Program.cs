@@ -42,6 +42,7 @@ namespace BorePlannerLite.Host
             }
             loop.Attach();
             var session = new Session { QuietMs = quietMs, App = new App() };
+            Xamarin.Auth.Presenters.OAuthLoginPresenter.Closed = session.Uncover;
             session.App.SendStart();
             session.Settle();
             return session;
@@ -58,41 +59,39 @@ namespace BorePlannerLite.Host
             return said + Screen.Render();
         }
 
+        /// Runs the loop until the shown page chain no longer changes: pages covered or left disappear;
+        /// every page from the window's down to the shown one appears.
         void Settle()
         {
             loop.RunUntilQuiet(QuietMs);
-            var top = App.MainPage.Navigation.ModalStack.LastOrDefault() ?? App.MainPage;
-            var now = LayOut(top);
-            loop.RunUntilQuiet(QuietMs); // the re-layouts Forms queued
-            if (now.SequenceEqual(chain)) return;
-            // Pages covered or left disappear; every page from the window's down to the shown one appears.
-            foreach (var page in chain.Except(now)) page.SendDisappearing();
-            foreach (var page in now) page.SendAppearing();
-            chain = now;
-            loop.RunUntilQuiet(QuietMs);
-            LayOut(top);
-            loop.RunUntilQuiet(QuietMs);
+            for (var now = LayOut(); !now.SequenceEqual(chain); now = LayOut())
+            {
+                foreach (var page in chain.Except(now)) page.SendDisappearing();
+                foreach (var page in now) page.SendAppearing();
+                chain = now;
+                loop.RunUntilQuiet(QuietMs);
+            }
+        }
+
+        /// The sign-in page covered the shown pages and has closed: they appear again, as on a phone.
+        void Uncover()
+        {
+            foreach (var page in chain) page.SendDisappearing();
+            chain = new List<Page>();
         }
 
         // A renderer enables what it shows (alerts run, layouts lay out) and gives a master-detail
-        // page the window as the bounds of both its parts.
-        static List<Page> LayOut(Page top)
+        // page the window as the bounds of both its parts; then the re-layouts Forms queued run.
+        List<Page> LayOut()
         {
-            foreach (var element in new Element[] { top }.Concat(Screen.Descendants(top)).OfType<VisualElement>())
+            var now = Screen.Chain();
+            foreach (var element in new Element[] { now[0] }.Concat(Screen.Descendants(now[0])).OfType<VisualElement>())
                 PlatformEnabled.SetValue(element, true);
-            var now = Chain(top);
             foreach (IMasterDetailPageController md in now.OfType<MasterDetailPage>())
                 md.MasterBounds = md.DetailBounds = Window;
-            top.Layout(Window);
+            now[0].Layout(Window);
+            loop.RunUntilQuiet(QuietMs);
             return now;
-        }
-
-        static List<Page> Chain(Page top)
-        {
-            var chain = new List<Page>();
-            for (var page = top; page != null; page = page switch { NavigationPage n => n.CurrentPage, MasterDetailPage md => md.IsPresented ? md.Master : md.Detail, _ => null })
-                chain.Add(page);
-            return chain;
         }
 
         string Run(string[] words)
@@ -104,8 +103,8 @@ namespace BorePlannerLite.Host
             switch (words[0])
             {
                 case "tap": Screen.Tap(target); break;
-                case "type": Screen.Type(target, words.Length > 2 ? words[2] : ""); break;
-                case "pick": Screen.Pick(target, words[2]); break;
+                case "type": return Screen.Type(target, words.Length > 2 ? words[2] : "");
+                case "pick": return Screen.Pick(target, words[2]);
                 case "row": Screen.Select(target, int.Parse(words[2])); break;
                 case "touch": Screen.Touch(target, words[2]); break;
                 case "save": ((SkiaSharp.Views.Forms.SKCanvasView)target).SavePng(words[2]); return "saved " + words[2] + "\n";

@@ -32,21 +32,17 @@ namespace BorePlannerLite.Host
             MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (_, a) => prompt = a);
         }
 
-        public static Page CurrentPage()
+        /// The shown pages, from the window's (the top modal page, else the main page) down to the current one.
+        public static List<Page> Chain()
         {
             var main = Application.Current?.MainPage;
-            if (main == null) return null;
-            var modal = main.Navigation.ModalStack;
-            return Unwrap(modal.Count > 0 ? modal[modal.Count - 1] : main);
+            var chain = new List<Page>();
+            for (var page = main?.Navigation.ModalStack.LastOrDefault() ?? main; page != null; page = page switch { NavigationPage n => n.CurrentPage, MasterDetailPage md => md.IsPresented ? md.Master : md.Detail, _ => null })
+                chain.Add(page);
+            return chain;
         }
 
-        static Page Unwrap(Page page) => page switch
-        {
-            NavigationPage navigation => Unwrap(navigation.CurrentPage),
-            MasterDetailPage md => md.IsPresented ? md.Master : Unwrap(md.Detail),
-            FlyoutPage flyout => flyout.IsPresented ? flyout.Flyout : Unwrap(flyout.Detail),
-            _ => page,
-        };
+        public static Page CurrentPage() => Chain().LastOrDefault();
 
         public string Render()
         {
@@ -165,23 +161,28 @@ namespace BorePlannerLite.Host
                 foreach (var tap in ((View)element).GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) tap.SendTapped((View)element);
         }
 
-        public static void Type(Element element, string text)
+        /// Types as a phone's keyboard does: only into an enabled entry that is not read-only.
+        public static string Type(Element element, string text)
         {
             var view = element as InputView ?? Descendants(element).OfType<InputView>().First();
+            if (view.IsReadOnly || !view.IsEnabled || element is VisualElement { IsEnabled: false }) return "read-only: nothing typed\n";
             view.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
             view.Text = text;
             view.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            return "";
         }
 
         public static IEnumerable<Element> Descendants(Element element) =>
             ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
-        public static void Pick(Element element, string choice)
+        public static string Pick(Element element, string choice)
         {
             var picker = (Picker)element;
+            if (!picker.IsEnabled) return "disabled: nothing picked\n";
             var items = picker.ItemsSource != null ? picker.ItemsSource.Cast<object>().Select(o => Display(picker, o)).ToList() : picker.Items.ToList();
             int index = items.FindIndex(s => string.Equals(s, choice, StringComparison.OrdinalIgnoreCase));
             picker.SelectedIndex = index >= 0 ? index : int.Parse(choice);
+            return "";
         }
 
         public static void Select(Element element, int row)
@@ -221,13 +222,7 @@ namespace BorePlannerLite.Host
         {
             var main = Application.Current.MainPage;
             if (main.Navigation.ModalStack.Count > 0) { main.Navigation.PopModalAsync(); return; }
-            NavigationPage deepest = null;
-            for (Page page = main; page != null;)
-            {
-                if (page is NavigationPage nav) { if (nav.StackDepth > 1) deepest = nav; page = nav.CurrentPage; }
-                else page = page is MasterDetailPage md ? md.Detail : null;
-            }
-            deepest?.PopAsync();
+            Chain().OfType<NavigationPage>().LastOrDefault(nav => nav.StackDepth > 1)?.PopAsync();
         }
     }
 }

@@ -6,6 +6,8 @@
 //        409 {"success":false,"duplicateEmail":true,...}, a missing field 400
 //   POST /eula (header X-App-Key: the app key) {"email","eulaVersion",...} -> 200 {"accepted":true},
 //        without the right key 401, with a body that is not an object with eulaVersion 400
+// On a device with no network (Xamarin.Essentials' Connectivity) it can't be reached: each connection
+// is dropped before its answer is complete, so the caller's request fails.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,6 +17,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Xamarin.Essentials;
 
 namespace BorePlanner.WebServices
 {
@@ -79,6 +82,12 @@ namespace BorePlanner.WebServices
 
         void Answer(HttpListenerContext context)
         {
+            if (Connectivity.NetworkAccess == NetworkAccess.None)
+            {
+                context.Response.ContentLength64 = 1;
+                context.Response.Abort();
+                return;
+            }
             var request = context.Request;
             string path = request.Url.AbsolutePath.TrimEnd('/');
             string body = null;

@@ -128,6 +128,18 @@ namespace BorePlannerLite.Tests
         }
 
         [Fact]
+        public void BaseUserCannotTypeATargetsAzimuthOrSideOffset()
+        {
+            var session = Profile();
+            Tap(session, At(session, 30.48, -1));
+            Do(session, "tap AddTargetButton", "type TargetDistanceWhole 100", "type TargetDistancePart 0", "type TargetDepthWhole 6", "type TargetDepthPart 0");
+            Assert.StartsWith("read-only: nothing typed", session.Do("type TargetAzimuth 10"));
+            Do(session, "type TargetLeftRightWhole 5", "tap SaveTarget");
+            var target = Assert.Single(Saved().SelectedBore.TargetPoints);
+            Assert.Equal((30.48, 0.0, 0.0), (target.X, target.Azimuth ?? 0, target.Z));
+        }
+
+        [Fact]
         public void EditWheelEditsAndDeletesEndTopographyOpensDirectly()
         {
             var session = Profile();

@@ -35,7 +35,7 @@ namespace BorePlannerLite.Tests
         }
 
         [Fact]
-        public void RestartRestoresTheSessionOfflineStartsAreCountedAndAnExpiredTokenIsRefused()
+        public void RestartRestoresTheSessionOfflineStartsAndSignInAreRefusedPastTheAllowanceAndSoIsAnExpiredToken()
         {
             AppSession.Home();
             AppSession.Start(freshData: false);
@@ -48,8 +48,11 @@ namespace BorePlannerLite.Tests
                 Assert.IsType<DisclaimerPage>(Screen.CurrentPage());
                 Assert.Equal(start.ToString(), SecureStorage.GetAsync("OfflineLogins").Result);
             }
-            Session.Start(null, 60);
+            var session = Session.Start(null, 60);
             Assert.IsType<LogInPage>(Screen.CurrentPage());
+            var screen = session.Do("tap LOG IN"); // the sign-in page does not load offline; LOG IN is enabled again
+            Assert.Equal(("3", typeof(LogInPage)), (SecureStorage.GetAsync("OfflineLogins").Result, Screen.CurrentPage().GetType()));
+            Assert.Contains("[LOG IN] (LogInButton)\n", screen.Replace("\r", ""));
 
             AppSession.Start(freshData: false);
             Assert.IsType<DisclaimerPage>(Screen.CurrentPage());
