@@ -40,6 +40,17 @@ namespace Galrinor.BoreAssist.Tests
         }
 
         [Fact]
+        public void TargetAddedBehindStartExtendsGroundBack()
+        {
+            // As the target input adds one 0.5 m deep at -5 m; the start elevation is 100.
+            var bore = PlannedSite.Bore();
+            var target = new TargetPoint { X = -5, Y = bore.GetTopographyHeight(-5) - 0.5 };
+            bore.AddTarget(target, PitchType.Unspecified);
+            Assert.Equal((-5.0, 0.0, 100.0), (bore.TopographyPoints[0].RelativeBorePoint.X, bore.TopographyPoints[0].RelativeBorePoint.Y, bore.TopographyPoints[0].Elevation));
+            Assert.Equal(-0.5, target.Y, 9);
+        }
+
+        [Fact]
         public void TopographyEditsKeepTargetDepths()
         {
             var bore = PlannedSite.Bore();

@@ -374,7 +374,7 @@ namespace Galrinor.BoreAssist.Models
 
             if (firstTopographyPoint.X > furthestBack && originalDelta > 0.001)
             {
-                AddTopography(furthestBack, StartElevation - TopographyPoints.First().Elevation);
+                AddTopography(furthestBack, TopographyPoints.First().Elevation);
             }
             else if (firstTopographyPoint.X < furthestBack && originalDelta > 0.001)
             {
