@@ -79,7 +79,7 @@ namespace Galrinor.BoreAssist.Tests
                     "", X("Equipment", "machineId", "1", "firstRodLengthMeters", "2.1", "rodLengthMeters", "3", "rodId", "2", "rodDiameterMeters", "0.05",
                         "rodBendLimitMeters", "30", "pipeTypeId", "1", "pipeDiameterMeters", "0.1", "pipeThicknessMeters", "0.01", "pipeBendLimitMeters", "25",
                         "drillBitToolingId", "1", "reamerToolingId", "1"),
-                    "", X("TopographyOption", "CurrentSelection", "UserDefined", "", X("UserDefined", "", Ground("0", "100") + Ground("10", "101") + Ground("20", "102") + Ground("30", "100")))),
+                    "", X("TopographyOption", "CurrentSelection", "UserDefined", "", X("UserDefined", "", Ground("0", "100") + Ground("10", "100") + Ground("20", "102") + Ground("30", "100")))),
                 "", X("UtilityItemBase", "Text", "Gas main", "ClearanceMeters", "0.3", "DiameterMeters", "0.1", "StyleId", "Gas", "", Crossing("40.0001") + Crossing("39.9999")),
                 "", X("UtilityItemBase", "Text", "Vault", "BorePlanObstacleType", "Rectangle", "FeatureWkt", "POLYGON((-104.9998 40,-104.9997 40,-104.9997 40.0001,-104.9998 40.0001))",
                     "DepthMeters", "1", "HeightMeters", "1", "WidthMeters", "2", "LengthMeters", "3"));
@@ -88,10 +88,11 @@ namespace Galrinor.BoreAssist.Tests
             var bore = site.SelectedBore;
 
             Assert.Equal((40.0, -105.0, -104.99965), (bore.StartLocation.Latitude, bore.StartLocation.Longitude, bore.EndLocation.Longitude));
-            Assert.Equal((100.0, 102.0, 2.0), (bore.StartElevation, bore.GetElevationAtCenterLineDistance(20), bore.GetTopographyHeight(20)));
-            // Y is ground minus depth: 1 m under ground 0 at the ends, 3 m under 1.5 at 15 m.
+            // Every ground row is kept, the second too: the ground bends at 10 m.
+            Assert.Equal((100.0, 100.0, 102.0, 2.0), (bore.StartElevation, bore.GetElevationAtCenterLineDistance(10), bore.GetElevationAtCenterLineDistance(20), bore.GetTopographyHeight(20)));
+            // Y is ground minus depth: 1 m under ground 0 at the ends, 3 m under 1 at 15 m.
             Assert.Equal((0.0, -1.0, -0.2, 30.0, -1.0), (bore.Start.X, bore.Start.Y, bore.Start.Pitch.Value, bore.End.X, R(bore.End.Y)));
-            Assert.Equal((15.0, -1.5, PitchType.Unspecified), (bore.TargetPoints.Single().X, bore.TargetPoints[0].Y, bore.TargetPoints[0].PitchType));
+            Assert.Equal((15.0, -2.0, PitchType.Unspecified), (bore.TargetPoints.Single().X, bore.TargetPoints[0].Y, bore.TargetPoints[0].PitchType));
             Assert.Equal((2.1, 3.0, 30.0, 25.0), (bore.Equipment.FirstRodLength, bore.Equipment.RodLength, bore.Equipment.RodBendLimit.Value, bore.Equipment.PipeBendLimit.Value));
             var gas = site.Utilities.Single();
             Assert.Equal(("Gas main", UtilityType.Gas, 2, 2.0, 40.0001), (gas.Label, gas.Type, gas.Points.Count, gas.Points[0].Depth, gas.Points[0].Location.Latitude));
