@@ -292,7 +292,7 @@ namespace DORROVAN {
 			// Calculate minimum
 			double ptRotPlusXMinus;
 			if (rgRot.Contains(-DORROVANMath.HalfPi) || rgRot.Contains(4.71238898038469)) { // Rotated axis covered
-				var ptFlatPlusXMinus = Ctr - unitRot2;
+				var ptFlatPlusXMinus = Ctr - unitRot2 * Radius;
 				ptRotPlusXMinus = ptFlatPlusXMinus.Y;
 			} else { // Rotated axis not covered
 				// When no extreme angle lies inside the sweep, Y changes monotonically over the
@@ -305,7 +305,7 @@ namespace DORROVAN {
 			// Calculate maximum
 			double ptRotMinusXPlus;
 			if (rgRot.Contains(-4.71238898038469) || rgRot.Contains(DORROVANMath.HalfPi)) { // Opposite rotated axis covered
-				var ptFlatMinusXPlus = Ctr + unitRot2;
+				var ptFlatMinusXPlus = Ctr + unitRot2 * Radius;
 				ptRotMinusXPlus = ptFlatMinusXPlus.Y;
 			} else { // Opposite rotated axis not covered
 				// Mirrors the minimum case: without the top of the circle in the sweep, the higher
@@ -360,8 +360,11 @@ namespace DORROVAN {
 			// pi] measured from the start.
 			double rotFrom = Math.Atan2(yCster, xCster);
 
-			// Reduce the angle to within the arc
+			// Reduce the angle to within the arc, going round the circle when that comes nearer
 			var rgRot = NumRg.FromUnord(0, Ang);
+			double sang = DORROVANMath.SignNaN(Ang);
+			double rotRound = rotFrom + sang * DORROVANMath.TwoPi;
+			if (rgRot.Dist(rotRound) < rgRot.Dist(rotFrom)) rotFrom = rotRound;
 			double rotNear = rgRot.Near(rotFrom);
 
 			// Calculate the position
@@ -372,7 +375,7 @@ namespace DORROVAN {
 			// Calculate the tangent
 			double xTan = -Math.Sin(rotNear);
 			double yTan = Math.Cos(rotNear);
-			var tanNear = xTan * unitX + yTan * unitY;
+			var tanNear = (xTan * unitX + yTan * unitY) * sang;
 
 			return new PosTan3(posNear, tanNear);
 		}

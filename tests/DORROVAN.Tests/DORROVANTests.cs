@@ -140,6 +140,14 @@ namespace DORROVAN.Tests
             Assert.Equal(double.PositiveInfinity, arc.BendRadiusAtPast(arc.Len + 3));
             Assert.Equal(10, arc.BendRadiusOverPast(-4, 2));
             Assert.Throws<DORROVANException>(() => arc.PosTanAt(arc.Len + 1));
+            // The Y range spans the radius, as sampling the arc gives.
+            Assert.Equal((0.0, 10.0), (Math.Round(arc.RgY().Min, 9), Math.Round(arc.RgY().Max, 9)));
+            // The same arc built with a negative angle about the opposite normal: the tangent
+            // still points along the travel, as PosTanAt gives.
+            var flip = new CircArc3(0, 0, new Vec3(0, 0, 0), new Vec3(0, 10, 0), new Vec3(0, 0, -1), -Math.PI / 2);
+            Near(near.Tan, flip.PosTanNear(new Vec3(20, -10, 3)).Tan);
+            // Behind the start but, going round the circle, nearer the end (15.6 m against 20.1 m).
+            Near(new Vec3(10, 10, 0), arc.PosTanNear(new Vec3(-2, 20, 0)).Pos);
         }
 
         [Fact]
