@@ -191,7 +191,7 @@ namespace Galrinor.BoreAssist.Serializers
             bore.ResetOrigin(); // This is a little confusing: it basically says that the initial depth/elevation of the bore are set by
                                 // the originDepthMeters and originElevationMeters as specified in the topography points below; and then
                                 // additional topography points are coordinates relative to this origin point.
-            foreach (var datarow in topographyRows.Skip(1))
+            foreach (var datarow in topographyRows.TakeLast(topographyRows.Length - 1))
             {
                 bore.AddTopography(
                     double.Parse((string)datarow["centerLineDistanceMeters"]),
