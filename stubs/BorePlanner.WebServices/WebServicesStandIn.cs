@@ -134,7 +134,7 @@ namespace BorePlanner.WebServices
                     answer = new { success = false, duplicateEmail = true, message = "An account already exists for this e-mail" };
                     return 409;
                 }
-                _accounts.Add(new StandInAccount(first.Trim(), last.Trim(), email.Trim()));
+                _accounts.Add(new StandInAccount(first.Trim(), email.Trim()));
             }
             answer = new { success = true, duplicateEmail = false, message = "Account created" };
             return 201;
@@ -154,7 +154,7 @@ namespace BorePlanner.WebServices
                 return 400;
             }
             lock (_acceptances)
-                _acceptances.Add(new EulaAcceptance(Field(acceptance, "email"), version, acceptance.ToString(Formatting.None), DateTime.UtcNow));
+                _acceptances.Add(new EulaAcceptance(Field(acceptance, "email"), version));
             answer = new { accepted = true };
             return 200;
         }
@@ -186,31 +186,25 @@ namespace BorePlanner.WebServices
 
     public class StandInAccount
     {
-        public StandInAccount(string firstName, string lastName, string email)
+        public StandInAccount(string firstName, string email)
         {
             FirstName = firstName;
-            LastName = lastName;
             Email = email;
         }
 
         public string FirstName { get; }
-        public string LastName { get; }
         public string Email { get; }
     }
 
     public class EulaAcceptance
     {
-        public EulaAcceptance(string email, string eulaVersion, string body, DateTime receivedAt)
+        public EulaAcceptance(string email, string eulaVersion)
         {
             Email = email;
             EulaVersion = eulaVersion;
-            Body = body;
-            ReceivedAt = receivedAt;
         }
 
         public string Email { get; }
         public string EulaVersion { get; }
-        public string Body { get; }
-        public DateTime ReceivedAt { get; }
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for the Esri ArcGIS Runtime map library (Esri.ArcGISRuntime: ArcGISRuntimeEnvironment
-// and its licence result; the Security namespace). No licence key is ever accepted here.
+// and its licence result). No licence key is ever accepted here.
 namespace Esri.ArcGISRuntime
 {
     public enum LicenseStatus
@@ -27,13 +27,5 @@ namespace Esri.ArcGISRuntime
         {
             return new LicenseResult(LicenseStatus.Invalid);
         }
-    }
-}
-
-namespace Esri.ArcGISRuntime.Security
-{
-    // The app imports this namespace and uses nothing from it.
-    internal static class SecurityNamespace
-    {
     }
 }

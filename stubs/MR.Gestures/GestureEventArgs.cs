@@ -15,7 +15,7 @@ namespace MR.Gestures
         }
 
         /// <summary>Positions of the fingers on the view.</summary>
-        public Point[] Touches { get; }
+        internal Point[] Touches { get; }
 
         public int NumberOfTouches => Touches.Length;
 

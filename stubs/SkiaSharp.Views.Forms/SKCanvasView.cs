@@ -1,7 +1,7 @@
 // Stand-in for the SkiaSharp.Views.Forms package: SKCanvasView, a Xamarin.Forms view drawn with
 // SkiaSharp. There is no platform renderer here: InvalidateSurface paints at once into a real
-// raster SKSurface of the view's size and keeps the picture, which the host can read (Snapshot)
-// or write as a PNG (SavePng). Touches come from the host's text screen through RaiseTouch.
+// raster SKSurface of the view's size and keeps the picture, which the host can write as a PNG
+// (SavePng). Touches come from the host's text screen through RaiseTouch.
 using System;
 using System.IO;
 using Xamarin.Forms;
@@ -52,7 +52,7 @@ namespace SkiaSharp.Views.Forms
         }
 
         /// <summary>The last painted picture, painting first if the view was never painted.</summary>
-        public SKImage Snapshot()
+        internal SKImage Snapshot()
         {
             if (_image == null)
             {

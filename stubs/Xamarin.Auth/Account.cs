@@ -10,11 +10,6 @@ namespace Xamarin.Auth
         {
         }
 
-        public Account(string username)
-        {
-            Username = username;
-        }
-
         public Account(string username, IDictionary<string, string> properties)
         {
             Username = username;

@@ -30,15 +30,7 @@ namespace Xamarin.Auth
             Message = message;
         }
 
-        public AuthenticatorErrorEventArgs(Exception exception)
-        {
-            Message = exception?.Message;
-            Exception = exception;
-        }
-
         public string Message { get; }
-
-        public Exception Exception { get; }
     }
 
     public abstract class Authenticator
@@ -56,9 +48,6 @@ namespace Xamarin.Auth
 
         public virtual void OnError(string message) =>
             Error?.Invoke(this, new AuthenticatorErrorEventArgs(message));
-
-        public virtual void OnError(Exception exception) =>
-            Error?.Invoke(this, new AuthenticatorErrorEventArgs(exception));
     }
 
     public class OAuth2Authenticator : Authenticator
@@ -70,22 +59,14 @@ namespace Xamarin.Auth
             bool isUsingNativeUI = false)
         {
             ClientId = clientId;
-            ClientSecret = clientSecret;
-            Scope = scope;
             AuthorizeUrl = authorizeUrl;
             RedirectUrl = redirectUrl;
-            AccessTokenUrl = accessTokenUrl;
             this.getUsernameAsync = getUsernameAsync;
-            IsUsingNativeUI = isUsingNativeUI;
         }
 
         public string ClientId { get; }
-        public string ClientSecret { get; }
-        public string Scope { get; }
         public Uri AuthorizeUrl { get; }
         public Uri RedirectUrl { get; }
-        public Uri AccessTokenUrl { get; }
-        public bool IsUsingNativeUI { get; }
 
         /// <summary>
         /// A page of the sign-in flow is loading. When it is the redirect address, its "code" is

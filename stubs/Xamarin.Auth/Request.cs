@@ -41,7 +41,7 @@ namespace Xamarin.Auth
             Account != null && Account.Properties.TryGetValue("access_token", out var token) ? token : null;
     }
 
-    public class Response : IDisposable
+    public class Response
     {
         readonly string text;
 
@@ -55,9 +55,5 @@ namespace Xamarin.Auth
 
         /// <summary>The body; it can be read any number of times.</summary>
         public Task<string> GetResponseTextAsync() => Task.FromResult(text);
-
-        public void Dispose()
-        {
-        }
     }
 }

@@ -9,10 +9,6 @@ namespace Xamarin.Essentials
 {
     public class Location
     {
-        public Location()
-        {
-        }
-
         public Location(double latitude, double longitude)
         {
             Latitude = latitude;
@@ -21,9 +17,6 @@ namespace Xamarin.Essentials
 
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "Latitude: {0}, Longitude: {1}", Latitude, Longitude);
     }
 
     public enum GeolocationAccuracy
@@ -38,15 +31,6 @@ namespace Xamarin.Essentials
 
     public class GeolocationRequest
     {
-        public GeolocationRequest()
-        {
-        }
-
-        public GeolocationRequest(GeolocationAccuracy accuracy)
-        {
-            DesiredAccuracy = accuracy;
-        }
-
         public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout)
         {
             DesiredAccuracy = accuracy;
@@ -60,8 +44,6 @@ namespace Xamarin.Essentials
     public static class Geolocation
     {
         public static Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Current());
-
-        public static Task<Location> GetLocationAsync() => Task.FromResult(Current());
 
         public static Task<Location> GetLocationAsync(GeolocationRequest request) => Task.FromResult(Current());
 

@@ -42,8 +42,6 @@ namespace Xamarin.Essentials
             else
                 files.Write(key, value);
         }
-
-        public static void Remove(string key) => files.Delete(key);
     }
 
     /// <summary>One text file per key in a subfolder of the data folder.</summary>
