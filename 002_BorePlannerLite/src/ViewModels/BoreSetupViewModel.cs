@@ -16,7 +16,7 @@ namespace BorePlannerLite.ViewModels
     /// bend radius in whole plus part units, diameters in part units (in or cm), angles in degrees
     /// or percent. The bore keeps metres and radians.
     /// </summary>
-    public class BoreSetupViewModel : BaseViewModel
+    public class BoreSetupViewModel : MachineAndRodViewModel
     {
         /// <summary>
         /// Id of the "Other" drill bit and reamer, whose diameter is typed in.
@@ -26,7 +26,6 @@ namespace BorePlannerLite.ViewModels
         private readonly Worksite _worksite;
         private readonly BorePath _bore;
         private readonly IBoreFileService _boreFileService;
-        private readonly DrillingEquipmentService _drillingEquipmentService;
         private readonly IBoreSetupViewModelValidator _validator;
         private readonly ILocationService _locationService;
         private readonly UnitsService _units;
@@ -34,17 +33,16 @@ namespace BorePlannerLite.ViewModels
 
         public BoreSetupViewModel(Worksite worksite, IBoreFileService boreFileService, DrillingEquipmentService drillingEquipmentService,
             IRigSettingsService rigSettingsService, IBoreSetupViewModelValidator validator, ILocationService locationService)
+            : base(drillingEquipmentService)
         {
             _worksite = worksite;
             _bore = worksite.SelectedBore;
             _boreFileService = boreFileService;
-            _drillingEquipmentService = drillingEquipmentService;
             _validator = validator;
             _locationService = locationService;
             var config = rigSettingsService.GetRigConfiguration();
             _units = new UnitsService(config);
 
-            MachineList = drillingEquipmentService.FindMachines().ToList();
             PipeList = drillingEquipmentService.GetPipeTypes().ToList();
             var equipment = _bore.Equipment;
             SelectedMachine = FindById(MachineList, machine => machine.Id, equipment != null ? ParseId(equipment.MachineId) : config.MachineId);
@@ -71,7 +69,10 @@ namespace BorePlannerLite.ViewModels
                 }
                 PipeDiameter = ShowPart(equipment.PipeDiameter);
                 PipeThickness = ShowPart(equipment.PipeThickness);
-                ShowWholeAndPart(equipment.PipeBendLimit, out pipeBendRadiusWhole, out pipeBendRadiusPart);
+                if (equipment.PipeBendLimit is double pipeBend)
+                {
+                    (pipeBendRadiusWhole, pipeBendRadiusPart) = UtilityInputViewModel.ToDisplay(_units, pipeBend);
+                }
             }
 
             BoreName = _bore.Name;
@@ -86,8 +87,8 @@ namespace BorePlannerLite.ViewModels
                 StartElevation = ShowWhole(_bore.StartElevation);
                 EntryAngle = ShowAngle(_bore.EntryAngle);
                 ExitAngle = ShowAngle(_bore.ExitAngle);
-                ShowWholeAndPart(_bore.GetTopographyHeight(_bore.Start.X) - _bore.Start.Y, out startDepthWhole, out startDepthPart);
-                ShowWholeAndPart(_bore.GetTopographyHeight(_bore.End.X) - _bore.End.Y, out endDepthWhole, out endDepthPart);
+                (startDepthWhole, startDepthPart) = UtilityInputViewModel.ToDisplay(_units, _bore.GetTopographyHeight(_bore.Start.X) - _bore.Start.Y);
+                (endDepthWhole, endDepthPart) = UtilityInputViewModel.ToDisplay(_units, _bore.GetTopographyHeight(_bore.End.X) - _bore.End.Y);
                 UpdateBoreLength();
             }
         }
@@ -144,45 +145,22 @@ namespace BorePlannerLite.ViewModels
 
         #region Equipment properties
 
-        public List<Machine> MachineList { get; }
-
-        private Machine selectedMachine;
         /// <summary>
-        /// Choosing another machine lists its rods, drill bits and reamers and picks the first of
-        /// each. A null from a picker whose list is being replaced keeps the current choice.
+        /// Another machine also lists its drill bits and reamers and picks the first of each.
         /// </summary>
-        public Machine SelectedMachine
+        protected override void MachineChanged(Machine machine)
         {
-            get => selectedMachine;
-            set
-            {
-                if (value == null)
-                {
-                    return;
-                }
-                var changed = value != selectedMachine;
-                selectedMachine = value;
-                OnPropertyChanged();
-                if (changed)
-                {
-                    RodList = _drillingEquipmentService.FindRods(value).ToList();
-                    SelectedRod = RodList.FirstOrDefault();
-                    DrillBits = _drillingEquipmentService.FindDrillBits(value).ToList();
-                    SelectedDrillBit = DrillBits.FirstOrDefault();
-                    ReamerList = _drillingEquipmentService.FindReamers(value).ToList();
-                    SelectedReamer = ReamerList.FirstOrDefault();
-                }
-            }
+            DrillBits = _drillingEquipmentService.FindDrillBits(machine).ToList();
+            SelectedDrillBit = DrillBits.FirstOrDefault();
+            ReamerList = _drillingEquipmentService.FindReamers(machine).ToList();
+            SelectedReamer = ReamerList.FirstOrDefault();
         }
-
-        private List<Rod> rodList = new List<Rod>();
-        public List<Rod> RodList { get => rodList; private set => SetProperty(ref rodList, value); }
 
         private Rod selectedRod;
         /// <summary>
         /// A rod from the list fixes the rod diameter, length and bend radius.
         /// </summary>
-        public Rod SelectedRod
+        public override Rod SelectedRod
         {
             get => selectedRod;
             set
@@ -485,8 +463,10 @@ namespace BorePlannerLite.ViewModels
 
             _bore.AdjustTopographyToCoverAllBorePoints();
             _bore.StartElevation = WholeInMeters(StartElevation) ?? 0;
-            _bore.Start.Y = _bore.GetTopographyHeight(_bore.Start.X) - WholeAndPartInMeters(StartDepthWhole, StartDepthPart).Value;
-            _bore.End.Y = _bore.GetTopographyHeight(_bore.End.X) - WholeAndPartInMeters(EndDepthWhole, EndDepthPart).Value;
+            UtilityInputViewModel.TryParseWholePart(_units, StartDepthWhole, StartDepthPart, out var startDepth);
+            UtilityInputViewModel.TryParseWholePart(_units, EndDepthWhole, EndDepthPart, out var endDepth);
+            _bore.Start.Y = _bore.GetTopographyHeight(_bore.Start.X) - startDepth;
+            _bore.End.Y = _bore.GetTopographyHeight(_bore.End.X) - endDepth;
         }
 
         private DrillEquipment CreateEquipment()
@@ -506,7 +486,7 @@ namespace BorePlannerLite.ViewModels
                 PipeTypeId = SelectedPipe?.Id.ToString(),
                 PipeDiameter = PartInMeters(PipeDiameter),
                 PipeThickness = PartInMeters(PipeThickness),
-                PipeBendLimit = WholeAndPartInMeters(PipeBendRadiusWhole, PipeBendRadiusPart)
+                PipeBendLimit = UtilityInputViewModel.TryParseWholePart(_units, PipeBendRadiusWhole, PipeBendRadiusPart, out var pipeBend) ? pipeBend : (double?)null
             };
         }
 
@@ -527,8 +507,10 @@ namespace BorePlannerLite.ViewModels
             var start = BoreCopyService.CopyTarget(_bore.Start) ?? new TargetPoint();
             var end = BoreCopyService.CopyTarget(_bore.End) ?? new TargetPoint();
             end.X = WholeInMeters(CenterLineDistance).Value;
-            start.Y = _bore.GetTopographyHeight(start.X) - (WholeAndPartInMeters(StartDepthWhole, StartDepthPart) ?? 0);
-            end.Y = _bore.GetTopographyHeight(end.X) - (WholeAndPartInMeters(EndDepthWhole, EndDepthPart) ?? 0);
+            UtilityInputViewModel.TryParseWholePart(_units, StartDepthWhole, StartDepthPart, out var startDepth);
+            UtilityInputViewModel.TryParseWholePart(_units, EndDepthWhole, EndDepthPart, out var endDepth);
+            start.Y = _bore.GetTopographyHeight(start.X) - startDepth;
+            end.Y = _bore.GetTopographyHeight(end.X) - endDepth;
             start.Pitch = AngleInRadians(EntryAngle);
             end.Pitch = AngleInRadians(ExitAngle);
             var path = _bore.IsValid() ? _bore : new BorePath { Start = start, End = end };
@@ -583,16 +565,6 @@ namespace BorePlannerLite.ViewModels
             return double.TryParse(part, out var value) ? _units.ConvertPartToMetricDoubleValue(value) : (double?)null;
         }
 
-        /// <summary>
-        /// Null when neither is given; a missing one of the two counts as 0.
-        /// </summary>
-        private double? WholeAndPartInMeters(string whole, string part)
-        {
-            var hasWhole = int.TryParse(whole, out var wholeValue);
-            var hasPart = int.TryParse(part, out var partValue);
-            return hasWhole || hasPart ? _units.ConvertToMetricDoubleValue(wholeValue, partValue) : (double?)null;
-        }
-
         private string ShowWhole(double? meters)
         {
             return meters is double value ? Math.Round(_units.ConvertToDisplayDecimal(value), 2).ToString() : "";
@@ -606,13 +578,6 @@ namespace BorePlannerLite.ViewModels
         private string ShowAngle(double? radians)
         {
             return radians is double value ? _units.ConvertToDisplayAngle(value) : "";
-        }
-
-        private void ShowWholeAndPart(double? meters, out string whole, out string part)
-        {
-            var value = meters is double m ? _units.ConvertToDisplayValue(m) : null;
-            whole = value?.Whole.ToString() ?? "";
-            part = value?.Part.ToString() ?? "";
         }
 
         private static int? ParseId(string id)

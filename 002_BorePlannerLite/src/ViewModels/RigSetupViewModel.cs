@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using BorePlannerLite.Services;
 using Galrinor.BoreAssist.Models;
@@ -12,33 +11,29 @@ namespace BorePlannerLite.ViewModels
     /// The settings page: angle and distance units, the machine and rod, and the first rod length.
     /// Nothing is stored until HandleSave; lengths show in the units chosen on the page.
     /// </summary>
-    public class RigSetupViewModel : BaseViewModel
+    public class RigSetupViewModel : MachineAndRodViewModel
     {
         private const string SELECTED_IMAGE = "radio_selected";
         private const string UNSELECTED_IMAGE = "radio_unselected";
 
         private readonly IRigSettingsService _rigSettingsService;
-        private readonly DrillingEquipmentService _drillingEquipmentService = new DrillingEquipmentService();
         private RigConfiguration _config;
         private UnitsService _units;
-        private Machine selectedMachine;
-        private List<Rod> rodList;
         private Rod selectedRod;
         private string rodDiameter;
         private string rodLength;
         private string rodBend;
         private string firstRodLength;
 
-        public RigSetupViewModel(IRigSettingsService rigSettingsService)
+        public RigSetupViewModel(IRigSettingsService rigSettingsService) : base(new DrillingEquipmentService())
         {
             _rigSettingsService = rigSettingsService;
             _config = rigSettingsService.GetRigConfiguration();
             _units = new UnitsService(_config);
-            MachineList = _drillingEquipmentService.FindMachines().ToList();
             var machineId = _config.MachineId;
             SelectedMachine = MachineList.FirstOrDefault(machine => machine.Id == machineId) ?? MachineList.FirstOrDefault();
             var rodId = _config.RodId;
-            SelectedRod = RodList?.FirstOrDefault(rod => rod.Id == rodId) ?? RodList?.FirstOrDefault();
+            SelectedRod = RodList.FirstOrDefault(rod => rod.Id == rodId) ?? RodList.FirstOrDefault();
             FirstRodLength = _config.FirstRodLength is double length ? ShowNumber(_units.ConvertToDisplayDecimal(length)) : "";
         }
 
@@ -58,35 +53,7 @@ namespace BorePlannerLite.ViewModels
 
         public string WholeUnitsLabel => _units.GetWholeUnitsLabel();
 
-        public List<Machine> MachineList { get; }
-
-        /// <summary>
-        /// Choosing a machine lists its rods and picks its default rod. A null from the picker
-        /// (while its list is replaced) keeps the current machine.
-        /// </summary>
-        public Machine SelectedMachine
-        {
-            get => selectedMachine;
-            set
-            {
-                if (value == null)
-                {
-                    return;
-                }
-                var changed = value != selectedMachine;
-                selectedMachine = value;
-                OnPropertyChanged();
-                if (changed)
-                {
-                    RodList = _drillingEquipmentService.FindRods(value).ToList();
-                    SelectedRod = RodList.FirstOrDefault();
-                }
-            }
-        }
-
-        public List<Rod> RodList { get => rodList; private set => SetProperty(ref rodList, value); }
-
-        public Rod SelectedRod
+        public override Rod SelectedRod
         {
             get => selectedRod;
             set
