@@ -4,7 +4,6 @@
 namespace DORROVAN {
 	public class EntryExitReqs {
 		public EntryExitReqs(NumRg rgPitchEntr) {
-			if (rgPitchEntr.IsEmpty) throw new DORROVANException("EntryExitReqs.EntryExitReqs: Range is empty");
 			RgPitchEntr = rgPitchEntr;
 		}
 

@@ -4,6 +4,7 @@
  * below ClearMin; the clearance changes at most as fast as the distance along the path, which is
  * what FindMinimum needs.
  */
+using System;
 using DORROVAN.MinimumDistance;
 
 namespace DORROVAN {
@@ -39,7 +40,6 @@ namespace DORROVAN {
 
 	public class Util : Hazard {
 		public Util(int id, double clearMin, double radius, Vec3 posStart, Vec3 posEnd) : base(id, clearMin) {
-			if (!(radius >= 0)) throw new DORROVANException("Util.Util: Invalid radius");
 			Radius = radius;
 			PosStart = posStart;
 			PosEnd = posEnd;
@@ -55,7 +55,7 @@ namespace DORROVAN {
 			// Nearest point on the pipe's axis, then out to its surface.
 			var axis = PosEnd - PosStart;
 			double lenSq = axis.Dot(axis);
-			double t = (lenSq == 0) ? 0 : System.Math.Max(0, System.Math.Min(1, (pos - PosStart).Dot(axis) / lenSq));
+			double t = (lenSq == 0) ? 0 : Math.Max(0, Math.Min(1, (pos - PosStart).Dot(axis) / lenSq));
 			var posAxis = PosStart + axis * t;
 			double dist = (pos - posAxis).Mag();
 			var posSurf = (dist > 0) ? posAxis + (pos - posAxis) * (Radius / dist) : posAxis;

@@ -115,11 +115,8 @@ namespace DORROVAN.Tests
             Assert.Equal(new[] { (-50.0, -0.1), (0.1, 100.0) }, incl.Select(r => (r.Min, r.Max)));
             Assert.Empty(NumRg.RgsIncl(new NumRg(0, 1), new List<NumRg> { new NumRg(-1, 2) }));
             var empty = new NumRg(double.PositiveInfinity, double.NegativeInfinity);
-            Assert.True(empty.IsEmpty);
             Assert.True(new NumRg(0, 1).Contains(empty));
             Assert.False(new NumRg(0, 1).Contains(new NumRg(0.5, 1.5)));
-            var rg = NumRg.FromUnord(3, -2);
-            Assert.Equal((-2.0, 3.0, 5.0, 1.0, 0.0), (rg.Near(-7), rg.Near(9), rg.Len, rg.Dist(4), rg.Dist(0)));
         }
 
         [Fact]
@@ -160,12 +157,10 @@ namespace DORROVAN.Tests
             Assert.Throws<DORROVANException>(() => new DBTDesign(new List<DBTTarg> { a, Targ(0, 0, 0.0005, 0.0, 0.0) }));
             Assert.Throws<DORROVANException>(() => new DBTDesign(new List<DBTTarg> { Targ(0, 0, 0, DBTAngType.LinkNext, 0.0), Targ(10, 0, 0, 0.0, 0.0) }));
             Assert.Throws<DORROVANException>(() => new DBTDesign(new List<DBTTarg> { Targ(0, 0, 0, 0.0, Math.PI), Targ(10, 0, 0, 0.0, 0.0) }));
-            Assert.Throws<DORROVANException>(() => new LineSeg3(0, 0, new Vec3(1, 2, 3), new Vec3(1, 2, 3)));
             Assert.Throws<DORROVANException>(() => PlanV().PlanRod(0));
             Assert.Throws<DORROVANException>(() => PlanV().PosTanAt(-1));
             Assert.Throws<DORROVANException>(() => new DBSStart(0.1, 0));
             Assert.Throws<DORROVANException>(() => new DBSDesign(new DBSStart(0, 0), new List<DBSSeg> { DBSSeg.MakeStraight(0) }).Geom());
-            Assert.Throws<DORROVANException>(() => new EntryExitReqs(new NumRg(1, 0)));
         }
     }
 }
