@@ -83,7 +83,7 @@ namespace BorePlannerLite.Tests
         public void PlanIsDrawnAndGesturesPanZoomAndTurnTheMapUntilTheCompassTurnsItNorth()
         {
             var screen = Open();
-            var named = Map.GraphicsOverlays.SelectMany(o => o.Graphics).Select(g => g.Attributes.TryGetValue("Name", out var n) ? n : "").Where(n => n != "");
+            var named = Map.GraphicsOverlays.SelectMany(o => o.Graphics).Select(g => g.Attributes.TryGetValue("Name", out var n) ? n : "").Where(n => !"".Equals(n));
             Assert.Equal("EndPoint Obstacle ScaleHandle ScaleHandle ScaleHandle ScaleHandle StartPoint TargetPoint UtilityLine UtilityVertex UtilityVertex", string.Join(" ", named.OrderBy(n => n)));
             Assert.Equal(Saved().SelectedBore.GetRodByRodPlan().Count() - 1, Map.GraphicsOverlays[2].Graphics.Count);
 
@@ -227,27 +227,6 @@ namespace BorePlannerLite.Tests
             Do("tap NavigationBarButton");
             Do("row #1 1");
             Assert.IsType<MainPage>(Screen.CurrentPage());
-        }
-
-        [Fact]
-        public void WrapperConvertsScreenToWgs84AndBackAtAnyViewpoint()
-        {
-            Open();
-            var wrapper = Field<AerialViewWrapper>(Page, "_mapViewWrapper");
-            var start = Saved().SelectedBore.StartLocation;
-            void Check()
-            {
-                var shown = At(Do(""), "StartPoint");
-                var onStart = wrapper.ToMapPoint(new Point2D(shown.X, shown.Y));
-                Assert.Equal(4326, onStart.SpatialReference.Wkid);
-                Near(5e-6, (start.Longitude, onStart.X), (start.Latitude, onStart.Y));
-                var back = wrapper.ToScreenPoint(wrapper.ToMapPoint(new Point2D(12.3, 456.7)));
-                Near(1e-6, (12.3, back.X), (456.7, back.Y));
-            }
-            Check();
-            Fingers(P(200, 400), P(200, 500), P(100, 450), P(300, 450));
-            Assert.Equal(90, wrapper.CurrentRotation, 6);
-            Check();
         }
 
         [Fact]

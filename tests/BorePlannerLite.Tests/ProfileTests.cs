@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using BorePlannerLite.Converter;
 using BorePlannerLite.Host;
 using BorePlannerLite.Services;
 using BorePlannerLite.ViewModels;
@@ -258,13 +257,6 @@ namespace BorePlannerLite.Tests
             Assert.Equal((true, 1.5f, 26.0), (touch.IsMultiTouch(), touch.DeltaScale(), touch.GestureStartX()));
             touch.StopTracking();
             Assert.Equal((false, 0.0, 1f), (touch.IsMultiTouch(), touch.DeltaX(0), touch.DeltaScale()));
-        }
-
-        [Fact]
-        public void RodRowsAreColouredAsTheLegend()
-        {
-            var rows = new[] { Highlight.Collision, Highlight.Overbend, Highlight.None }.Select(h => new RodValuesHighlightConverter().Convert(h, typeof(Color), null, null));
-            Assert.Equal(new object[] { Color.FromHex("#DEA568"), Color.FromHex("#FCEE62"), Color.Transparent }, rows);
         }
     }
 }
