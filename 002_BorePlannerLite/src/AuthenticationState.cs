@@ -123,11 +123,11 @@ namespace BorePlannerLite
 
 		private static UserTier DecodeUserTier(UserAccount user)
 		{
-			// Users with none of the listed roles stay on EXPLORE.
+			// Users with none of the listed roles stay on Base.
 			var tier = UserTier.Base;
 
 			// Silver is checked first, so a user holding both the silver and gold roles is decoded
-			// as SILVER.
+			// as Silver.
 			if (user.Roles.Contains("cn=boreplan-silver,ou=groups,o=data"))
 			{
 				tier = UserTier.Silver;

@@ -44,7 +44,7 @@ namespace BorePlannerLite.Views
         void HandleProfileClick(object sender, EventArgs e)
         {
             var pagesList = Application.Current.MainPage.Navigation.NavigationStack.ToList();
-            if (((pagesList[pagesList.Count - 2] as NavigationPage)?.CurrentPage ?? pagesList[pagesList.Count - 2]) is ProfileMasterDetailPage)
+            if (((pagesList[pagesList.Count - 2] as NavigationPage)?.CurrentPage ?? pagesList[pagesList.Count - 2]).GetType() == typeof(ProfileMasterDetailPage))
             {
                 Application.Current.MainPage.Navigation.PopAsync();
             }
@@ -57,7 +57,7 @@ namespace BorePlannerLite.Views
 		void HandleAerialClick(object sender, EventArgs e)
 		{
 			var pagesList = Application.Current.MainPage.Navigation.NavigationStack.ToList();
-            if (((pagesList[pagesList.Count - 2] as NavigationPage)?.CurrentPage ?? pagesList[pagesList.Count - 2]) is AerialMasterDetailPage)
+            if (((pagesList[pagesList.Count - 2] as NavigationPage)?.CurrentPage ?? pagesList[pagesList.Count - 2]).GetType() == typeof(AerialMasterDetailPage))
 			{
 				Application.Current.MainPage.Navigation.PopAsync();
 			}

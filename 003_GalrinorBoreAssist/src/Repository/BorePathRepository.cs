@@ -247,8 +247,8 @@ namespace Galrinor.BoreAssist.Repository
 
                     var location = coordinateService.GetLocationFromPoint3D(referenceBore, point);
 
-                    // ObstacleType.ByName gives Rectangle for unknown or missing names, so only a
-                    // known non-rectangle type name becomes a circle obstacle.
+                    // Any type name other than Rectangle, including unknown ones, becomes a circle
+                    // obstacle.
                     var deserialez = ObstacleType.Rectangle == ObstacleType.ByName(obstacle.ObstacleType)
                         ? RectangleObstacleFromDto(obstacle, location)
                         : CircleObstacleFromDto(obstacle, location);

@@ -12,6 +12,9 @@ namespace Galrinor.BoreAssist.Services
   {
     void UpdateStartPoint(Worksite worksite, Location newStartLocation);
 
-    void UpdateEndPoint(Worksite worksite, Location newEndLocation);
+    /// <summary>
+    /// The parameter is named newStartLocation, but it holds the new end location.
+    /// </summary>
+    void UpdateEndPoint(Worksite worksite, Location newStartLocation);
   }
 }

@@ -49,7 +49,7 @@ namespace Galrinor.BoreAssist.Services
             return _skcolorLookup[type];
         }
 
-        public static System.Drawing.Color ToColor(this UtilityType type)
+        public static System.Drawing.Color ToColor(UtilityType type)
         {
             return _colorLookup[type];
         }
