@@ -7,6 +7,7 @@ using Xamarin.Forms.Xaml;
 using BorePlannerLite.AerialView.Views;
 using BorePlannerLite.Services;
 using Galrinor.BoreAssist.Calc;
+using Galrinor.BoreAssist.Repository.BorePlanRepository;
 using Galrinor.BoreAssist.Services;
 using Esri.ArcGISRuntime.Geometry;
 using Galrinor.BoreAssist.AerialView.Models;
@@ -77,7 +78,7 @@ namespace BorePlannerLite.AerialView
             var input = new BorePlannerLite.Views.TargetInput(bore, units, distance, boreHeight - bore.GetTopographyHeight(distance), (sender, e) =>
             {
                 saved = true;
-                new BoreFileService(_worksite, new Galrinor.BoreAssist.Repository.BorePlanRepository.WorksiteRepository(null)).SaveBoreFile();
+                new BoreFileService(_worksite, new WorksiteRepository(null)).SaveBoreFile();
                 SaveEvent?.Invoke(sender, new SavedEventArgs());
             });
             input.Disappearing += (sender, e) =>
@@ -106,13 +107,29 @@ namespace BorePlannerLite.AerialView
 
             object item;
             if (metadataType == WorksiteMetadataType.Annotation)
-                _worksite.Annotations.Add((Annotation)(item = new Annotation { Location = places[0], Text = text }));
+            {
+                var annotation = new Annotation { Location = places[0], Text = text };
+                _worksite.Annotations.Add(annotation);
+                item = annotation;
+            }
             else if (metadataType == WorksiteMetadataType.Pinpoint)
-                _worksite.Pinpoints.Add((Pinpoint)(item = new Pinpoint { Location = places[0], Title = text }));
+            {
+                var pinpoint = new Pinpoint { Location = places[0], Title = text };
+                _worksite.Pinpoints.Add(pinpoint);
+                item = pinpoint;
+            }
             else if (metadataType == WorksiteMetadataType.TieDown)
-                _worksite.TieDowns.Add((TieDown)(item = new TieDown { Title = text, StartLocation = new TieDownPoint(places[0]), EndLocation = new TieDownPoint(places.Last()) }));
+            {
+                var tieDown = new TieDown { Title = text, StartLocation = new TieDownPoint(places[0]), EndLocation = new TieDownPoint(places.Last()) };
+                _worksite.TieDowns.Add(tieDown);
+                item = tieDown;
+            }
             else
-                _worksite.Obstacles.Add((IObstacle)(item = new RectangleObstacle(places[0]) { Label = text, Length = 2, Width = 2 }));
+            {
+                var obstacle = new RectangleObstacle(places[0]) { Label = text, Length = 2, Width = 2 };
+                _worksite.Obstacles.Add(obstacle);
+                item = obstacle;
+            }
             SaveEvent?.Invoke(this, new SavedEventArgs { SavedObject = item });
         }
     }
