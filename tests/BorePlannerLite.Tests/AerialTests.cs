@@ -95,9 +95,12 @@ namespace BorePlannerLite.Tests
             Assert.Equal(90, View.Rotation, 6);
             Assert.Contains("<Compass> heading 90", screen);
 
+            var written = File.GetLastWriteTimeUtc(Directory.GetFiles(BoreFileService.BorePlansFolder).Single()); // written by the pan's release
             screen = Tap(Page.FindByName<View>("Compass").Bounds.Center);
             Assert.Equal(0, View.Rotation);
             Assert.Contains("<Compass> heading 0", screen);
+            Assert.DoesNotContain("(AerialAddUtility)", screen);
+            Assert.Equal(written, File.GetLastWriteTimeUtc(Directory.GetFiles(BoreFileService.BorePlansFolder).Single()));
         }
 
         [Fact]

@@ -36,6 +36,7 @@ namespace BorePlannerLite.Views
         private AerialCompassWrapper _compassWrapper;
         private IAerialMapStateManagerFactory _stateManagerFactory;
         private IAerialMapStateManager _stateManager;
+        private bool _compassPressed;
 
         public AerialBorePathView(Worksite worksite)
         {
@@ -153,7 +154,8 @@ namespace BorePlannerLite.Views
         {
             // Compass taps are checked first and never reach the state manager, so tapping the
             // compass cannot start an edit.
-            if (_compassWrapper.Contains(e.Center))
+            _compassPressed = _compassWrapper.Contains(e.Center);
+            if (_compassPressed)
             {
                 //Tapping the compass turns the map back to north
                 await _mapViewWrapper.Rotating(_compassWrapper.GetRotationToNorth());
@@ -188,12 +190,13 @@ namespace BorePlannerLite.Views
         }
 
         /// <summary>
-        /// The wrapper is released before the state manager, whatever the touch count.
+        /// The wrapper is released before the state manager, whatever the touch count; the release
+        /// of a compass tap does not reach the state manager.
         /// </summary>
         private async void Released(object sender, DownUpEventArgs e)
         {
             _mapViewWrapper.Release();
-            if (e.NumberOfTouches == 1)
+            if (e.NumberOfTouches == 1 && !_compassPressed)
             {
                 //Only deal with a single touch in the map state managers
                 _stateManager = await _stateManager.Release(new Point2D(e.Center.X, e.Center.Y));
