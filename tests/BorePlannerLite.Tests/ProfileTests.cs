@@ -167,6 +167,23 @@ namespace BorePlannerLite.Tests
         }
 
         [Fact]
+        public void AfterDialogsTheProfileIsFittedToItsCanvasAndATargetDragUnlocksAtFivePercentOfItsWidth()
+        {
+            var session = Profile();
+            var end = At(session, 60.96, 0);
+            Tap(session, At(session, 30.48, -1));
+            Do(session, "tap AddTargetButton", "tap CancelTarget");
+            Assert.Equal(end, At(session, 60.96, 0));
+            AddTargetAndUtility(session);
+            var start = At(session, 30.48, Saved().SelectedBore.TargetPoints[0].Y).Split(',').Select(int.Parse).ToArray();
+            session.Do($"{Canvas}down {start[0]},{start[1]}");
+            for (int step = 1; step <= 8; step++)
+                session.Do($"{Canvas}move {start[0] + step * 60 / 8},{start[1]}");
+            session.Do($"{Canvas}up {start[0] + 60},{start[1]}");
+            Assert.Equal(View().ConvertToBorePathPoint(new SKPoint((start[0] + 60) / 2f, 0)).X, Saved().SelectedBore.TargetPoints.Single().X, 1);
+        }
+
+        [Fact]
         public void TopographyTableListsPointsInFeetAndCancelCloses()
         {
             var session = Profile();

@@ -12,7 +12,7 @@ namespace BorePlannerLite.ViewModels
     /// <summary>
     /// Side profile of the selected bore and its rod-by-rod table. Drawing, taps, drags, pan and
     /// zoom go to a profile-view manager, which is built at the first draw for the canvas size and
-    /// dropped when that size changes.
+    /// dropped when the page's size changes.
     /// </summary>
     public class BorePathProfileViewModel : BaseViewModel
     {
@@ -20,6 +20,7 @@ namespace BorePlannerLite.ViewModels
         private readonly float _scale;
         private readonly RigConfiguration _rigConfiguration;
         private IProfileViewManager _manager;
+        private SKSize _fittedSize;
         private bool _rodValuesAreCurrent;
 
         public BorePathProfileViewModel(Worksite worksite, float scale, RigConfiguration rigConfiguration)
@@ -39,9 +40,10 @@ namespace BorePlannerLite.ViewModels
         public bool HasCollision { get => hasCollision; private set => SetProperty(ref hasCollision, value); }
 
         /// <summary>
-        /// Draws the profile. The size is only used to build the manager; later draws keep the
-        /// manager's fit, so pan and zoom last. The rod table is rebuilt after a draw only when it
-        /// was invalidated, not on every repaint of a pan or drag.
+        /// Draws the profile. A new manager or a new canvas size fits the drawing to the size and
+        /// sets the drag threshold from its width; later draws of one size keep the fit, so pan and
+        /// zoom last. The rod table is rebuilt after a draw only when it was invalidated, not on
+        /// every repaint of a pan or drag.
         /// </summary>
         public void Draw(SKSize size, SKCanvas canvas)
         {
@@ -49,8 +51,17 @@ namespace BorePlannerLite.ViewModels
             {
                 var converter = new ProfileViewPointConverter(size, _scale, _worksite, _rigConfiguration);
                 _manager = DependencyService.Resolve<IProfileViewManagerFactory>().CreateManager(_scale, converter, _worksite, _rigConfiguration);
+                _fittedSize = SKSize.Empty;
             }
-            _manager.DrawBore(canvas);
+            if (size != _fittedSize)
+            {
+                _fittedSize = size;
+                _manager.DrawBore(size, canvas);
+            }
+            else
+            {
+                _manager.DrawBore(canvas);
+            }
 
             if (!_rodValuesAreCurrent)
             {
