@@ -43,6 +43,19 @@ namespace BorePlannerLite.Tests
         }
 
         [Fact]
+        public void SwitchingDistanceUnitsBackAndForthShowsAndSavesTheTypedFirstRodLength()
+        {
+            var session = AppSession.Home();
+            Do(session, "tap RIG SETUP AND SETTINGS", "type FirstRodLength 7", "tap DistanceMetricOption");
+            var rig = (RigSetupViewModel)Screen.CurrentPage().BindingContext;
+            Assert.Equal("2.13", rig.FirstRodLength);
+            Do(session, "tap DistanceImperialOption");
+            Assert.Equal("7", rig.FirstRodLength);
+            Do(session, "tap DistanceMetricOption", "tap SAVE");
+            Assert.Equal(2.1336, new RigSettingsService().GetRigConfiguration().FirstRodLength.Value, 9);
+        }
+
+        [Fact]
         public void NewPlanStartsAtTheDevicePositionStaysWhileInvalidAndSaveWritesItAndOpensTheAerialView()
         {
             Environment.SetEnvironmentVariable(StandInSettings.LocationVariable, "44.9778,-93.265");
@@ -130,10 +143,21 @@ namespace BorePlannerLite.Tests
             Assert.Equal(bearing, Apart(setup, true), 3);
         }
 
+        [Fact]
+        public void CentreLineDistanceInFeetIsLimitedInMetres()
+        {
+            var session = AppSession.Home();
+            Do(session, "tap CREATE A NEW BORE PLAN", "type StartLatitude 44.9778", "type StartLongitude -93.265", "type CenterLineDistance 2500");
+            var setup = Setup();
+            Assert.Equal(762, Apart(setup), 1); // 2500 ft, under the 2000 m limit
+            session.Do("type CenterLineDistance 6600");
+            Assert.Equal(762, Apart(setup), 1); // 2012 m: refused, the end stays
+        }
+
         [Theory]
         [InlineData("BoreName", " ", "BoreNameIsValid")]
         [InlineData("StartLatitude", 90.5, "StartLatitudeValid")]
-        [InlineData("CenterLineDistance", "2001", "CenterLineDistanceIsValid")]
+        [InlineData("CenterLineDistance", "6562", "CenterLineDistanceIsValid")]
         [InlineData("CenterLineDistance", "0", "CenterLineDistanceIsValid")]
         [InlineData("StartDepthWhole", "1.5", "StartDepthValid")]
         [InlineData("EndDepthWhole", "", "EndDepthValid")]
@@ -148,7 +172,7 @@ namespace BorePlannerLite.Tests
             (setup.BoreName, setup.StartLatitude, setup.StartLongitude, setup.EndLatitude, setup.EndLongitude) = ("Test", 45, -93, 45, -92.999);
             (setup.CenterLineDistance, setup.StartDepthWhole, setup.EndDepthWhole, setup.FirstRodLength) = ("100", "4", "4", "7");
             typeof(BoreSetupViewModel).GetProperty(field).SetValue(setup, value);
-            var result = new BoreSetupViewModelValidator().ValidateRequiredFields(setup);
+            var result = new BoreSetupViewModelValidator(new RigSettingsService()).ValidateRequiredFields(setup);
             Assert.Equal(flag == null, result.IsValid);
             if (flag != null)
                 Assert.False((bool)typeof(BoreSetupValidationResults).GetProperty(flag).GetValue(result));
@@ -201,7 +225,7 @@ namespace BorePlannerLite.Tests
             worksite ??= new Worksite(new List<BorePath> { new BorePath() });
             var rig = new RigSettingsService();
             rig.SaveRigConfiguration(config);
-            return new BoreSetupViewModel(worksite, new BoreFileService(worksite, new WorksiteRepository()), new DrillingEquipmentService(null), rig, new BoreSetupViewModelValidator(), new LocationService());
+            return new BoreSetupViewModel(worksite, new BoreFileService(worksite, new WorksiteRepository()), new DrillingEquipmentService(null), rig, new BoreSetupViewModelValidator(rig), new LocationService());
         }
     }
 }

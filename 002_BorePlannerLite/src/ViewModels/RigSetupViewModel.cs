@@ -39,7 +39,7 @@ namespace BorePlannerLite.ViewModels
             SelectedMachine = MachineList.FirstOrDefault(machine => machine.Id == machineId) ?? MachineList.FirstOrDefault();
             var rodId = _config.RodId;
             SelectedRod = RodList?.FirstOrDefault(rod => rod.Id == rodId) ?? RodList?.FirstOrDefault();
-            FirstRodLength = _config.FirstRodLength is double length ? ShowNumber(_units.ConvertToDisplayDecimal(length)) : "";
+            firstRodLength = _config.FirstRodLength is double length ? ShowNumber(_units.ConvertToDisplayDecimal(length)) : "";
         }
 
         public bool IsDegrees => _config.AngleUnitType == RigConfigurationEnums.AngleUnitType.Degrees;
@@ -107,7 +107,17 @@ namespace BorePlannerLite.ViewModels
 
         public string RodBend { get => rodBend; set => SetProperty(ref rodBend, value); }
 
-        public string FirstRodLength { get => firstRodLength; set => SetProperty(ref firstRodLength, value); }
+        public string FirstRodLength
+        {
+            get => firstRodLength;
+            set
+            {
+                if (SetProperty(ref firstRodLength, value))
+                {
+                    _config.FirstRodLength = FirstRodLengthInMeters();
+                }
+            }
+        }
 
         public void HandleAngleToggle()
         {
@@ -119,16 +129,17 @@ namespace BorePlannerLite.ViewModels
         }
 
         /// <summary>
-        /// Switches imperial and metric; the lengths on the page are shown again in the new units.
+        /// Switches imperial and metric; the lengths on the page are shown again in the new units,
+        /// the first rod length from the metres it was typed as.
         /// </summary>
         public void HandleDistanceToggle()
         {
-            var firstRodLengthInMeters = FirstRodLengthInMeters();
             _config.DistanceUnitType = IsImperial ? RigConfigurationEnums.DistanceUnitType.Metric : RigConfigurationEnums.DistanceUnitType.Imperial;
             _units = new UnitsService(_config);
-            if (firstRodLengthInMeters is double meters)
+            if (_config.FirstRodLength is double meters)
             {
-                FirstRodLength = ShowNumber(_units.ConvertToDisplayDecimal(meters));
+                firstRodLength = ShowNumber(_units.ConvertToDisplayDecimal(meters));
+                OnPropertyChanged(nameof(FirstRodLength));
             }
             ShowRod();
             OnPropertyChanged(nameof(IsImperial));
@@ -146,7 +157,6 @@ namespace BorePlannerLite.ViewModels
         {
             _config.MachineId = SelectedMachine?.Id;
             _config.RodId = SelectedRod?.Id;
-            _config.FirstRodLength = FirstRodLengthInMeters();
             _rigSettingsService.SaveRigConfiguration(_config);
         }
 

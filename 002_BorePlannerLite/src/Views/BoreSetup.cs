@@ -31,7 +31,7 @@ namespace BorePlannerLite.Views
             var worksiteRepository = DependencyService.Resolve<IWorksiteRepository>();
             var boreFileService = new BoreFileService(worksite, worksiteRepository);
             var drillingEquipmentService = new DrillingEquipmentService(null);
-            var boreSetupViewModelValidator = new BoreSetupViewModelValidator();
+            var boreSetupViewModelValidator = new BoreSetupViewModelValidator(rigSettingsService);
             var locationService = new LocationService();
 
             ViewModel = new BoreSetupViewModel(worksite, boreFileService, drillingEquipmentService, rigSettingsService, boreSetupViewModelValidator, locationService);

@@ -1,3 +1,4 @@
+using BorePlannerLite.Services;
 using Galrinor.BoreAssist.Services;
 using Galrinor.BoreAssist.Validators;
 
@@ -14,6 +15,12 @@ namespace BorePlannerLite.ViewModels.Validation
         private static readonly NumericStringInputValidator OptionalNumber = new NumericStringInputValidator { Nullable = true };
         private static readonly NumericStringInputValidator OptionalSize = new NumericStringInputValidator { Nullable = true, Minimum = 0 };
         private static readonly NumericStringInputValidator OptionalCount = new NumericStringInputValidator { Nullable = true, Minimum = 0, IntOnly = true };
+        private readonly UnitsService _units;
+
+        public BoreSetupViewModelValidator(IRigSettingsService rigSettingsService)
+        {
+            _units = new UnitsService(rigSettingsService.GetRigConfiguration());
+        }
 
         public BoreSetupValidationResults ValidateRequiredFields(BoreSetupViewModel vm)
         {
@@ -43,11 +50,12 @@ namespace BorePlannerLite.ViewModels.Validation
         }
 
         /// <summary>
-        /// A number above 0 and at most ValidBoreConstants.MaxCenterLineDistance.
+        /// A number above 0, in the rig's distance unit, that is at most
+        /// ValidBoreConstants.MaxCenterLineDistance once converted to metres.
         /// </summary>
         public bool IsValidCenterLineDistance(string stringValue)
         {
-            return double.TryParse(stringValue, out var distance) && distance > 0 && distance <= ValidBoreConstants.MaxCenterLineDistance;
+            return double.TryParse(stringValue, out var distance) && distance > 0 && _units.ConvertToMetricDoubleValue(distance) <= ValidBoreConstants.MaxCenterLineDistance;
         }
 
         /// <summary>
