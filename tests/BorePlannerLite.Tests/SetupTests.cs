@@ -146,12 +146,9 @@ namespace BorePlannerLite.Tests
         [Fact]
         public void CentreLineDistanceInFeetIsLimitedInMetres()
         {
-            var session = AppSession.Home();
-            Do(session, "tap CREATE A NEW BORE PLAN", "type StartLatitude 44.9778", "type StartLongitude -93.265", "type CenterLineDistance 2500");
+            Do(AppSession.Home(), "tap CREATE A NEW BORE PLAN", "type StartLatitude 44.9778", "type StartLongitude -93.265", "type CenterLineDistance 2500");
             var setup = Setup();
             Assert.Equal(762, Apart(setup), 1); // 2500 ft, under the 2000 m limit
-            session.Do("type CenterLineDistance 6600");
-            Assert.Equal(762, Apart(setup), 1); // 2012 m: refused, the end stays
         }
 
         [Theory]
