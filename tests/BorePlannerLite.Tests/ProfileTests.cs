@@ -85,9 +85,12 @@ namespace BorePlannerLite.Tests
             Assert.InRange(Pixels(session, new SKColor(255, 226, 0)), 200, 5000); // bore path, over its bend limit
             Assert.InRange(Pixels(session, SKColors.Red), 50, 5000); // start and end
 
+            Assert.Equal(("40", "360"), (At(session, 0, 0).Split(',')[0], At(session, Saved().SelectedBore.End.X, 0).Split(',')[0])); // both ends inside the margins
             var view = View();
             double Along(float x) => view.ConvertToBorePathPoint(new SKPoint(x, 50)).X;
             double span = Along(180) - Along(20);
+            Do(session, Canvas + "down 150,150 250,150", Canvas + "move 149,150 251,150", Canvas + "up 149,150 251,150");
+            Assert.InRange(Along(180) - Along(20), span / 1.03, span / 1.01); // a 2 px pinch zooms in from the fit
             Do(session, Canvas + "down 150,150 250,150", Canvas + "move 125,150 275,150", Canvas + "move 100,150 300,150", Canvas + "up 100,150 300,150");
             Assert.InRange(Along(180) - Along(20), span * 0.4, span * 0.7);
             double middle = Along(100), metresPerUnit = (Along(180) - Along(20)) / 160;
@@ -114,7 +117,7 @@ namespace BorePlannerLite.Tests
 
             AddTargetAndUtility(session);
             Tap(session, At(session, 15, 0.5));
-            Do(session, "tap AddTopographyButton", "type TopographyDistanceWhole 50", "type TopographyDistancePart 0", "type TopographyElevationWhole 103", "type TopographyElevationPart 0", "tap SaveTopography");
+            Do(session, "tap AddTopographyButton", "type TopographyDistanceWhole 50", "type TopographyDistancePart 0", "type TopographyElevationWhole 103", "type TopographyElevationWhole 103.5", "type TopographyElevationPart 0", "tap SaveTopography");
 
             var site = Saved();
             var bore = site.SelectedBore;
@@ -124,6 +127,21 @@ namespace BorePlannerLite.Tests
             Assert.Equal(("Water", UtilityType.Water), (site.Utilities.Single().Label, site.Utilities.Single().Type));
             Assert.Contains(bore.TopographyPoints, t => Math.Abs(t.RelativeBorePoint.X - 15.24) < 1e-6 && Math.Abs(t.Elevation - 31.3944) < 1e-4);
             Assert.InRange(Pixels(session, new SKColor(194, 194, 194), At(session, target.X, target.Y)), 300, 900); // redrawn: the target's fill
+        }
+
+        [Fact]
+        public void TapsReportedWithSmallMovesStillOpenTheWheelOrTheEndsDialog()
+        {
+            var session = Profile();
+            string Jitter(string at)
+            {
+                var p = at.Split(',').Select(int.Parse).ToArray();
+                return Do(session, new[] { "down 0", "move 4", "move 6", "move 8", "move 6", "up 6" }.Select(step => $"{Canvas}{step.Split(' ')[0]} {p[0] + int.Parse(step.Split(' ')[1])},{p[1]}").ToArray());
+            }
+            Assert.Contains("<AddWheel>", Jitter(At(session, 30.48, -1)));
+            session.Do(Canvas + "down 1,1");
+            Jitter(At(session, Saved().SelectedBore.End.X, 0));
+            Assert.IsType<TopographyInput>(Screen.CurrentPage());
         }
 
         [Fact]

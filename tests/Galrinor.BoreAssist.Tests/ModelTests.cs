@@ -95,6 +95,9 @@ namespace Galrinor.BoreAssist.Tests
                 // Start 5 m further west: a Base user's target keeps its X, the profile keeps its place.
                 manager.UpdateStartPoint(site, coords.GetLocationStraightWestFromLocation(bore.StartLocation, 5));
                 Assert.Equal((25.0, 15.0, 5.0), (Math.Round(bore.End.X, 6), bore.TargetPoints[0].X, Math.Round(bore.TopographyPoints[0].RelativeBorePoint.X, 6)));
+                // The release then covers the new start with ground: the ground keeps its elevations.
+                bore.AdjustTopographyToCoverAllBorePoints();
+                Assert.Equal(new[] { 100.0, 100, 102 }, bore.TopographyPoints.Select(t => Math.Round(t.Elevation, 6)));
                 // A Silver user's target keeps its map position.
                 SignIn(UserTier.Silver);
                 bore = PlannedSite.Bore();

@@ -116,8 +116,8 @@ namespace BorePlannerLite.ViewModels
             var hasDistancePart = int.TryParse(distancePart, out var distancePartParsed);
             var hasElevationWhole = int.TryParse(elevationWhole, out var elevationWholeParsed);
             var hasElevationPart = int.TryParse(elevationPart, out var elevationPartParsed);
-            // One parsed field per value is enough; a field that fails to parse contributes zero,
-            // so "5" and blank gives 5 whole, 0 part.
+            // One parsed field per value is enough; a blank field contributes zero (the view lets
+            // only whole numbers in), so "5" and blank gives 5 whole, 0 part.
             if ((hasDistanceWhole || hasDistancePart) && (hasElevationWhole || hasElevationPart))
             {
 

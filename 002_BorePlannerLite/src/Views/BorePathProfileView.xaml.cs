@@ -22,7 +22,7 @@ namespace BorePlannerLite.Views
         private readonly float localScale = 2;
         private readonly BorePathProfileViewModel viewModel;
         private readonly Worksite _worksite;
-        private SKPoint pressedPosition;
+        private SKPoint lastPosition;
         private IProfileViewItem tapItem;
         private static readonly int totalTouchTapDistance = 12;
         private Dictionary<SKTouchAction, Action<SKTouchEventArgs>> touchAction;
@@ -113,7 +113,7 @@ namespace BorePlannerLite.Views
             // deltas.
             touchTrackingService.Track(e.Id, LocalScaleLocation(e.Location));
             var location = LocalScaleLocation(e.Location);
-            pressedPosition = location;
+            lastPosition = location;
 
             // The item is chosen only at press time. Move and release act on this result, and it
             // stays null when empty ground was pressed.
@@ -142,10 +142,10 @@ namespace BorePlannerLite.Views
 
         private void HandleSingleTouchMove(SKTouchEventArgs e)
         {
-            // This adds the distance from the press point, not from the previous move event. The
-            // total therefore grows faster than the finger actually travels, and it reaches the
-            // drag threshold early.
-            var locationDelta = SKPoint.Distance(LocalScaleLocation(e.Location), pressedPosition);
+            // Adds the distance from the previous position, so the total is how far the finger
+            // has travelled.
+            var locationDelta = SKPoint.Distance(LocalScaleLocation(e.Location), lastPosition);
+            lastPosition = LocalScaleLocation(e.Location);
             totalTouchDistance += locationDelta;
 
             // Dragging starts only when the press landed on an item and the movement has passed
@@ -166,7 +166,7 @@ namespace BorePlannerLite.Views
         {
             touchTrackingService.StopTracking();
             var location = LocalScaleLocation(e.Location);
-            var locationDelta = SKPoint.Distance(location, pressedPosition);
+            var locationDelta = SKPoint.Distance(location, lastPosition);
             var rigConfiguration = DependencyService.Resolve<IRigSettingsService>().GetRigConfiguration();
             totalTouchDistance += locationDelta;
 

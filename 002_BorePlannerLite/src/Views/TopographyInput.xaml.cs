@@ -63,7 +63,7 @@ namespace BorePlannerLite.Views
         {
             var entry = sender as Entry;
 
-            entry.Text = decimal.TryParse(e.NewTextValue, out _) || string.IsNullOrEmpty(e.NewTextValue)|| e.NewTextValue == "-" ? e.NewTextValue : e.OldTextValue;
+            entry.Text = int.TryParse(e.NewTextValue, out _) || string.IsNullOrEmpty(e.NewTextValue)|| e.NewTextValue == "-" ? e.NewTextValue : e.OldTextValue;
         }
     }
 }

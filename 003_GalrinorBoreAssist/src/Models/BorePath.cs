@@ -20,10 +20,13 @@ namespace Galrinor.BoreAssist.Models
         public TargetPoint End { get; set; }
         public double StartElevation
         {
-            // Returns 0 when no topography point sits exactly at Start.X.
+            // When no topography point sits exactly at Start.X (the start was moved on the map),
+            // it is the elevation of height 0: any point's elevation less its height. 0 without
+            // topography.
             get
             {
-                return TopographyPoints.FirstOrDefault(t => t.RelativeBorePoint.X == Start.X)?.Elevation ?? 0;
+                return TopographyPoints.FirstOrDefault(t => t.RelativeBorePoint.X == Start.X)?.Elevation
+                    ?? TopographyPoints.Select(t => t.Elevation - t.RelativeBorePoint.Y).FirstOrDefault();
             }
             set
             {
@@ -393,7 +396,8 @@ namespace Galrinor.BoreAssist.Models
         {
             if (!TopographyPoints.Any(t => t.RelativeBorePoint.X == Start.X))
             {
-                TopographyPoints.Add(new TopographyPoint(this, Start.X, StartElevation + GetTopographyHeight(0)));
+                // The new start point keeps the others' heights: its height is the ground's there.
+                TopographyPoints.Add(new TopographyPoint(this, Start.X, GetTopographyHeight(0)) { Elevation = StartElevation + GetTopographyHeight(0) });
                 SortTopography();
             }
         }

@@ -288,9 +288,10 @@ namespace Galrinor.BoreAssist.ProfileView
             double right = Math.Max(_worksite.SelectedBore.End.X, largestTargetPoint);
             double left = Math.Min(_worksite.SelectedBore.Start.X, leastTargetPoint);
             _boreLength = right - left;
-            // Resizing resets the fit with a fixed 90% width, ignoring both canvas scale and the
-            // current zoom.
-            _xScale = _displaySize.Width * .9 / _boreLength;
+            // Resizing fits the bore again as the constructor does, with the zoom back at 1.
+            _xScale = (_displaySize.Width - _displaySize.Width * .1f * _scale) / _boreLength;
+            _originalXScale = _xScale;
+            _zoom = 1f;
             _zero = new SKPoint
             {
                 X = (float)(_displaySize.Width * .05f * _scale - left * _xScale)
