@@ -139,7 +139,7 @@ namespace BorePlannerLite.Tests
                 return Do(session, new[] { "down 0", "move 4", "move 6", "move 8", "move 6", "up 6" }.Select(step => $"{Canvas}{step.Split(' ')[0]} {p[0] + int.Parse(step.Split(' ')[1])},{p[1]}").ToArray());
             }
             Assert.Contains("<AddWheel>", Jitter(At(session, 30.48, -1)));
-            session.Do(Canvas + "down 1,1");
+            Tap(session, "2,2"); // only closes the wheel
             Jitter(At(session, Saved().SelectedBore.End.X, 0));
             Assert.IsType<TopographyInput>(Screen.CurrentPage());
         }
