@@ -136,7 +136,10 @@ namespace BorePlannerLite.Tests
             string Jitter(string at)
             {
                 var p = at.Split(',').Select(int.Parse).ToArray();
-                return Do(session, new[] { "down 0", "move 4", "move 6", "move 8", "move 6", "up 6" }.Select(step => $"{Canvas}{step.Split(' ')[0]} {p[0] + int.Parse(step.Split(' ')[1])},{p[1]}").ToArray());
+                session.Do($"{Canvas}down {p[0]},{p[1]}");
+                foreach (int dx in new[] { 4, 6, 8, 6 })
+                    session.Do($"{Canvas}move {p[0] + dx},{p[1]}");
+                return session.Do($"{Canvas}up {p[0] + 6},{p[1]}");
             }
             Assert.Contains("<AddWheel>", Jitter(At(session, 30.48, -1)));
             Tap(session, "2,2"); // only closes the wheel

@@ -144,8 +144,9 @@ namespace BorePlannerLite.Views
         {
             // Adds the distance from the previous position, so the total is how far the finger
             // has travelled.
-            var locationDelta = SKPoint.Distance(LocalScaleLocation(e.Location), lastPosition);
-            lastPosition = LocalScaleLocation(e.Location);
+            var location = LocalScaleLocation(e.Location);
+            var locationDelta = SKPoint.Distance(location, lastPosition);
+            lastPosition = location;
             totalTouchDistance += locationDelta;
 
             // Dragging starts only when the press landed on an item and the movement has passed

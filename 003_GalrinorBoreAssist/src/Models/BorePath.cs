@@ -397,7 +397,8 @@ namespace Galrinor.BoreAssist.Models
             if (!TopographyPoints.Any(t => t.RelativeBorePoint.X == Start.X))
             {
                 // The new start point keeps the others' heights: its height is the ground's there.
-                TopographyPoints.Add(new TopographyPoint(this, Start.X, GetTopographyHeight(0)) { Elevation = StartElevation + GetTopographyHeight(0) });
+                var height = GetTopographyHeight(0);
+                TopographyPoints.Add(new TopographyPoint(this, Start.X, height) { Elevation = StartElevation + height });
                 SortTopography();
             }
         }
