@@ -115,6 +115,20 @@ namespace Galrinor.BoreAssist.Tests
             Assert.Equal(new[] { (3, 7.97, 10.94), (8, 22.9, 25.85) }, hits.OrderBy(c => c.RodIndex)
                 .Select(c => (c.RodIndex, Math.Round(c.RodPointStart.X, 2), Math.Round(c.RodPointEnd.X, 2))));
             Assert.Empty(DORROVANHelper.HazardCollisions(PlannedSite.Build(false)));
+
+            // Without equipment, a hazard where the bore turns back to a target 0.5 m behind the start
+            // (its collision begins behind every rod along X) is on rod 0.
+            var site = PlannedSite.Build(false);
+            var bore = site.SelectedBore;
+            bore.Equipment = null;
+            bore.TargetPoints.Clear();
+            bore.AddTarget(new TargetPoint { X = -0.5, Y = bore.GetTopographyHeight(-0.5) - 1.5 }, PitchType.Unspecified);
+            site.Obstacles.Add(new RectangleObstacle(bore, new Point3D { X = -0.8, Y = -1.5 }) { Label = "pit", Width = 1, Height = 1, Length = 0.5 });
+            Assert.Equal(0, DORROVANHelper.HazardCollisions(site).Single().RodIndex);
+            // A rod that starts on an outline edge and leaves it shares no segment with it.
+            Point3D P(double x, double z) => new Point3D { X = x, Z = z };
+            Assert.Equal((false, true), (new LineIntersection(P(0, 0), P(10, 0), P(5, 0), P(5, 5)).AreSharingASegment(),
+                new LineIntersection(P(0, 0), P(10, 0), P(5, 0), P(15, 0)).AreSharingASegment()));
         }
 
         [Fact]
@@ -169,6 +183,11 @@ namespace Galrinor.BoreAssist.Tests
             Assert.Equal((2, 3), (v.Whole, v.Part));
             v.Move(-4);
             Assert.Equal((1, 11), (v.Whole, v.Part));
+            // A whole foot back from 1 ft 0 in borrows nothing: 0 ft 0 in, not -1 ft 12 in.
+            v.Move(-11);
+            v.Move(-12);
+            Assert.Equal((0, 0), (v.Whole, v.Part));
+            Assert.Equal(29, metric.ConvertEntirelyToDisplayPart(0.29));
         }
 
         [Fact]

@@ -37,6 +37,15 @@ namespace Galrinor.BoreAssist.Tests
             Assert.Equal((PitchType.LinkNext, PitchType.LinkPrevious, PitchType.Unspecified), (second.PitchType, first.PitchType, bore.Start.PitchType));
             TargetPointLinkingService.Unlink(first, bore);
             Assert.Equal((AzimuthType.Unspecified, AzimuthType.Unspecified), (first.AzimuthType, second.AzimuthType));
+
+            // Without targets the start links to the end; unlinking either end clears both.
+            bore.TargetPoints.Clear();
+            TargetPointLinkingService.LinkNext(bore.Start, bore);
+            TargetPointLinkingService.UnlinkEnd(bore);
+            Assert.Equal((PitchType.Unspecified, PitchType.Unspecified), (bore.Start.PitchType, bore.End.PitchType));
+            TargetPointLinkingService.LinkNext(bore.Start, bore);
+            TargetPointLinkingService.UnlinkStart(bore);
+            Assert.Equal((PitchType.Unspecified, PitchType.Unspecified), (bore.Start.PitchType, bore.End.PitchType));
         }
 
         [Fact]
@@ -72,6 +81,14 @@ namespace Galrinor.BoreAssist.Tests
             bore.RemoveTopographyPoint(point);
             Assert.Equal(new[] { -2, 1, 0, 2.0 }, Heights());
             Assert.Throws<ArgumentException>(() => bore.AddTopography(0, 99));
+
+            // A bore made without GPS ends edits its ground all the same, with no map positions.
+            var plain = new BorePath { Start = new TargetPoint { Y = 99 }, End = new TargetPoint { X = 30, Y = 99 } };
+            plain.TopographyPoints.Add(new TopographyPoint(plain, 0, 100));
+            plain.AdjustTopographyToCoverAllBorePoints();
+            plain.AddTopography(10, 101);
+            Assert.True(plain.UpdateTopographyPoint(plain.TopographyPoints[1], 12, 102));
+            Assert.Equal((12.0, 2.0, null), (plain.TopographyPoints[1].RelativeBorePoint.X, plain.TopographyPoints[1].RelativeBorePoint.Y, plain.TopographyPoints[1].GpsLocation));
         }
 
         [Fact]

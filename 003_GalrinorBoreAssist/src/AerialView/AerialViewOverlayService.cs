@@ -520,10 +520,10 @@ namespace Galrinor.BoreAssist.AerialView
         public void AddAnnotation(Annotation annotation)
         {
             // Notes with blank text or no location are skipped. Carriage returns become newlines,
-            // so Windows CRLF text turns into doubled line breaks.
+            // a Windows CRLF pair a single one.
             if (!string.IsNullOrWhiteSpace(annotation.Text) && annotation.Location != null)
             {
-                string noteText = annotation.Text.Replace('\r', '\n');
+                string noteText = annotation.Text.Replace("\r\n", "\n").Replace('\r', '\n');
                 TextSymbol noteSymbol = CreateTextSymbol(noteText);
                 Graphic noteGraphic = new Graphic(annotation.Location.AsWGS84MapPoint(), noteSymbol);
                 noteGraphic.Attributes.Add(@"Name", @"Annotation");

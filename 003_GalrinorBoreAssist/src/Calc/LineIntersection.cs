@@ -92,14 +92,15 @@ namespace Galrinor.BoreAssist.Calc
         }
 
         /// <summary>
-        /// Determines if Signed Area of the triangle of the points created is zero
+        /// Determines if Signed Area of the triangle of the points created is zero, for both points of the second line
         /// </summary>
         public Boolean AreOnSameLine()
         {
             var xDiff = _line1Point2.X - _line1Point1.X;
             // Formula for seeing if point is on line segment
             // See more at https://math.stackexchange.com/questions/3268370/what-is-the-z-component-of-the-cross-product
-            return (_line1Point2.Z - _line1Point1.Z) * (_line2Point1.X - _line1Point1.X) - xDiff * (_line2Point1.Z - _line1Point1.Z) == 0;
+            return (_line1Point2.Z - _line1Point1.Z) * (_line2Point1.X - _line1Point1.X) - xDiff * (_line2Point1.Z - _line1Point1.Z) == 0
+                && (_line1Point2.Z - _line1Point1.Z) * (_line2Point2.X - _line1Point1.X) - xDiff * (_line2Point2.Z - _line1Point1.Z) == 0;
         }
 
         public Boolean AreSharingASegment()

@@ -40,15 +40,15 @@ namespace Galrinor.BoreAssist.Models
             }
             else if (Part > 0)
             {
-                var extraMove = (Whole * UNITS_PER_WHOLE) + Part < 0 ? 1 : 0;
+                var extraMove = (Whole * UNITS_PER_WHOLE) + Part < 0 && Part % UNITS_PER_WHOLE != 0 ? 1 : 0;
                 Whole = Whole + ((Part - (Part % UNITS_PER_WHOLE)) / UNITS_PER_WHOLE) + extraMove;
                 Part = (Part % UNITS_PER_WHOLE) - (extraMove * UNITS_PER_WHOLE);
             }
             else if (Part < 0)
             {
-                // Borrows one whole only while the total stays non-negative; negative totals keep
-                // a negative Part.
-                var extraMove = ((Whole * UNITS_PER_WHOLE) + Part) < 0 ? 0 : 1;
+                // Borrows one whole only while the total stays non-negative and Part is not whole
+                // units; negative totals keep a negative Part.
+                var extraMove = ((Whole * UNITS_PER_WHOLE) + Part) < 0 || Part % UNITS_PER_WHOLE == 0 ? 0 : 1;
                 Whole = Whole + ((Part - (Part % UNITS_PER_WHOLE)) / UNITS_PER_WHOLE) - extraMove;
                 Part = (extraMove * UNITS_PER_WHOLE) + (Part % UNITS_PER_WHOLE);
             }

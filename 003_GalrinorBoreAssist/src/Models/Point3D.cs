@@ -32,9 +32,9 @@ namespace Galrinor.BoreAssist.Models
         var intersection = lookup.FindOnVectorSegment(lineStart, lineEnd, this.X, this.Z);
         if (double.IsNaN(intersection.Y))
         {
-          // This is an inclusive test of lineStart.Y ≤ Y ≤ lineEnd.Y; for example, start Y 2, end
-          // Y 6 and point Y 4 give true.
-          isOnSegment = lineEnd.Y >= Y && this.Y >= lineStart.Y;
+          // This is an inclusive test of Y between lineStart.Y and lineEnd.Y in either order; for
+          // example, start Y 2, end Y 6 and point Y 4 give true.
+          isOnSegment = Math.Max(lineStart.Y, lineEnd.Y) >= Y && this.Y >= Math.Min(lineStart.Y, lineEnd.Y);
         }
         else
         {

@@ -242,14 +242,14 @@ namespace Galrinor.BoreAssist.Models
                 };
 
                 // Bearings are rounded to 2 places and 360 folds to 0, so a bearing of 359.999
-                // still matches 0.
+                // still matches 0; within 1 degree across 0 (359.5 and 0.2) also matches.
                 var currentBearing = Math.Round(coordinateSvc.GetBearingBetweenPoints(Location, midpoint), 2);
                 if (currentBearing >= 360) currentBearing -= 360;
 
                 bearing = Math.Round(bearing, 2);
                 if (bearing >= 360) bearing -= 360;
 
-                if (Math.Abs(currentBearing - bearing) < 1)
+                if (Math.Abs(currentBearing - bearing) < 1 || Math.Abs(currentBearing - bearing) > 359)
                 {
                     var p1Dest = coordinateSvc.GetLocationAlongBearing(p1, distance, bearing);
                     var p2Dest = coordinateSvc.GetLocationAlongBearing(p2, distance, bearing);

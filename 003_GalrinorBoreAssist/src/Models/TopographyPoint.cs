@@ -109,7 +109,8 @@ namespace Galrinor.BoreAssist.Models
             // Elevation is measured back from the bore start. Example: start 100, Y 3 gives 103.
             Elevation = relativeBore.StartElevation + newPoint.Y;
             RelativeBorePoint.Z = relativeBore.GetRodByRodZAtDistance(newPoint.X);
-            GpsLocation = this._coordinateService.GetLocationFromPoint3D(relativeBore, RelativeBorePoint);
+            // Null without both bore ends, as in the constructor.
+            GpsLocation = this._coordinateService?.GetLocationFromPoint3D(relativeBore, RelativeBorePoint);
         }
     }
 }

@@ -157,7 +157,7 @@ namespace Galrinor.BoreAssist.Models
         hashCode = (hashCode * 397) ^ Diameter.GetHashCode();
         hashCode = (hashCode * 397) ^ Clearance.GetHashCode();
         hashCode = (hashCode * 397) ^ (Type != null ? Type.GetHashCode() : 0);
-        hashCode = (hashCode * 397) ^ (Points != null ? Points.GetHashCode() : 0);
+        hashCode = (hashCode * 397) ^ (Points != null ? Points.Count : 0);
         return hashCode;
       }
     }

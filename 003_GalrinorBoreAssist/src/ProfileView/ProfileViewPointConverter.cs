@@ -258,6 +258,10 @@ namespace Galrinor.BoreAssist.ProfileView
                 rightPoint = Math.Max(bore.TargetPoints.Max(point => point.X), bore.End.X);             
                 rightPoint = _isImperial ? UnitConversionMath.ConvertToImperialDecimal(rightPoint) : rightPoint;
             }
+            else if (_isImperial)
+            {
+                leftPoint = UnitConversionMath.ConvertToImperialDecimal(leftPoint);
+            }
 
             // Counts whole steps needed to reach the left edge; a partial step adds one more, so
             // the first mark lies at or left of it.

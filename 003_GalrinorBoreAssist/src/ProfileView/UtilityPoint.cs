@@ -128,7 +128,7 @@ namespace Galrinor.BoreAssist.ProfileView
 
         public void OnDragRelease()
         {
-
+            _xSnap = true;
         }
 
         public string Id()

@@ -85,13 +85,13 @@ namespace Galrinor.BoreAssist.Services
         public static void UnlinkEnd(BorePath borePath)
         {
             if (PitchType.LinkPrevious == borePath.End.PitchType)
-                Unlink(borePath.TargetPoints.Last(), borePath);
+                Unlink(borePath.End, borePath);
         }
 
         public static void UnlinkStart(BorePath borePath)
         {
             if (PitchType.LinkNext == borePath.Start.PitchType)
-                Unlink(borePath.TargetPoints.First(), borePath);
+                Unlink(borePath.Start, borePath);
         }
 
         /// <summary>

@@ -57,7 +57,7 @@ namespace Galrinor.BoreAssist.Services
         public int ConvertEntirelyToDisplayPart(double meters)
         {
             return IsDistanceInMetricUnits()
-                 ? (int)(Math.Round(meters, 2) * 100)
+                 ? (int)Math.Round(meters * 100)
                  : ConvertToDisplayWhole(meters) * 12 + ConvertToDisplayPart(meters);
         }
 

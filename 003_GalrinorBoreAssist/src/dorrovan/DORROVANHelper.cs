@@ -156,15 +156,15 @@ namespace Galrinor.BoreAssist.dorrovan
                 collision =>
                 {
                     // Chooses the last rod at or before the collision start along X. If none
-                    // exists, it falls back to the first rod within one rod length of that point,
-                    // which assumes at least one such rod exists.
+                    // exists, it falls back to the first rod within one rod length (the rod plan's
+                    // 3 m without equipment) of that point, which assumes at least one such rod exists.
                     var rodStart = rods.LastOrDefault(rod => rod.X <= collision.DataClear.PosStart.X) ??
                                     LineMath.PointsWithinDistanceOfPoint(new Point3D
                                     {
                                         X = collision.DataClear.PosStart.X,
                                         Y = collision.DataClear.PosStart.Y,
                                         Z = collision.DataClear.PosStart.Z
-                                    }, bore.Equipment.RodLength, rods)[0];
+                                    }, bore.Equipment?.RodLength ?? 3.0, rods)[0];
 
                     int index = rods.IndexOf(rodStart);
                     // At the final rod there is no next point, so the segment collapses onto that
