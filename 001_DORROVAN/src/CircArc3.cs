@@ -247,7 +247,7 @@ namespace DORROVAN {
 		/// <param name="alongStart">Along length of the start</param>
 		/// <param name="alongEnd">Along length of the end</param>
 		public override NumRg RgY(double alongStart, double alongEnd) {
-			if (Norm.Approx(DORROVANMath.AxisY, Tol)) return new NumRg(Ctr.Y); // Flat when normal is in Y direction
+			if (Norm.Approx(DORROVANMath.AxisY, Tol) || Norm.Approx(-DORROVANMath.AxisY, Tol)) return new NumRg(Ctr.Y); // Flat when normal is in Y direction
 
 			// Get start and end positions (from reversing if necessary)
 			Vec3 posStart, posEnd;
@@ -304,7 +304,7 @@ namespace DORROVAN {
 
 			// Calculate maximum
 			double ptRotMinusXPlus;
-			if (rgRot.Contains(-4.71238898038469) || rgRot.Contains(DORROVANMath.HalfPi)) { // Opposite rotated axis covered
+			if (rgRot.Contains(7.85398163397448) || rgRot.Contains(DORROVANMath.HalfPi)) { // Opposite rotated axis covered
 				var ptFlatMinusXPlus = Ctr + unitRot2 * Radius;
 				ptRotMinusXPlus = ptFlatMinusXPlus.Y;
 			} else { // Opposite rotated axis not covered

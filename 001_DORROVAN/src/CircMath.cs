@@ -61,7 +61,7 @@ namespace DORROVAN
         ang = Math.PI - ang;
       }
       double xFac;
-      if (posOut.X < posIn.X)
+      if (ab.Dot(tan) < 0)
       {
         xFac = 1.0;
       }

@@ -791,11 +791,14 @@ namespace DORROVAN
             CkThrowAlong(alongStart, alongEnd);
 
             // check for minimum bend radii
-            double lenMin = CompArcMath.LenFromT(RadiusProj, DORROVANMath.HalfPi);
-            // lenMin and lenMax are ellipse lengths measured from T zero to the quarter and
-            // three-quarter turns. If either lies in the requested span within Tol, the radius at
-            // π/2 is returned; otherwise the smaller of the two end radii is returned.
-            double lenMax = CompArcMath.LenFromT(RadiusProj, (DORROVANMath.Pi + DORROVANMath.HalfPi));
+            double lenHalf = CompArcMath.Len(RadiusProj) / 2;
+            double lenMin = ((CompArcMath.LenFromT(RadiusProj, DORROVANMath.HalfPi) - CompArcMath.LenFromT(RadiusProj, TStart)) * DirRelT % lenHalf + lenHalf) % lenHalf;
+            // lenMin and lenMax are the lengths along the arc from its start to the first two
+            // places where T is a quarter or three-quarter turn, half an ellipse apart; the arc,
+            // shorter than a whole ellipse, holds no third. If either lies in the requested span
+            // within Tol, the radius at π/2 is returned; otherwise the smaller of the two end
+            // radii is returned.
+            double lenMax = lenMin + lenHalf;
             if (
                     DORROVANMath.Inside(lenMin, alongStart, alongEnd, Tol) ||
                     DORROVANMath.Inside(lenMax, alongStart, alongEnd, Tol)

@@ -192,12 +192,13 @@ namespace DORROVAN
             // compare by tangent if distances match
             if (DORROVANMath.Approx(distL, distR, Tol))
             {
-                // When distances agree within Tol, the side whose offset has the larger component
-                // along its own tangent wins. Example: offsets (0,1,0) and (1,1,0) with tangent
-                // (1,0,0) on both give 0 and 1, so the right side wins.
+                // When distances agree within Tol, the side whose offset has the smaller component
+                // along its own tangent wins, as the offset is square to the tangent at the nearest
+                // point. Example: offsets (0,1,0) and (1,1,0) with tangent (1,0,0) on both give 0
+                // and 1, so the left side wins.
                 double dotL = Math.Abs(offL.Dot(posTanL.Tan));
                 double dotR = Math.Abs(offR.Dot(posTanR.Tan));
-                if (dotL > dotR)
+                if (dotL < dotR)
                 {
                     return -1;
                 }

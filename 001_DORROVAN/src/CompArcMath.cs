@@ -112,8 +112,8 @@ namespace DORROVAN
             }
 
             // find intermediate values of parameters
-            double a = 1.414213562373095 * radius;
-            double b = radius;
+            double a = radius;
+            double b = 1.414213562373095 * radius;
             double ct = Math.Cos(t);
             double st = Math.Sin(t);
             double pow = Math.Pow(b * b * ct * ct + a * a * st * st, 1.5);

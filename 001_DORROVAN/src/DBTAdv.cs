@@ -633,8 +633,11 @@ namespace DORROVAN
                     break;
 
                 case TargMutType.PosY:
-                    // Y is never changed on the first or last target, whatever the options say.
-                    if (ckEntry || ckExit)
+                    if (ckEntry && !Opts.AllowChgPosEntry)
+                    {
+                        return null;
+                    }
+                    if (ckExit && !Opts.AllowChgPosExit)
                     {
                         return null;
                     }

@@ -81,7 +81,7 @@ namespace DORROVAN
         }
 
         public static bool operator ==(DBTAng angL, DBTAng angR)
-            => angL.Ang == angR.Ang && angL.Type == angR.Type;
+            => angL.Ang.Equals(angR.Ang) && angL.Type == angR.Type;
 
         public static bool operator !=(DBTAng angL, DBTAng angR)
             => !(angL == angR);

@@ -139,13 +139,13 @@ namespace DORROVAN
         return true;
       // n0 and n1 are the normals of the planes spanned by the chord and each tangent; the planes
       // coincide when the normals match in either sign.
-      Vec3 n0 = posNext.Cross (Tan).ToUnit ();
-      Vec3 n1 = posNext.Cross (other.Tan).ToUnit ();
+      Vec3 n0 = posNext.Cross (Tan);
+      Vec3 n1 = posNext.Cross (other.Tan);
       // A tangent along the chord lies in every plane through the chord, so it cannot rule
       // coplanarity out.
       if (n0.IsZero (tol) || n1.IsZero (tol))
         return true;
-      if (n0.Approx (n1, tol) || n0.Approx (-n1, tol))
+      if (n0.ToUnit ().Approx (n1.ToUnit (), tol) || n0.ToUnit ().Approx (-n1.ToUnit (), tol))
         return true;
       return false;
       }

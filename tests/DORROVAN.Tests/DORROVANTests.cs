@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DORROVAN;
 using Xunit;
 
@@ -38,6 +39,11 @@ namespace DORROVAN.Tests
                 Assert.Equal(pitches[k], pt.Tan.Pitch, 3);
             }
             Assert.Equal(0, plan.PosTanAt(plan.Len).Tan.Azi, 3);
+            // Entry tangent from the circle through a level exit, on a bore heading -X: down at
+            // twice the chord's slope, as heading +X.
+            var back = new DBTDesign(new List<DBTTarg> { Targ(0, 0, 0, DBTAngType.Unspec, DBTAngType.Unspec), Targ(-40, -10, 0, 0.0, Math.PI) },
+                DBTOpts.Make(DBTOutTanRule.Circ, DBTOutTanRule.Orig, DBTInTanRule.Orig, DBTBiarcRule.Orig)).Geom();
+            Assert.Equal(-2 * Math.Atan(0.25), new BorePlan(back).PitchEntr, 6);
         }
 
         [Fact]
@@ -145,6 +151,49 @@ namespace DORROVAN.Tests
             Near(near.Tan, flip.PosTanNear(new Vec3(20, -10, 3)).Tan);
             // Behind the start but, going round the circle, nearer the end (15.6 m against 20.1 m).
             Near(new Vec3(10, 10, 0), arc.PosTanNear(new Vec3(-2, 20, 0)).Pos);
+            // An arc about -Y lies level, at its centre's Y.
+            var level = new CircArc3(0, 0, new Vec3(0, 0, 0), new Vec3(0, 0, 10), new Vec3(0, -1, 0), Math.PI / 2);
+            Assert.Equal((0.0, 0.0), (level.RgY().Min, level.RgY().Max));
+        }
+
+        [Fact]
+        public void CompoundArcBendAndNearestPoint()
+        {
+            // Projection radius 30: the ellipse bends from 30/√2 to 60.
+            var arc = new CompArc3(0, 0, new PosTan3(new Vec3(0, 0, 0), new Vec3(1, 0, 0)), DirCirc.CCW, DirCirc.CW, 30, 5, 0, double.NaN);
+            // The bend radius is that of the circle through three close points.
+            var (a, b, c) = (arc.PosTanAt(19.99).Pos, arc.PosTanAt(20).Pos, arc.PosTanAt(20.01).Pos);
+            Assert.Equal((a - b).Mag() * (b - c).Mag() * (c - a).Mag() / (2 * (a - b).Cross(b - c).Mag()), arc.BendRadiusAt(20), 0.01);
+            // From 3/8 to 6/8 along the arc passes its tightest bend.
+            Assert.Equal(30 / Math.Sqrt(2), arc.BendRadiusOver(arc.Len * 3 / 8, arc.Len * 6 / 8), 6);
+            // The offset to the nearest point is square to the tangent there.
+            var p = new Vec3(10, -20, 5);
+            var near = arc.PosTanNear(p);
+            Assert.Equal(0, (p - near.Pos).Dot(near.Tan), 0.001);
+        }
+
+        [Fact]
+        public void KeywordAnglesAndCoplanarTangents()
+        {
+            Assert.Single(new HashSet<DBTAng> { DBTAngType.Unspec, DBTAngType.Unspec });
+            // A tangent along the chord lies in every plane through it.
+            Assert.True(new PosTan3(new Vec3(0, 0, 0), new Vec3(1, 0, 0)).IsCoplanar(new PosTan3(new Vec3(5, 0, 0), new Vec3(0, 0, 1)), 1e-6));
+        }
+
+        [Fact]
+        public void AdvisorMovesEntryHeightWhenAllowed()
+        {
+            // The advisor is internal: its data, an advisor of no generations and its target
+            // mutation are reached by reflection. Entry and exit positions may change.
+            var lib = typeof(DBTDesign).Assembly;
+            var targs = new List<DBTTarg> { Targ(0, 0, 0, -15 * Deg, 0.0), Targ(60, -3, 0, 10 * Deg, 0.0) };
+            var opts = new DBTAdvOpts(0, 1, false, true, false, true, false, false, false);
+            var data = Activator.CreateInstance(lib.GetType("DORROVAN.DBTAdvData"), opts, new BoreReqs(new BendReqs(new BendSpec(20, 40))), targs, default(DBTOpts));
+            var adv = Activator.CreateInstance(lib.GetType("DORROVAN.DBTAdv"), BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { data }, null);
+            var mut = adv.GetType().GetMethod("TargMut", BindingFlags.NonPublic | BindingFlags.Instance);
+            var ys = Enumerable.Range(0, 50).Select(_ => (DBTTarg?)mut.Invoke(adv, new object[] { targs[0], null, targs[1], -15 * Deg, 0.0, true, false }))
+                .Where(t => t.HasValue).Select(t => t.Value.Pos.Y);
+            Assert.Contains(ys, y => y != 0);
         }
 
         [Fact]
