@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO.Abstractions.TestingHelpers;
 using System.Linq;
 using Galrinor.BoreAssist.Exceptions;
@@ -13,6 +14,15 @@ namespace Galrinor.BoreAssist.Tests
     public class FileTests
     {
         private static double R(double value) => Math.Round(value, 9) + 0.0;
+
+        /// <summary>Runs under a culture whose decimal separator is a comma.</summary>
+        private static T German<T>(Func<T> run)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { return run(); }
+            finally { CultureInfo.CurrentCulture = culture; }
+        }
 
         /// <summary>What both file formats must carry back for the planned site with ground raised to 102 m at 20 m.</summary>
         private static void AssertSameSite(Worksite site, Worksite loaded)
@@ -126,6 +136,13 @@ namespace Galrinor.BoreAssist.Tests
             Assert.Equal(("PH1", UtilityType.Water, 2.0), (water.Label, water.Type, water.Points[0].Depth));
             Assert.Equal(new[] { (20.0, -1.5, -50.0), (20, -1.5, 50) }, water.Points.Select(p => p.PointOn(bore)).Select(p => (p.X, R(p.Y), p.Z)));
 
+            // Centre lines are WKT with dot decimals, spaced or not, whatever the culture.
+            files.AddFile("/wkt.json", new MockFileData(DesignWithoutCenterLine.Replace("'CenterLineWkt':null", "'CenterLineWkt':'LINESTRING (-105 40, -104.9995 40)'")));
+            var spaced = German(() => repository.LoadToWorksite("/wkt.json")).SelectedBore;
+            Assert.Equal((-105.0, 40.0, -104.9995), (spaced.StartLocation.Longitude, spaced.StartLocation.Latitude, spaced.EndLocation.Longitude));
+            German(() => { repository.Save("/de.json", site); return 0; });
+            Assert.Equal(bore.EndLocation, German(() => repository.LoadToWorksite("/de.json")).SelectedBore.EndLocation);
+
             // A bore needs a start and an end.
             Assert.Throws<InvalidBoreFileException>(() => repository.LoadToWorksite("/one.json"));
 
@@ -134,6 +151,18 @@ namespace Galrinor.BoreAssist.Tests
             bore.EndLocation = null;
             Assert.Equal("BoreLineName, BoreLocation required", Assert.Throws<ArgumentException>(() => repository.Save("/bad.json", site)).Message);
             Assert.False(files.File.Exists("/bad.json"));
+        }
+
+        [Fact]
+        public void EquipmentCatalogFile()
+        {
+            // A machine may list no rods, and no bits or reamers as one empty id; decimals are dots whatever the culture.
+            var options = German(() => new DrillingEquipmentRepository().Load("{'Machines':[{'Id':'1','Name':'M','AvailableRodIds':[],'AvailableDrillBitIds':[''],'AvailableReamerIds':['']}]," +
+                "'Rods':[{'Id':'1','Name':'R','Diameter':'0.0524','Length':'3.048','BendRadius':'22.86','WallThinkness':'0.0064','Upset':'0.0635','Enabled':'true'}]," +
+                "'DrillBits':[{'Id':'1','Name':'B','Brand':'G','Diameter':'4.5','Length':'12','Enabled':'true'}]}"));
+            var machine = options.Machines.Single();
+            Assert.Equal((0, 0, 0), (machine.AvailableRodIds.Count, machine.AvailableDrillBitIds.Count, machine.AvailableReamerIds.Count));
+            Assert.Equal((3.048, 0.1143), (options.Rods.Single().Length, R(options.DrillBits.Single().Diameter.Value)));
         }
 
         [Fact]
@@ -147,6 +176,11 @@ namespace Galrinor.BoreAssist.Tests
             // A profile without a point at the start distance is refused.
             files.File.WriteAllText("/w.boreplan", files.File.ReadAllText("/w.boreplan").Replace("\"Topography\":[{\"X\":\"0\"", "\"Topography\":[{\"X\":\"5\""));
             Assert.Equal("InvalidTopographyException", Assert.ThrowsAny<Exception>(() => repository.Load("/w.boreplan")).GetType().Name);
+
+            // An obstacle read without a location is written back without one.
+            site.Obstacles.Add(new CircleObstacle((Location)null) { Label = "pit", Width = 1 });
+            repository.Save("/o.boreplan", site);
+            Assert.Null(repository.Load("/o.boreplan").Obstacles.Single().Location);
 
             // A bore without a location cannot be written.
             site.SelectedBore.StartLocation = null;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json;
 using Galrinor.BoreAssist.Calc;
@@ -82,11 +83,11 @@ namespace Galrinor.BoreAssist.Repository
             {
                 Id = int.Parse(rod.Id),
                 Name = rod.Name,
-                Diameter = double.Parse(rod.Diameter),
-                Length = double.Parse(rod.Length),
-                BendRadius = double.Parse(rod.BendRadius),
-                WallThickness = double.Parse(rod.WallThinkness),
-                Upset = double.Parse(rod.Upset),
+                Diameter = double.Parse(rod.Diameter, CultureInfo.InvariantCulture),
+                Length = double.Parse(rod.Length, CultureInfo.InvariantCulture),
+                BendRadius = double.Parse(rod.BendRadius, CultureInfo.InvariantCulture),
+                WallThickness = double.Parse(rod.WallThinkness, CultureInfo.InvariantCulture),
+                Upset = double.Parse(rod.Upset, CultureInfo.InvariantCulture),
                 Enabled = bool.Parse(rod.Enabled),
             }).ToList() ?? new List<Rod>();
         }
@@ -98,14 +99,14 @@ namespace Galrinor.BoreAssist.Repository
                 Id = int.Parse(machine.Id),
                 Name = machine.Name,
                 DefaultRod = int.TryParse(machine.DefaultRod, out var id) ? id : -1,
-                AvailableRodIds = machine.AvailableRodIds.First() != "" ? machine.AvailableRodIds.Select(ParseStringToInt).ToList() : new List<int?>(),
-                AvailableDrillBitIds = machine.AvailableDrillBitIds.Select(int.Parse).ToList(),
-                AvailableReamerIds = machine.AvailableReamerIds.Select(int.Parse).ToList(),
+                AvailableRodIds = machine.AvailableRodIds.FirstOrDefault() != "" ? machine.AvailableRodIds.Select(ParseStringToInt).ToList() : new List<int?>(),
+                AvailableDrillBitIds = machine.AvailableDrillBitIds.FirstOrDefault() != "" ? machine.AvailableDrillBitIds.Select(int.Parse).ToList() : new List<int>(),
+                AvailableReamerIds = machine.AvailableReamerIds.FirstOrDefault() != "" ? machine.AvailableReamerIds.Select(int.Parse).ToList() : new List<int>(),
             }).ToList() ?? new List<Machine>();
         }
 
         /// <summary>
-        /// Parses with the current culture, as does ParseStringToDouble.
+        /// Parses with the current culture.
         /// </summary>
         private static int? ParseStringToInt(string id)
         {
@@ -114,7 +115,7 @@ namespace Galrinor.BoreAssist.Repository
 
         private static double? ParseStringToDouble(string id)
         {
-            return double.TryParse(id, out var i) ? i : (double?)null;
+            return double.TryParse(id, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var i) ? i : (double?)null;
         }
     }
 }

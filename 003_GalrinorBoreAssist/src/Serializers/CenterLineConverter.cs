@@ -6,6 +6,7 @@
  */
 using Newtonsoft.Json.Linq;
 using System;
+using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json;
 using Galrinor.BoreAssist.Dtos;
@@ -22,7 +23,7 @@ namespace Galrinor.BoreAssist.Serializers
             var end = ((CenterLine)value).End;
             // For a start at longitude -97.1, latitude 32.7 and an end at -97.2, 32.8, this gives
             // "-97.1 32.7,-97.2 32.8".
-            var lineString = $"{start.Longitude} {start.Latitude},{end.Longitude} {end.Latitude}";
+            var lineString = FormattableString.Invariant($"{start?.Longitude} {start?.Latitude},{end?.Longitude} {end?.Latitude}");
 
             serializer.Serialize(writer, "LINESTRING(" + lineString + ")");
         }
@@ -56,8 +57,11 @@ namespace Galrinor.BoreAssist.Serializers
         {
             var coordinates = value
                 .Replace("linestring", string.Empty)
+                .Trim()
                 .Trim('(', ')')
-                .Split(',');
+                .Split(',')
+                .Select(point => point.TrimStart())
+                .ToArray();
 
             // Index 0 of each pair is longitude and index 1 is latitude, matching the order
             // WriteJson writes.
@@ -83,6 +87,6 @@ namespace Galrinor.BoreAssist.Serializers
 
         // Some LineStrings have empty "" points
         private double TryParsePoint(string value) =>
-            double.Parse(!string.IsNullOrEmpty(value) ? value : "0.0");
+            double.Parse(!string.IsNullOrEmpty(value) ? value : "0.0", CultureInfo.InvariantCulture);
     }
 }

@@ -379,7 +379,7 @@ namespace Galrinor.BoreAssist.Serializers
                 Height = obstacle.Height.ToString(),
                 Width = obstacle.Width.ToString(),
                 Length = obstacle.Length.ToString(),
-                Location = ToLocationDto(obstacle.Location?.Latitude, obstacle.Location?.Longitude, null, obstacle.GpsAccuracy, obstacle.ElevationAccuracy),
+                Location = obstacle.Location == null ? null : ToLocationDto(obstacle.Location.Latitude, obstacle.Location.Longitude, null, obstacle.GpsAccuracy, obstacle.ElevationAccuracy),
                 Depth = obstacle.Depth.ToString(),
                 Vertices = vertices.ToArray()
             };
@@ -482,8 +482,8 @@ namespace Galrinor.BoreAssist.Serializers
 
         private LocationDto ToLocationDto(double? latitude, double? longitude, double? elevation, double? gpsAccuracy, double? elevationAccuracy)
         {
-            // Both coordinates are required. A bore path, obstacle or vertex with no location
-            // makes the whole Serialize call throw, so nothing is written.
+            // Both coordinates are required. A bore path or vertex with no location makes the
+            // whole Serialize call throw, so nothing is written; an obstacle's is written as null.
             if (latitude == null || longitude == null)
                 throw new ArgumentException("Missing Bore Location Data");
 
