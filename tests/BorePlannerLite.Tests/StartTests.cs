@@ -1,9 +1,12 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
+using BorePlannerLite.Services;
 using BorePlannerLite.Host;
 using BorePlannerLite.Views;
 using Galrinor.BoreAssist.Enums;
+using Xamarin.Auth;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -22,6 +25,15 @@ namespace BorePlannerLite.Tests
             Assert.NotNull(SecureStorage.GetAsync("boreplan").Result);
             Assert.Equal("0", SecureStorage.GetAsync("OfflineLogins").Result);
             Assert.True(DateTime.Parse(SecureStorage.GetAsync("TokenExpiration").Result) > DateTime.UtcNow);
+
+            // A sign-in whose token answer holds no expiry still stores its account
+            var account = SecureStorageAccountStore.FindAccountsForServiceAsync("boreplan").Result[0];
+            account.Properties.Remove("expires_in");
+            AppSession.Start();
+            typeof(LogInPage).GetMethod("OnAuthCompleted", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Screen.CurrentPage(), new object[] { null, new AuthenticatorCompletedEventArgs(account) });
+            AppSession.Until<EulaPage>(session);
+            Assert.Equal(account.Properties["access_token"], SecureStorageAccountStore.FindAccountsForServiceAsync("boreplan").Result[0].Properties["access_token"]);
         }
 
         [Fact]
@@ -53,6 +65,8 @@ namespace BorePlannerLite.Tests
             var screen = session.Do("tap LOG IN"); // the sign-in page does not load offline; LOG IN is enabled again
             Assert.Equal(("3", typeof(LogInPage)), (SecureStorage.GetAsync("OfflineLogins").Result, Screen.CurrentPage().GetType()));
             Assert.Contains("[LOG IN] (LogInButton)\n", screen.Replace("\r", ""));
+            Assert.Contains("[alert] ERROR: The sign-in page failed to load.", screen);
+            session.Do("answer OK");
 
             AppSession.Start(freshData: false);
             Assert.IsType<DisclaimerPage>(Screen.CurrentPage());
