@@ -237,6 +237,18 @@ namespace BorePlannerLite.Tests
             Assert.Equal(76.2, Saved().SelectedBore.Equipment.PipeBendLimit.Value, 3);
             Do(session, "tap NavigationBarButton", "row #1 2");
             Assert.IsType<MainPage>(Screen.CurrentPage());
+
+            Do(session, "tap MANAGE EXISTING PLANS", "row LoadBoreButtonList 0");
+            var (output, console) = (new StringWriter(), Console.Out);
+            Console.SetOut(output);
+            Device.SetIdiom(TargetIdiom.Tablet); // the menu stays beside the view (split) and still works
+            try
+            {
+                Do(session, "tap profileIcon", "row #1 2", "tap MANAGE EXISTING PLANS", "row LoadBoreButtonList 0", "row #1 1");
+                Assert.IsType<MainPage>(Screen.CurrentPage());
+            }
+            finally { Device.SetIdiom(TargetIdiom.Phone); Console.SetOut(console); }
+            Assert.DoesNotContain("exception", output.ToString());
         }
 
         /// A flat 60 m bore at ground level.

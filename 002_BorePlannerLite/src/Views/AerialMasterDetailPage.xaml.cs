@@ -55,8 +55,9 @@ namespace BorePlannerLite.Views
 
         void ToggleFlyout(object sender, EventArgs e)
         {
-            // One handler both opens and closes the flyout.
-            IsPresented = !IsPresented;
+            // One handler both opens and closes the flyout; split mode keeps it shown.
+            if (((IMasterDetailPageController)this).CanChangeIsPresented)
+                IsPresented = !IsPresented;
         }
 
         private void MenuItemSelected(object sender, SelectedItemChangedEventArgs e)
@@ -82,7 +83,8 @@ namespace BorePlannerLite.Views
             // time. Without it, a repeat tap would not raise the event, and setting null itself
             // raises ItemSelected with a null item, which the guard above ignores.
             HamburgerMenu.MenuList.SelectedItem = null;
-            IsPresented = false;
+            if (((IMasterDetailPageController)this).CanChangeIsPresented)
+                IsPresented = false;
         }
     }
 }

@@ -47,8 +47,8 @@ namespace BorePlannerLite.Views
             // this handler the menu could not be opened from the detail.
             boreProfile.NavigationBar.ActionButton.Clicked += ToggleFlyout;
 
-            // Split mode keeps the menu beside the profile in portrait, where IsPresented may have
-            // no visible effect.
+            // Split mode keeps the menu beside the profile in portrait on a tablet, where
+            // IsPresented cannot change.
             MasterBehavior = MasterBehavior.SplitOnPortrait;
             HamburgerMenu.MenuList.ItemSelected += MenuItemSelected;
         }
@@ -82,7 +82,8 @@ namespace BorePlannerLite.Views
         /// <param name="e">Event args</param>
         private void ToggleFlyout(object sender, EventArgs e)
         {
-            IsPresented = !IsPresented;
+            if (((IMasterDetailPageController)this).CanChangeIsPresented)
+                IsPresented = !IsPresented;
         }
 
         /// <summary>
@@ -123,8 +124,9 @@ namespace BorePlannerLite.Views
             // Reset selection and set presentation mode
             HamburgerMenu.MenuList.SelectedItem = null;
             // The menu is closed after any tap, including one on an item without a matching target
-            // type.
-            IsPresented = false;
+            // type, unless split mode keeps it shown.
+            if (((IMasterDetailPageController)this).CanChangeIsPresented)
+                IsPresented = false;
         }
     }
 }
