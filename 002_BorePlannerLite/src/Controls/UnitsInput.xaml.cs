@@ -160,7 +160,7 @@ namespace BorePlannerLite.Controls
 
         private static void SetEntryLabel(BindableObject bindable, object oldValue, object newValue)
         {
-            (bindable as UnitsInput).UnitsLabel.Text = newValue.ToString();
+            (bindable as UnitsInput).UnitsLabel.Text = newValue as string;
         }
 
 
@@ -204,7 +204,7 @@ namespace BorePlannerLite.Controls
 
         private static void SetEntryPlaceholder(BindableObject bindable, object oldValue, object newValue)
         {
-            (bindable as UnitsInput).UnitsEntry.Placeholder = newValue.ToString();
+            (bindable as UnitsInput).UnitsEntry.Placeholder = newValue as string;
         }
 
         /// <summary>

@@ -153,7 +153,7 @@ namespace BorePlannerLite.Controls
 
         private static void SetEntryLabel(BindableObject bindable, object oldValue, object newValue)
         {
-            (bindable as UnitsInputWithNegative).UnitsLabel.Text = newValue.ToString();
+            (bindable as UnitsInputWithNegative).UnitsLabel.Text = newValue as string;
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace BorePlannerLite.Controls
 
         private static void SetEntryPlaceholder(BindableObject bindable, object oldValue, object newValue)
         {
-            (bindable as UnitsInputWithNegative).UnitsEntry.Placeholder = newValue.ToString();
+            (bindable as UnitsInputWithNegative).UnitsEntry.Placeholder = newValue as string;
         }
 
         public bool EntryReadOnly
