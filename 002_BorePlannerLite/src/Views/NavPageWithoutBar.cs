@@ -16,8 +16,10 @@ namespace BorePlannerLite.Views
         public NavPageWithoutBar(Page root)
             : base(root)
         {
-            // The bar is turned off on this page itself, so the pages pushed inside the detail
-            // stack keep their own bar setting.
+            // A navigation page shows the bar its current page asks for: it is turned off on the
+            // root, and on this page itself for a navigation page it is pushed into. Pages pushed
+            // inside the detail stack keep their own bar setting.
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(root, false);
             Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
         }
     }
