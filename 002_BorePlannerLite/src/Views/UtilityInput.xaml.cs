@@ -95,7 +95,7 @@ namespace BorePlannerLite.Views
         {
             var entry = sender as Entry;
 
-            entry.Text = Int32.TryParse(e.NewTextValue, out var value) || String.IsNullOrEmpty(e.NewTextValue)
+            entry.Text = Int32.TryParse(e.NewTextValue, out var value) || String.IsNullOrEmpty(e.NewTextValue) || e.NewTextValue == "-"
                 ? entry.Text = e.NewTextValue
                 : e.OldTextValue;
         }
