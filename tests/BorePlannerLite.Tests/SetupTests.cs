@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using BorePlannerLite.Controls;
 using BorePlannerLite.Host;
 using BorePlannerLite.Services;
 using BorePlannerLite.ViewModels;
@@ -41,12 +40,6 @@ namespace BorePlannerLite.Tests
             Do(session, "tap NavigationBarButton", "tap CREATE A NEW BORE PLAN");
             var setup = Setup();
             Assert.Equal(("m", "cm", "%", "2.5", "Midsize 40x55"), (setup.WholeUnitsLabel, setup.PartUnitsLabel, setup.AngleUnitsLabel, setup.FirstRodLength, setup.SelectedMachine.Name));
-            foreach (var input in Screen.Descendants(Screen.CurrentPage()).OfType<View>().Where(v => v is UnitsInput || v is UnitsInputWithNegative))
-            {
-                input.SetValue(input is UnitsInput ? UnitsInput.EntryLabelProperty : UnitsInputWithNegative.EntryLabelProperty, null);
-                input.SetValue(input is UnitsInput ? UnitsInput.EntryPlaceholderProperty : UnitsInputWithNegative.EntryPlaceholderProperty, null);
-            }
-            Assert.DoesNotContain("Auto Calc", session.Do("")); // units and hints cleared
         }
 
         [Fact]

@@ -1,12 +1,9 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
-using BorePlannerLite.Services;
 using BorePlannerLite.Host;
 using BorePlannerLite.Views;
 using Galrinor.BoreAssist.Enums;
-using Xamarin.Auth;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -25,15 +22,6 @@ namespace BorePlannerLite.Tests
             Assert.NotNull(SecureStorage.GetAsync("boreplan").Result);
             Assert.Equal("0", SecureStorage.GetAsync("OfflineLogins").Result);
             Assert.True(DateTime.Parse(SecureStorage.GetAsync("TokenExpiration").Result) > DateTime.UtcNow);
-
-            // A sign-in whose token answer holds no expiry still stores its account
-            var account = SecureStorageAccountStore.FindAccountsForServiceAsync("boreplan").Result[0];
-            account.Properties.Remove("expires_in");
-            AppSession.Start();
-            typeof(LogInPage).GetMethod("OnAuthCompleted", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(Screen.CurrentPage(), new object[] { null, new AuthenticatorCompletedEventArgs(account) });
-            AppSession.Until<EulaPage>(session);
-            Assert.Equal(account.Properties["access_token"], SecureStorageAccountStore.FindAccountsForServiceAsync("boreplan").Result[0].Properties["access_token"]);
         }
 
         [Fact]

@@ -84,9 +84,9 @@ namespace BorePlannerLite.Views
 
             if (e.IsAuthenticated)
             {
-                await SecureStorageAccountStore.SaveAsync(e.Account, "boreplan");
                 if (e.Account != null && e.Account.Properties.ContainsKey(EXPIRES_IN))
                 {
+                    await SecureStorageAccountStore.SaveAsync(e.Account, "boreplan");
                     // expires_in is parsed as whole seconds; a missing key skips this block, but a
                     // non-numeric value throws here after the account has already been saved.
                     int timeToLive = int.Parse(e.Account.Properties[EXPIRES_IN]);
@@ -100,7 +100,7 @@ namespace BorePlannerLite.Views
                     await SecureStorage.SetAsync(OFFLINELOGINS, "0");
                 }
 
-                // Validation runs even when expires_in was absent and no new expiry was stored in
+                // Validation runs even when expires_in was absent and nothing new was stored in
                 // this pass.
                 await AuthenticationState.Validate(await AuthenticationState.GetOAuthResponse());
                 await navigationService.NavigateToCorrectLegalPage(this);
