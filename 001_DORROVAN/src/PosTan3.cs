@@ -145,7 +145,9 @@ namespace DORROVAN
       // coplanarity out.
       if (n0.IsZero (tol) || n1.IsZero (tol))
         return true;
-      if (n0.ToUnit ().Approx (n1.ToUnit (), tol) || n0.ToUnit ().Approx (-n1.ToUnit (), tol))
+      n0 = n0.ToUnit ();
+      n1 = n1.ToUnit ();
+      if (n0.Approx (n1, tol) || n0.Approx (-n1, tol))
         return true;
       return false;
       }
