@@ -1,5 +1,5 @@
-using Stats = System.Math;
-using Coll = System.Collections.Generic;
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Collections.Immutable;
 
@@ -18,10 +18,10 @@ namespace DORROVAN
         private const double RatioRadiusMax = 1000.0;
         public const double TolRatioRadius = 1e-2;
 
-        public DBTDesign(Coll.IReadOnlyList<DBTTarg> targs, DBTOpts opts = new DBTOpts())
-            : this(targs, opts, 2.0 * Stats.PI) { }
+        public DBTDesign(IReadOnlyList<DBTTarg> targs, DBTOpts opts = new DBTOpts())
+            : this(targs, opts, 2.0 * Math.PI) { }
 
-        internal DBTDesign(Coll.IReadOnlyList<DBTTarg> targs, DBTOpts opts, double angTravMaxBiarcRatio)
+        internal DBTDesign(IReadOnlyList<DBTTarg> targs, DBTOpts opts, double angTravMaxBiarcRatio)
         {
             CkThrowValidTargs(targs, opts);
             Targs = targs.ToImmutableList();
@@ -64,13 +64,13 @@ namespace DORROVAN
             if (posTansTarg.Count < 2) throw new DORROVANException("DBTDesign.Geom: Invalid point/tangent count");
 
             // Create primitives
-            var boreGeom = new Coll.List<GeomPrim3>();
+            var boreGeom = new List<GeomPrim3>();
             // Index of segment into which product was drilled
             int idxProd = -1;
             // Cumulative lengths
-            var cumuLens = new Coll.List<double>();
+            var cumuLens = new List<double>();
             // Holds the connection point of each segment, one per segment, in segment order.
-            var bracketPtsTangs = new Coll.List<Vec3>();
+            var bracketPtsTangs = new List<Vec3>();
             double cumuLen = 0.0;
             // cumuLens starts at 0 and gains one entry per segment. With n targets it ends with n
             // entries, so entry k is the path length up to target k.
@@ -176,7 +176,7 @@ namespace DORROVAN
             }
         }
 
-        private static bool CkThrowValidTargs(Coll.IReadOnlyList<DBTTarg> targs, DBTOpts opts)
+        private static bool CkThrowValidTargs(IReadOnlyList<DBTTarg> targs, DBTOpts opts)
         {
             if (targs.Count < 2) throw new DORROVANException("DBTDesign.CkThrowValidTargs: Too few targets");
 
@@ -279,7 +279,7 @@ namespace DORROVAN
 
         // Angle of a target, accounting for option, link to next or previous, etc.
         // Note that specified pitch and azimuth providing absolute target orientation.
-        private static double AngTarg(Coll.IReadOnlyList<DBTTarg> targs, int idxTarg, DBTOpts opts, AngType typeAng)
+        private static double AngTarg(IReadOnlyList<DBTTarg> targs, int idxTarg, DBTOpts opts, AngType typeAng)
         {
             if (idxTarg < 0 || idxTarg >= targs.Count)
                 throw new DORROVANException("DBTDesign.AngTarg: Invalid target index");
@@ -386,9 +386,9 @@ namespace DORROVAN
         }
 
         // Convert target targets to PosTan3s
-        private static Coll.List<PosTan3> PosTansTarg(Coll.IReadOnlyList<DBTTarg> targs, DBTOpts opts)
+        private static List<PosTan3> PosTansTarg(IReadOnlyList<DBTTarg> targs, DBTOpts opts)
         {
-            var posTans = new Coll.List<PosTan3>();
+            var posTans = new List<PosTan3>();
 
             // Create PosTan3's from positions and orientations for all targets
             for (int j = 0; j < targs.Count; j++)
@@ -452,19 +452,19 @@ namespace DORROVAN
         private static double RootQuadratic(double a, double b, double c)
         {
             // Handle linear case
-            if (Stats.Abs(a) < 1e-6)
+            if (Math.Abs(a) < 1e-6)
                 return -c / b;
 
             double discrim = b * b - 4.0 * a * c;
             if (discrim < 0) throw new DORROVANException("DBTDesign.RootQuadratic: No real solution");
-            double val0 = (-b + Stats.Sqrt(discrim)) / (2.0 * a);
+            double val0 = (-b + Math.Sqrt(discrim)) / (2.0 * a);
             if (discrim == 0) return val0;
-            double val1 = (-b - Stats.Sqrt(discrim)) / (2.0 * a);
+            double val1 = (-b - Math.Sqrt(discrim)) / (2.0 * a);
             // For example, roots 3 and 5 give 3; roots -2 and 4 give 4; roots -2 and -5 give -2.
-            if (val0 > 0 && val1 > 0) return Stats.Min(val0, val1);
+            if (val0 > 0 && val1 > 0) return Math.Min(val0, val1);
             if (val0 > 0) return val0;
             if (val1 > 0) return val1;
-            return Stats.Max(val0, val1);
+            return Math.Max(val0, val1);
         }
 
         // Solve for equal tangent distances (d1 = d2) of the connection point.
@@ -539,7 +539,7 @@ namespace DORROVAN
                 Vec3 pos = (posTanStart.Pos + posTanEnd.Pos) / 2.0;
                 Vec3 offset = pos - posTanStart.Pos;
                 Vec3 axis = tan1.Cross(offset);
-                return new CircArc3(idxPrim, idxSeg, posTanStart.Pos, pos, axis, Stats.PI);
+                return new CircArc3(idxPrim, idxSeg, posTanStart.Pos, pos, axis, Math.PI);
             }
 
             Vec3 axial1 = tan1.Cross(tan2);
@@ -554,7 +554,7 @@ namespace DORROVAN
             Vec3 axialUnit = axial.ToUnit();
 
             // Compute radius of new primitive CircArc3 
-            double sin = Stats.Sin(tan1.AngTo(tan2) / 2);
+            double sin = Math.Sin(tan1.AngTo(tan2) / 2);
             if (sin == 0)
                 throw new DORROVANException("DBTDesign.Prim: Invalid traversed angle");
                 
@@ -583,7 +583,7 @@ namespace DORROVAN
             double ang = tanStart.AngTo(posTanEnd.Tan);
             // For example, tangents 60° apart with the start tangent pointing away from the end
             // give 300°.
-            return (tanDotSeg >= 0) ? ang : 2.0 * Stats.PI - ang;
+            return (tanDotSeg >= 0) ? ang : 2.0 * Math.PI - ang;
         }
 
         private static PairDbl AngsTravArc(PosTan3 posTan1, PosTan3 posTan2, PosTan3 posTanConn)
@@ -612,7 +612,7 @@ namespace DORROVAN
             Vec3 axialUnit = axial.ToUnit();
             double num = DORROVANMath.Sq(seg.Mag());
             double den = 2.0*axialUnit.Dot(seg);
-            return Stats.Abs(num/den);
+            return Math.Abs(num/den);
         }
 
         // Find a biarc whose ratio of radii is close to the given ratio.
@@ -640,7 +640,7 @@ namespace DORROVAN
             double lenSegt = seg.Mag() * 100;
             double lenSegtNeg = -lenSegt;
             NumRg rgCands = NumRg.FromUnord(lenSegtNeg, lenSegt);
-            var rgsExcl = new Coll.List<NumRg>();
+            var rgsExcl = new List<NumRg>();
 
             double distNearZero = 0.1;
             // A d1 near zero places the connection point on the start target, which gives a
@@ -707,7 +707,7 @@ namespace DORROVAN
                 // Candidates are rejected when a connection point sits on an end or the total turn
                 // is more than AngTravMaxBiarcRatio. The default for that limit is one full turn.
                 if (!cand.CkValid(AngTravMaxBiarcRatio)) continue;
-                double candDiff = Stats.Abs(cand.RatioRadius - ratio);
+                double candDiff = Math.Abs(cand.RatioRadius - ratio);
                 bool candUnder = candDiff <= TolRatioRadius;
                 // The first valid candidate is always kept. Until a candidate falls within
                 // tolerance, the one closest to the ratio wins. After that, only in-tolerance
