@@ -19,7 +19,7 @@ namespace DORROVAN
         public const double TolRatioRadius = 1e-2;
 
         public DBTDesign(IReadOnlyList<DBTTarg> targs, DBTOpts opts = new DBTOpts())
-            : this(targs, opts, 2.0 * Math.PI) { }
+            : this(targs, opts, DORROVANMath.TwoPi) { }
 
         internal DBTDesign(IReadOnlyList<DBTTarg> targs, DBTOpts opts, double angTravMaxBiarcRatio)
         {
@@ -583,7 +583,7 @@ namespace DORROVAN
             double ang = tanStart.AngTo(posTanEnd.Tan);
             // For example, tangents 60° apart with the start tangent pointing away from the end
             // give 300°.
-            return (tanDotSeg >= 0) ? ang : 2.0 * Math.PI - ang;
+            return (tanDotSeg >= 0) ? ang : DORROVANMath.TwoPi - ang;
         }
 
         private static PairDbl AngsTravArc(PosTan3 posTan1, PosTan3 posTan2, PosTan3 posTanConn)
