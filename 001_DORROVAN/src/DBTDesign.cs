@@ -64,7 +64,7 @@ namespace DORROVAN
             if (posTansTarg.Count < 2) throw new DORROVANException("DBTDesign.Geom: Invalid point/tangent count");
 
             // Create primitives
-            var boreGeom = new List<GeomPrim3>();
+            var prims = new List<GeomPrim3>();
             // Index of segment into which product was drilled
             int idxProd = -1;
             // Cumulative lengths
@@ -83,7 +83,7 @@ namespace DORROVAN
                 // Previous target
                 var targ1 = Targs[idxPosTan1 - 1];
                 // If previous targ is start of product, set index of product start prim to current prim count
-                if (targ1.IsStartProd) idxProd = boreGeom.Count;
+                if (targ1.IsStartProd) idxProd = prims.Count;
                 var posTan1 = posTansTarg[idxPosTan1 - 1];
                 var posTan2 = posTansTarg[idxPosTan1];
                 // The connection point splits the segment into two primitives, one from the start
@@ -100,12 +100,12 @@ namespace DORROVAN
 
                 // Get primitive from position A to position B
                 prim = Prim(idxPrim1, idxSeg, posTan1, posTanConn);
-                boreGeom.Add(prim);
+                prims.Add(prim);
                 cumuLen += prim.Len;
 
                 // Get primitive from position B to position C
                 prim = Prim(idxPrim1 + 1, idxSeg, posTanConn, posTan2);
-                boreGeom.Add(prim);
+                prims.Add(prim);
                 cumuLen += prim.Len;
 
                 // Added once per segment, after both primitives have been added, so the entry
@@ -114,7 +114,7 @@ namespace DORROVAN
             }
 
             // Create BoreGeom
-            return new BoreGeom(boreGeom, idxProd, posTansTarg, cumuLens, bracketPtsTangs);
+            return new BoreGeom(prims, idxProd, posTansTarg, cumuLens, bracketPtsTangs);
         }
 
         private struct PairDbl
