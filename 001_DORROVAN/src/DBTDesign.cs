@@ -189,10 +189,9 @@ namespace DORROVAN
             // Validate each target, validate pairs of attributes on either side
             for (int i = 0; i < targs.Count; i++)
             {
-                int iPlus1 = i + 1;
                 DBTTarg targ = targs[i];
-                DBTTarg? targPrev = (i > 0) ? (DBTTarg?)targs[i - 1] : null;
-                DBTTarg? targNext = (i < targs.Count - 1) ? (DBTTarg?)targs[iPlus1] : null;
+                DBTTarg? targPrev = (i > 0) ? targs[i - 1] : null;
+                DBTTarg? targNext = (i < targs.Count - 1) ? targs[i + 1] : null;
                 // TolPosTarg applies only to consecutive targets. Equal positions that are not
                 // adjacent pass this check.
                 if (targ.Pos.Approx(posPrev, TolPosTarg))
@@ -227,8 +226,8 @@ namespace DORROVAN
                     double pitch1 = AngTarg(targs, i, opts, AngType.Pitch);
                     double azi1 = AngTarg(targs, i, opts, AngType.Azi);
                     PosTan3 posTan1 = new PosTan3(targ.Pos, pitch1, azi1);
-                    double pitch2 = AngTarg(targs, iPlus1, opts, AngType.Pitch);
-                    double azi2 = AngTarg(targs, iPlus1, opts, AngType.Azi);
+                    double pitch2 = AngTarg(targs, i + 1, opts, AngType.Pitch);
+                    double azi2 = AngTarg(targs, i + 1, opts, AngType.Azi);
                     PosTan3 posTan2 = new PosTan3(targNext.Value.Pos, pitch2, azi2);
 
                     if (!CkValidTargsBiarc(posTan1, posTan2))
@@ -254,8 +253,7 @@ namespace DORROVAN
 
         private static PosTan3 PosTanConnEqualD(PosTan3 posTan1, PosTan3 posTan2)
         {
-            PairDbl ValsD = ValsEqualD(posTan1, posTan2);
-            return PosTanConn(posTan1, posTan2, ValsD);
+            return PosTanConn(posTan1, posTan2, ValsEqualD(posTan1, posTan2));
         }
 
         // Connection point of the biarc with tangent distances d1, d2: the middle of the leg
@@ -284,9 +282,9 @@ namespace DORROVAN
             if (idxTarg < 0 || idxTarg >= targs.Count)
                 throw new DORROVANException("DBTDesign.AngTarg: Invalid target index");
             DBTTarg targCurr = targs[idxTarg];
-            DBTTarg? targPrev = (idxTarg > 0) ? (DBTTarg?)targs[idxTarg - 1] : null;
+            DBTTarg? targPrev = (idxTarg > 0) ? targs[idxTarg - 1] : null;
             int idxLast = targs.Count - 1;
-            DBTTarg? targNext = (idxTarg < idxLast) ? (DBTTarg?)targs[idxTarg + 1] : null;
+            DBTTarg? targNext = (idxTarg < idxLast) ? targs[idxTarg + 1] : null;
 
             // The current specification indicates angle and type
             // Angle is specified, so return that
