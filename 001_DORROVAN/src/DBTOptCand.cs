@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Opts = DORROVAN.DBTOpts;
 
 namespace DORROVAN
 {
@@ -8,9 +7,8 @@ namespace DORROVAN
     /// </summary>
     public struct DBTOptCand
     {
-        private readonly Opts opts;
-        // Constructor
-        public DBTOptCand(IReadOnlyList<DBTTarg> targs, Opts opts)
+        private readonly DBTOpts opts;
+        public DBTOptCand(IReadOnlyList<DBTTarg> targs, DBTOpts opts)
         {
             this.opts = opts;
             // The design and the bore plan are built at once. Invalid targets or options throw
@@ -19,7 +17,7 @@ namespace DORROVAN
             PlanBore = new BorePlan(Design.Geom());
         }
 
-        public Opts Opts => this.opts;
+        public DBTOpts Opts => this.opts;
         public DBTDesign Design;
         public BorePlan PlanBore;
     }
