@@ -146,7 +146,7 @@ namespace DORROVAN
             }
 
             // z-axis
-            Vec3 axisZ = new Vec3(0, 0, 1);
+            Vec3 axisZ = DORROVANMath.AxisZ;
 
             // When profile and plan directions match, rotations come from the reverse half
             // (RotsRev, wrapped angles from a quarter to three quarters of a turn). Otherwise they
@@ -462,7 +462,7 @@ namespace DORROVAN
             }
 
             // z-axis
-            Vec3 axisZ = new Vec3(0, 0, 1);
+            Vec3 axisZ = DORROVANMath.AxisZ;
 
             // initialize best values
             double ang = Double.NaN;
@@ -697,7 +697,7 @@ namespace DORROVAN
         public override PosTan3 PosTanAt(double along)
         {
             // z-axis
-            Vec3 axisZ = new Vec3(0, 0, 1);
+            Vec3 axisZ = DORROVANMath.AxisZ;
 
             // find angle end
             double angEnd = TEndFromLen(along);

@@ -227,7 +227,7 @@ namespace DORROVAN
         private static CircArc3 ArcPlan(int idxSeg, DBSSeg seg, Vec3 posPrim, Vec3 tanPrim)
         {
             // get bend direction
-            Vec3 axisZ = new Vec3(0, 0, 1);
+            Vec3 axisZ = DORROVANMath.AxisZ;
             // The bend axis is the tangent crossed with Z for CW and the reverse for CCW; the
             // radius axis is the bend axis crossed with the tangent. Example: tangent (1, 0, 0)
             // turning CW gives bend axis (0, -1, 0), radius axis (0, 0, 1), and a centre
@@ -262,7 +262,7 @@ namespace DORROVAN
         private static CircArc3 ArcProfile(int idxSeg, DBSSeg seg, Vec3 posPrim, Vec3 tanPrim)
         {
             // get bend direction
-            Vec3 axisY = new Vec3(0, 1, 0);
+            Vec3 axisY = DORROVANMath.AxisY;
             // Same construction using Y. Example: tangent (1, 0, 0) turning CW gives bend axis (0,
             // 0, 1), radius axis (0, 1, 0), and a centre seg.Radius along +Y. A tangent parallel
             // to Y gives a zero cross product.
