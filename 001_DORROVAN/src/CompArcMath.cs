@@ -33,7 +33,7 @@ namespace DORROVAN
             // Fixed plane normal. CompArc3 scales it by its travel sign and turns it about Z to
             // get each arc's normal.
             get;
-        } = new Vec3(0, -0.7071067811865475, 0.7071067811865475);
+        } = new Vec3(0, -DORROVANMath.HalfSqrt2, DORROVANMath.HalfSqrt2);
 
         /// <summary>
         /// Gets circular arc in terms of parameter on base plane
@@ -113,7 +113,7 @@ namespace DORROVAN
 
             // find intermediate values of parameters
             double a = radius;
-            double b = 1.414213562373095 * radius;
+            double b = DORROVANMath.Sqrt2 * radius;
             double ct = Math.Cos(t);
             double st = Math.Sin(t);
             double pow = Math.Pow(b * b * ct * ct + a * a * st * st, 1.5);

@@ -68,7 +68,7 @@ namespace DORROVAN {
 		/// <summary>
 		/// Radians per degree
 		/// </summary>
-		public static double RadInDeg = (2 * Pi) / 360;
+		public static double RadInDeg = TwoPi / 360;
 
 		/// <summary>
 		/// Degrees per radian
