@@ -23,7 +23,7 @@ namespace DORROVAN
       // Circumradius R = |ab|·|bc|·|ca| / (2|ab×bc|), where the cross magnitude is twice the
       // triangle's area.
       double denom = 2.0 * ab.Cross(bc).Mag();
-      double num = abMag * bcMag * caMag / denom;
+      double radius = abMag * bcMag * caMag / denom;
       Vec3 norm = ba.Cross(cb).ToUnit();
       if (norm.IsZero(0.0001))
       {
@@ -35,7 +35,7 @@ namespace DORROVAN
       double n1 = bcMag * bcMag * ab.Dot(ac) / denom2;
       double n2 = caMag * caMag * ba.Dot(bc) / denom2;
       double n3 = abMag * abMag * ca.Dot(cb) / denom2;
-      return new Circ3((n1 * posA) + (n2 * posB) + (n3 * posC), norm, num);
+      return new Circ3((n1 * posA) + (n2 * posB) + (n3 * posC), norm, radius);
     }
 
     internal static Vec3 CircOutTan(Vec3 posOut, PosTan3 posTanIn)
@@ -56,7 +56,7 @@ namespace DORROVAN
       // The tangent turns by twice the chord-to-tangent angle; obtuse angles fold to their
       // supplement.
       double ang = ab.AngTo(tan);
-      if (ang > (0.5 * Math.PI))
+      if (ang > DORROVANMath.HalfPi)
       {
         ang = Math.PI - ang;
       }
