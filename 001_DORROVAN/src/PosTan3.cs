@@ -225,12 +225,10 @@ namespace DORROVAN
 
     public Tuple<Vec3, Vec3> PosiNear (PosTan3 other, double tol)
       {
-      PosTan3 pt0 = this;
-      Vec3 pos0 = pt0.Pos;
-      Vec3 tan0 = pt0.Tan;
-      PosTan3 pt1 = other;
-      Vec3 pos1 = pt1.Pos;
-      Vec3 tan1 = pt1.Tan;
+      Vec3 pos0 = Pos;
+      Vec3 tan0 = Tan;
+      Vec3 pos1 = other.Pos;
+      Vec3 tan1 = other.Tan;
       // The result holds the closest point on this line first and the closest point on other
       // second.
       Vec3 n = tan1.Cross (tan0);
