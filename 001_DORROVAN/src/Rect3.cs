@@ -111,7 +111,7 @@ namespace DORROVAN
 			return Size.Approx (other.Size, tol);
 			}
 
-		// GetCtr()
+		// Ctr()
 
 		public Vec3 Ctr ()
 			{
@@ -121,7 +121,7 @@ namespace DORROVAN
 			return new Vec3 (x1, y1, z1);
 			}
 
-		// GetVol()
+		// Vol()
 
 		public double Vol ()
 			{
@@ -219,8 +219,8 @@ namespace DORROVAN
 				// Penetration is reported as a negative value made of the face distance plus the
 				// radius. Example: box 0 to 10 on every axis, centre (2,5,5), radius 1: the Left
 				// face is nearest, posTest is (0,5,5) and the value is -3.
-				double val1 = -(posTest - posPrim).Mag () - radiusPrim;
-				return new ClearData (prim, posPrim, posTest, true, val1);
+				double dTest = -(posTest - posPrim).Mag () - radiusPrim;
+				return new ClearData (prim, posPrim, posTest, true, dTest);
 				}
 			else // primitive does not intersect rectangle
 				{
