@@ -56,11 +56,11 @@ namespace DORROVAN
         {
         if (rgX.Contains (pt.PosTan.Pos.X))
           {
-          double v1 = pt.PosTan.Pos.Y;
-          if (v1 < rgMin)
-            rgMin = v1;
-          if (v1 > rgMax)
-            rgMax = v1;
+          double y = pt.PosTan.Pos.Y;
+          if (y < rgMin)
+            rgMin = y;
+          if (y > rgMax)
+            rgMax = y;
           }
         }
       return new NumRg (rgMin, rgMax);
