@@ -236,13 +236,11 @@ namespace DORROVAN {
 			}
 
 			// Add last primitive
-			double alongAtEnd_ = alongRodEnd - alongPrimBase;
-			rodPts.Add(new RodPt(idxPrim, prim.IdxSeg, prim.PosTanPast(alongAtEnd_),
-				prim.BendRadiusAtPast(alongAtEnd_), bendRadiusEntr));
+			double alongAtEndLast = alongRodEnd - alongPrimBase;
+			rodPts.Add(new RodPt(idxPrim, prim.IdxSeg, prim.PosTanPast(alongAtEndLast),
+				prim.BendRadiusAtPast(alongAtEndLast), bendRadiusEntr));
 
-			var rodPlan = new RodPlan(lenRodFirst, lenRodAfter, rodPts);
-
-			return rodPlan;
+			return new RodPlan(lenRodFirst, lenRodAfter, rodPts);
 		}
 	}
 }
