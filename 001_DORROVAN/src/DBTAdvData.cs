@@ -7,16 +7,18 @@
  * rod plan of the candidate is sampled only when cover limits need checking.
  */
 using System;
+using System.Collections.Generic;
+using System.Collections.Immutable;
 
 namespace DORROVAN
 {
     internal class DBTAdvData
     {
-        public DBTAdvData(DBTAdvOpts optsAdv, BoreReqs reqsBore, System.Collections.Generic.IReadOnlyList<DBTTarg> targs, DBTOpts optsDBT)
+        public DBTAdvData(DBTAdvOpts optsAdv, BoreReqs reqsBore, IReadOnlyList<DBTTarg> targs, DBTOpts optsDBT)
         {
             OptsAdv = optsAdv;
             ReqsBore = reqsBore;
-            Targs = System.Collections.Immutable.ImmutableList.ToImmutableList(targs);
+            Targs = ImmutableList.ToImmutableList(targs);
             OptsDBT = optsDBT;
             // Geom is the reference shape that Fit compares every candidate against; it comes from
             // the targets given here, not from the candidates.
@@ -69,7 +71,7 @@ namespace DORROVAN
 
         public DBTAdvOpts OptsAdv { get; }
         public BoreReqs ReqsBore { get; }
-        public System.Collections.Immutable.ImmutableList<DBTTarg> Targs { get; }
+        public ImmutableList<DBTTarg> Targs { get; }
         public DBTOpts OptsDBT { get; }
 
         public BoreGeom Geom { get; }
@@ -99,11 +101,10 @@ namespace DORROVAN
             // Splitting the length into 99 rods keeps the sample count the same whatever the bore
             // length.
             double lenRod = plan.Len / 99.0;
-            var planRod = plan.PlanRod(lenRod);
-            return planRod;
+            return plan.PlanRod(lenRod);
         }
 
-        public DBTAdvFit Fit(System.Collections.Generic.IReadOnlyList<DBTTarg> targsCand, BoreGeom geomBore, BorePlan planBore)
+        public DBTAdvFit Fit(IReadOnlyList<DBTTarg> targsCand, BoreGeom geomBore, BorePlan planBore)
         {
             // Built lazily by PlanSamp, only when a cover requirement needs it.
             RodPlan planRod = null;
