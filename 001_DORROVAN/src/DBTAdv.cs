@@ -557,9 +557,9 @@ namespace DORROVAN
                 if (idx == idxMut)
                 {
                     DBTTarg? targPrev = (idx > 0) ?
-                        candBase.Targs[idx - 1] : (DBTTarg?)null;
+                        candBase.Targs[idx - 1] : null;
                     DBTTarg? targNext = (idx < ctTarg - 1) ?
-                        candBase.Targs[idx + 1] : (DBTTarg?)null;
+                        candBase.Targs[idx + 1] : null;
                     Vec3 tan = posTansSeg[idx].Tan;
                     double pitchAct = tan.Pitch;
                     double aziAct = tan.Azi;
