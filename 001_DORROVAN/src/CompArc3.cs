@@ -478,11 +478,11 @@ namespace DORROVAN
                 Vec3 tan = tanStart.RotateAxial(axisZ, angRot);
 
                 // find base plane angle and bend radius
-                double ang2 = CompArcMath.TFromTan(tan);
+                double tCand = CompArcMath.TFromTan(tan);
                 // Bend radius at the candidate start angle. Its inverse is compared with the
                 // incoming curvature, so a straight predecessor (curvature 0) favours the
                 // candidate with the largest bend radius.
-                double rBend = CompArcMath.BendFromT(radiusProj, ang2);
+                double rBend = CompArcMath.BendFromT(radiusProj, tCand);
 
                 // throw if invalid bend
                 if (rBend <= 0)
@@ -494,7 +494,7 @@ namespace DORROVAN
                 double curvDiff1 = Math.Abs(1 / rBend - curvTarg);
                 // Distance to the previous compound arc's end angle; it is used only to break
                 // curvature ties.
-                double tDiff1 = DiffT(tTarg, ang2);
+                double tDiff1 = DiffT(tTarg, tCand);
 
                 // compare
                 if (Double.IsNaN(curvDiff) || DORROVANMath.Less(curvDiff1, curvDiff, 1E-3))
