@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Galrinor.BoreAssist.Models;
-using Point = Esri.ArcGISRuntime.Geometry.MapPoint;
 
 namespace Galrinor.BoreAssist.Calc
 {
