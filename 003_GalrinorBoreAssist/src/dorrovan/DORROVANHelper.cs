@@ -1,7 +1,5 @@
 using DORROVAN;
 using System.Collections.Generic;
-using Bore = Galrinor.BoreAssist.Models.BorePath;
-using Location = Galrinor.BoreAssist.Models.Location;
 using Point3D = Galrinor.BoreAssist.Models.Point3D;
 using TargetPoint = Galrinor.BoreAssist.Models.TargetPoint;
 using System.Linq;
@@ -85,7 +83,7 @@ namespace Galrinor.BoreAssist.dorrovan
             return result;
         }
 
-        private static List<Hazard> ObstacleHazards(List<Models.IObstacle> obstacles, Bore bore) => 
+        private static List<Hazard> ObstacleHazards(List<Models.IObstacle> obstacles, Models.BorePath bore) => 
             obstacles.ConvertAll(obstacle => {
                 var center = obstacle.CenterPointOn(bore);
                 var ctr = new DORROVAN.Vec3(center.X, center.Y, center.Z);
