@@ -43,7 +43,7 @@ namespace Galrinor.BoreAssist.Calc
             var lambda = initialLongitudeToFinalLongitude;
             // Starting at infinity guarantees the loop body runs at least once.
             double previousLambda = double.PositiveInfinity;
-            double sigma = default, sinAlpha = default, secondDerivitive = default;
+            double sigma = default, alpha = default, cos2sigma = default;
 
             // Iterate calculations until lambda converges
             while (Math.Abs(lambda - previousLambda) > 1E-14)
@@ -63,31 +63,29 @@ namespace Galrinor.BoreAssist.Calc
                         * Math.Cos(reducedLatitudeTwo) 
                         * Math.Cos(previousLambda);
                 sigma = Math.Atan2(sinSigma, cosSigma);
-                // This value is an angle from Asin, not a sine, and the cosine of it is taken
-                // below.
-                sinAlpha = Math.Asin(
+                alpha = Math.Asin(
                     Math.Cos(reducedLatitudeOne) 
                     * Math.Cos(reducedLatitudeTwo) 
                     * Math.Sin(previousLambda) / Math.Sin(sigma));
-                secondDerivitive = Math.Cos(sigma) 
+                cos2sigma = Math.Cos(sigma) 
                     - 2 
                     * Math.Sin(reducedLatitudeOne) 
                     * Math.Sin(reducedLatitudeTwo) 
-                    / Math.Pow(Math.Cos(sinAlpha), 2);
-                var bigC = GetBigC(sinAlpha);
+                    / Math.Pow(Math.Cos(alpha), 2);
+                var bigC = GetBigC(alpha);
                 lambda = initialLongitudeToFinalLongitude 
                     + (1 - bigC) 
                     * flattening 
-                    * Math.Sin(sinAlpha) 
+                    * Math.Sin(alpha) 
                         * (sigma + bigC * Math.Sin(sigma)
-                            * (secondDerivitive + bigC * Math.Cos(sigma)
-                            * (-1 + 2 * Math.Pow(secondDerivitive, 2))));
+                            * (cos2sigma + bigC * Math.Cos(sigma)
+                            * (-1 + 2 * Math.Pow(cos2sigma, 2))));
             }
 
-            var uSquared = GetUSquared(sinAlpha);
+            var uSquared = GetUSquared(alpha);
             var bigA = GetBigA(uSquared);
             var bigB = GetBigB(uSquared);
-            var deltaSigma = GetDeltaSigma(sigma, secondDerivitive, bigB);
+            var deltaSigma = GetDeltaSigma(sigma, cos2sigma, bigB);
             // The distance is in metres because the semi-minor axis is in metres.
             var distance = semiMinorAxis * bigA * (sigma - deltaSigma);
             // Atan2 returns radians in the range -PI to PI, and NormalizeBearing maps that to 0 to
@@ -129,9 +127,8 @@ namespace Galrinor.BoreAssist.Calc
                 delta = distance / (semiMinorAxis * bigA) + bigDelta;
             }
 
-            // Atan2 of the two terms gives the destination's geodetic latitude directly, even
-            // though the variable name says delta.
-            var deltaLat = Math.Atan2(Math.Sin(reducedLat) * Math.Cos(delta) + Math.Cos(reducedLat) * Math.Sin(delta) * Math.Cos(bearingRad),
+            // Atan2 of the two terms gives the destination's geodetic latitude directly.
+            var lat = Math.Atan2(Math.Sin(reducedLat) * Math.Cos(delta) + Math.Cos(reducedLat) * Math.Sin(delta) * Math.Cos(bearingRad),
                 (1 - flattening) * Math.Sqrt(Math.Pow(Math.Sin(alpha), 2) + Math.Pow(Math.Sin(reducedLat) * Math.Sin(delta) - Math.Cos(reducedLat) * Math.Cos(delta) * Math.Cos(bearingRad), 2)));
             var delta_longitude = Math.Atan2(Math.Sin(delta) * Math.Sin(bearingRad),
                 Math.Cos(reducedLat) * Math.Cos(delta) - Math.Sin(reducedLat) * Math.Sin(delta) * Math.Cos(bearingRad));
@@ -140,7 +137,7 @@ namespace Galrinor.BoreAssist.Calc
             // The sum can pass +/-PI when the bore crosses the antimeridian, so it is wrapped
             // before being converted to degrees.
             var lon = initialLon + lambda;
-            return (deltaLat.ToDegrees(), NormalizeLongitude(lon).ToDegrees());
+            return (lat.ToDegrees(), NormalizeLongitude(lon).ToDegrees());
         }
 
         /// <summary>
