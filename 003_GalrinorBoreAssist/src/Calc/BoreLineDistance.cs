@@ -47,7 +47,7 @@ namespace Galrinor.BoreAssist.Calc
         {
             // Every rod point takes the search point's Y, so only X and Z decide which point is
             // closest, as in a side profile.
-            var boreLineRodPoints = _borePath.GetRodByRodPlan().ToList().ConvertAll(rodPoint => (Point3D)new Point3D
+            var boreLineRodPoints = _borePath.GetRodByRodPlan().ToList().ConvertAll(rodPoint => new Point3D
             {
                 X = rodPoint.X,
                 Y = searchPoint.Y,
