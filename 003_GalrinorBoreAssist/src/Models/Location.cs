@@ -98,17 +98,17 @@ namespace Galrinor.BoreAssist.Models
 
         public override bool Equals(object obj)
         {
-            if (obj is Location b == false) return false;
-            if (ReferenceEquals(this, b))
+            if (obj is Location other == false) return false;
+            if (ReferenceEquals(this, other))
                 return true;
 
             if (this == null)
                 return false;
 
             // Exact double comparison, so coordinates that differ by rounding noise are not equal.
-            return b.Latitude
+            return other.Latitude
                         .Equals(Latitude)
-                   && b.Longitude
+                   && other.Longitude
                         .Equals(Longitude)
                    && DatumWkid == DatumWkid;
         }
