@@ -25,8 +25,7 @@ namespace Galrinor.BoreAssist.Models
         public override void Scale(double distance, double bearing)
         {
             // Grows or shrinks the diameter by distance, never below 0.01.
-            var newDiameter = Math.Max(0.01, _diameter + distance);
-            _diameter = newDiameter;
+            _diameter = Math.Max(0.01, _diameter + distance);
         }
     }
 }
