@@ -41,22 +41,22 @@ namespace Galrinor.BoreAssist.Services
 
         public Location GetLocationStraightEastFromLocation(Location location, double distance)
         {
-            return GetLocationAlongBearing(location, distance, 90);
+            return GetLocationAlongBearing(location, distance, straightEast);
         }
 
         public Location GetLocationStraightWestFromLocation(Location location, double distance)
         {
-            return GetLocationAlongBearing(location, distance, 270);
+            return GetLocationAlongBearing(location, distance, straightWest);
         }
 
         public Location GetLocationStraightNorthFromLocation(Location location, double distance)
         {
-            return GetLocationAlongBearing(location, distance, 0);
+            return GetLocationAlongBearing(location, distance, straightNorth);
         }
 
         public Location GetLocationStraightSouthFromLocation(Location location, double distance)
         {
-            return GetLocationAlongBearing(location, distance, 180);
+            return GetLocationAlongBearing(location, distance, straightSouth);
         }
 
         /// <summary>
