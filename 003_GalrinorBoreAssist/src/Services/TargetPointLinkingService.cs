@@ -100,7 +100,7 @@ namespace Galrinor.BoreAssist.Services
         /// </summary>
         public static double? PitchAtTarget(TargetPoint target, BorePath borePath)
         {
-            var pitches = target.Pitch;
+            var pitch = target.Pitch;
             var rodPlan = borePath.GetRodByRodPlan().ToList();
 
             var last = rodPlan.LastOrDefault(point => point.X <= target.X);
@@ -123,9 +123,9 @@ namespace Galrinor.BoreAssist.Services
                         next = possibleSecondLast;
                 }
 
-                pitches = next.Pitch;
+                pitch = next.Pitch;
 
-                return pitches;
+                return pitch;
             }
 
             if (PitchType.LinkPrevious == target.PitchType)
@@ -144,12 +144,12 @@ namespace Galrinor.BoreAssist.Services
                         last = possibleSecond;
                 }
 
-                pitches = last.Pitch;
+                pitch = last.Pitch;
 
-                return pitches;
+                return pitch;
             }
 
-            return pitches;
+            return pitch;
         }
 
         /// <summary>
