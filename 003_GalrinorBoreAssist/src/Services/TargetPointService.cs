@@ -12,12 +12,12 @@ namespace Galrinor.BoreAssist.Services
         /// </summary>
         public static void SortTargetPoints(BorePath bore)
         {
-            var targetPoint = bore.TargetPoints;
+            var targetPoints = bore.TargetPoints;
 
-            bore.TargetPoints = targetPoint
+            bore.TargetPoints = targetPoints
                 .Where(point => point.X <= bore.Start.X)
-                .Concat(targetPoint.Where(point => point.X > bore.Start.X && point.X < bore.End.X).OrderBy(target => target.X))
-                .Concat(targetPoint.Where(point => point.X >= bore.End.X))
+                .Concat(targetPoints.Where(point => point.X > bore.Start.X && point.X < bore.End.X).OrderBy(target => target.X))
+                .Concat(targetPoints.Where(point => point.X >= bore.End.X))
                 .ToList();
         }
     }
