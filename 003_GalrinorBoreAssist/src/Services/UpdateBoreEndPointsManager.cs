@@ -113,9 +113,9 @@ namespace Galrinor.BoreAssist.Services
         {
             for (int i = 0; i < topographyLocations.Count; i++)
             {
-                var newTargetPoint = _coordinateService.GetPoint3DFromLocation(bore, topographyLocations[i]);
-                bore.TopographyPoints[i].RelativeBorePoint.X = newTargetPoint.X;
-                bore.TopographyPoints[i].RelativeBorePoint.Z = bore.GetRodByRodZAtDistance(newTargetPoint.X);
+                var newTopographyPoint = _coordinateService.GetPoint3DFromLocation(bore, topographyLocations[i]);
+                bore.TopographyPoints[i].RelativeBorePoint.X = newTopographyPoint.X;
+                bore.TopographyPoints[i].RelativeBorePoint.Z = bore.GetRodByRodZAtDistance(newTopographyPoint.X);
             }
         }
 
