@@ -12,9 +12,6 @@ namespace Galrinor.BoreAssist.Services
   {
     void UpdateStartPoint(Worksite worksite, Location newStartLocation);
 
-    /// <summary>
-    /// The parameter is named newStartLocation, but it holds the new end location.
-    /// </summary>
-    void UpdateEndPoint(Worksite worksite, Location newStartLocation);
+    void UpdateEndPoint(Worksite worksite, Location newEndPointLocation);
   }
 }
