@@ -7,18 +7,33 @@ namespace Galrinor.BoreAssist.Dtos
     /// </summary>
     class TargetPoint
     {
+        string _pitchType;
         string _pitch;
-        string _pitchNotes;
+        string _azimuthType;
         string _azimuth;
-        string _azimuthNotes;
 
         public string X { get; set; }
         public string Y { get; set; }
         public string Z { get; set; }
         /// <summary>
-        /// Key PT carries the pitch.
+        /// Key PT carries the pitch type code.
         /// </summary>
         public string PT
+        {
+            get
+            {
+                return _pitchType;
+            }
+            set
+            {
+                _pitchType = value;
+            }
+        }
+        /// <summary>
+        /// The pitch and azimuth value keys are left out of the output when null.
+        /// </summary>
+        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+        public string PN
         {
             get
             {
@@ -29,26 +44,23 @@ namespace Galrinor.BoreAssist.Dtos
                 _pitch = value;
             }
         }
+
         /// <summary>
-        /// The note keys are left out of the output when null.
+        /// Key AT carries the azimuth type code.
         /// </summary>
-        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
-        public string PN
+        public string AT
         {
             get
             {
-                return _pitchNotes;
+                return _azimuthType;
             }
             set
             {
-                _pitchNotes = value;
+                _azimuthType = value;
             }
         }
-
-        /// <summary>
-        /// Key AT carries the azimuth.
-        /// </summary>
-        public string AT
+        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+        public string AN
         {
             get
             {
@@ -57,18 +69,6 @@ namespace Galrinor.BoreAssist.Dtos
             set
             {
                 _azimuth = value;
-            }
-        }
-        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
-        public string AN
-        {
-            get
-            {
-                return _azimuthNotes;
-            }
-            set
-            {
-                _azimuthNotes = value;
             }
         }
         [JsonProperty(NullValueHandling = NullValueHandling.Include)]
