@@ -113,9 +113,9 @@ namespace Galrinor.BoreAssist.Repository
             return int.TryParse(id, out var i) ? i : (int?)null;
         }
 
-        private static double? ParseStringToDouble(string id)
+        private static double? ParseStringToDouble(string value)
         {
-            return double.TryParse(id, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var i) ? i : (double?)null;
+            return double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var number) ? number : (double?)null;
         }
     }
 }
