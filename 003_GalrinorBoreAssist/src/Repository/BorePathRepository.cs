@@ -249,16 +249,16 @@ namespace Galrinor.BoreAssist.Repository
 
                     // Any type name other than Rectangle, including unknown ones, becomes a circle
                     // obstacle.
-                    var deserialez = ObstacleType.Rectangle == ObstacleType.ByName(obstacle.ObstacleType)
+                    var deserialized = ObstacleType.Rectangle == ObstacleType.ByName(obstacle.ObstacleType)
                         ? RectangleObstacleFromDto(obstacle, location)
                         : CircleObstacleFromDto(obstacle, location);
 
                     // Depth is ground height at the obstacle's X minus its Y, so ground at 10 with
                     // an obstacle at Y = 7 gives depth 3.
-                    deserialez.Depth = referenceBore.GetTopographyHeight(double.Parse(obstacle.X)) -
+                    deserialized.Depth = referenceBore.GetTopographyHeight(double.Parse(obstacle.X)) -
                                        double.Parse(obstacle.Y);
 
-                    return deserialez;
+                    return deserialized;
                 })
                    .ToList()
                    ?? new List<IObstacle>();
