@@ -69,8 +69,7 @@ namespace Galrinor.BoreAssist.Validators
 
             if (_isAlpha) return false;
 
-            var valid = new bool();
-            valid = true;
+            var valid = true;
 
             if (_isInteger && !ValidInteger())
             {
