@@ -40,8 +40,7 @@ namespace Galrinor.BoreAssist.ProfileView
             {
                 path = new SKPath();
 
-                var point1 = _points.First();
-                path.MoveTo(point1.Point);
+                path.MoveTo(_points.First().Point);
                 _points.Skip(1).ForEach(point =>
                 {
                     path.LineTo(point.Point);
