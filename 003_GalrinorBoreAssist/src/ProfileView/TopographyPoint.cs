@@ -84,8 +84,8 @@ namespace Galrinor.BoreAssist.ProfileView
             // Limits the point to 150 above or below the start elevation.
             double y = Math.Max(-150, newPoint.Y);
             y = Math.Min(150, y);
-            var depth = worksite.SelectedBore.StartElevation + y;
-            worksite.SelectedBore.UpdateTopographyPoint(_parent, x, depth);
+            var elevation = worksite.SelectedBore.StartElevation + y;
+            worksite.SelectedBore.UpdateTopographyPoint(_parent, x, elevation);
         }
         public void OnDragRelease()
         {
