@@ -159,7 +159,7 @@ namespace Galrinor.BoreAssist.ProfileView
         public LineItems Overbends(BorePath borePath)
         {
             List<IPoint3DLine> overbendLines = borePath.GetOverbends()
-                .Select(hazard => (IPoint3DLine)hazard).ToList();
+                .Select(overbend => (IPoint3DLine)overbend).ToList();
             return LineItems.OverbendSegments(ToLineItems(overbendLines));
         }
 
@@ -182,7 +182,7 @@ namespace Galrinor.BoreAssist.ProfileView
             SKPoint point1 = PointConverter.ToSkPoint(topPoint);
             SKPoint point2 = PointConverter.ToSkPoint(bottomPoint);
             // Screen Y grows downward, so a bore heading deeper gives a positive angle here.
-            var entryAngle = (double)Math.Atan2(point2.Y - point1.Y, point2.X - point1.X);
+            var entryAngle = Math.Atan2(point2.Y - point1.Y, point2.X - point1.X);
             return entryAngle;
         }
     }
