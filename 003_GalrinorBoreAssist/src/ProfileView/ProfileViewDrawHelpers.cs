@@ -297,9 +297,9 @@ namespace Galrinor.BoreAssist.ProfileView
     {
         public void Draw(ICanvasDelegator canvas, IOvalSymbol item)
         {
-            item.Shapes().ForEach(arg =>
+            item.Shapes().ForEach(shape =>
             {
-                canvas.DrawOval(arg.Point.X, arg.Point.Y, arg.XRadius, arg.YRadius, arg.Paint);
+                canvas.DrawOval(shape.Point.X, shape.Point.Y, shape.XRadius, shape.YRadius, shape.Paint);
             });
         }
 
