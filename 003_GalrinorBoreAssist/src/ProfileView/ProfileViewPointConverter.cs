@@ -66,21 +66,21 @@ namespace Galrinor.BoreAssist.ProfileView
 
         public void ResetYScaling(Worksite worksite)
         {
-            var depth = BoreVerticalDimensionsCalculator.SelectedBoreVerticalDimensions(worksite);
+            var dimensions = BoreVerticalDimensionsCalculator.SelectedBoreVerticalDimensions(worksite);
             // Sets a floor of 5 units of depth so a shallow bore is not stretched over the whole
             // height.
             var depthIncrementBy = 5;
             // Five feet expressed in metres, used as the floor when the display is imperial.
             var converted = UnitConversionMath.ConvertToMetricDecimal(depthIncrementBy);
-            var topoRelativeDepth = _isImperial ? Math.Max(depth.Depth, converted) : Math.Max(depth.Depth, depthIncrementBy);
+            var topoRelativeDepth = _isImperial ? Math.Max(dimensions.Depth, converted) : Math.Max(dimensions.Depth, depthIncrementBy);
 
             // Reserves 10% of the height plus 10% times the canvas scale for margins.
-            var height = (double) _displaySize.Height - _displaySize.Height * (_scale * .1 + .1);
+            var height = _displaySize.Height - _displaySize.Height * (_scale * .1 + .1);
 
             _yScale = height / topoRelativeDepth;
             // Places ground zero 10% down from the top plus the highest point above zero, so the
             // top of the profile starts at that margin.
-            var heightOfTop = _displaySize.Height * 0.1 + depth.Max * _yScale;
+            var heightOfTop = _displaySize.Height * 0.1 + dimensions.Max * _yScale;
             _zero.Y = Convert.ToSingle(heightOfTop);
         }
 
@@ -110,7 +110,7 @@ namespace Galrinor.BoreAssist.ProfileView
 
             var length = ConvertLengthX((float)borePathPoint.X);
             var newZeroX = (float)(xPosition - length);
-            var newZeroY = (float)_zero.Y;
+            var newZeroY = _zero.Y;
             _zero = new SKPoint
             {
                 X = newZeroX,
@@ -135,7 +135,7 @@ namespace Galrinor.BoreAssist.ProfileView
                 if (ToSkiaX(leftest) < _displaySize.Width * .05)
                 {
                     var newZero = _zero.X + xDelta;
-                    _zero.X = Convert.ToSingle((float) newZero);
+                    _zero.X = Convert.ToSingle(newZero);
                 }
             }
             // Allow to pan left if zoomed in
