@@ -21,18 +21,18 @@ namespace Galrinor.BoreAssist.AerialView.Models
 
     public void Remove()
     {
-      var matchingPoint = _worksite.Utilities.FirstOrDefault(u => u.Points.Contains(UtilityPoint));
-      if (matchingPoint != null)
+      var matchingUtility = _worksite.Utilities.FirstOrDefault(u => u.Points.Contains(UtilityPoint));
+      if (matchingUtility != null)
       {
         // A utility needs at least two points, so removing one from a two-point line removes the
         // whole utility.
-        if (matchingPoint.Points.Count() <= 2)
+        if (matchingUtility.Points.Count() <= 2)
         {
-          _worksite.Utilities.Remove(matchingPoint);
+          _worksite.Utilities.Remove(matchingUtility);
         }
         else
         {
-          matchingPoint.Points.Remove(UtilityPoint);
+          matchingUtility.Points.Remove(UtilityPoint);
         }
       }
     }
