@@ -12,9 +12,9 @@ namespace Galrinor.BoreAssist.AerialView.Services
         private Graphic _inProgressTargetGraphic;
         private IAerialViewOverlayService _aerialService;
 
-        public AddTargetManager(IAerialViewOverlayService AerialViewOverlayService)
+        public AddTargetManager(IAerialViewOverlayService aerialService)
         {
-            _aerialService = AerialViewOverlayService;
+            _aerialService = aerialService;
         }
 
         public void StartAddTarget(MapPoint mapPoint)
