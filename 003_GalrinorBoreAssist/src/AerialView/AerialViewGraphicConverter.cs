@@ -34,7 +34,7 @@ namespace Galrinor.BoreAssist.AerialView
         // Only targets of the selected bore are searched. With no selected bore, target stays null
         // and the search moves on.
         TargetPoint target = worksite.SelectedBore?.TargetPoints.FirstOrDefault(t => t.Id.ToString().Equals(graphic.Attributes["Id"]));
-        if ((Point3D)target != (Point3D)null) return new AerialTarget(target, worksite);
+        if (target != null) return new AerialTarget(target, worksite);
 
         IObstacle obstacle = worksite.Obstacles.FirstOrDefault(o => o.Id.ToString().Equals(graphic.Attributes["Id"]));
         if (obstacle != null) return new AerialObstacle(obstacle, worksite);
