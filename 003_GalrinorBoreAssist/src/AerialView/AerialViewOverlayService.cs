@@ -251,7 +251,7 @@ namespace Galrinor.BoreAssist.AerialView
                 // offset of (SCALE_OFFSET, SCALE_SIZE) instead of CalculateOffsetFromBearing,
                 // which for 45 degrees would give about (24.7, 24.7).
                 ScaleHandleOverlay.Graphics.Add(new Graphic(pinLocation.AsWGS84MapPoint(),
-                    new SimpleMarkerSymbol(SimpleMarkerSymbolStyle.Circle, AerialViewStyles.CalrivioYellow, 35)
+                    new SimpleMarkerSymbol(SimpleMarkerSymbolStyle.Circle, AerialViewStyles.CalrivioYellow, SCALE_SIZE)
                     {
                         OffsetX = SCALE_OFFSET,
                         OffsetY = SCALE_SIZE,
@@ -327,18 +327,18 @@ namespace Galrinor.BoreAssist.AerialView
             double bottomBearing = cs.GetBearingBetweenPoints(center, bottomMidpoint);
             double leftBearing = cs.GetBearingBetweenPoints(center, leftMidpoint);
 
-            (double offsetX, double offsetY) = CalculateOffsetFromBearing(topBearing);
-            (double offsetX2, double offsetY2) = CalculateOffsetFromBearing(rightBearing);
-            (double offsetX3, double offsetY3) = CalculateOffsetFromBearing(bottomBearing);
-            (double offsetX4, double offsetY4) = CalculateOffsetFromBearing(leftBearing);
+            (double topOffsetX, double topOffsetY) = CalculateOffsetFromBearing(topBearing);
+            (double rightOffsetX, double rightOffsetY) = CalculateOffsetFromBearing(rightBearing);
+            (double bottomOffsetX, double bottomOffsetY) = CalculateOffsetFromBearing(bottomBearing);
+            (double leftOffsetX, double leftOffsetY) = CalculateOffsetFromBearing(leftBearing);
 
             Color color = AerialViewStyles.CalrivioYellow;
 
             ScaleHandleOverlay.Graphics.Add(new Graphic(topMidpoint.AsWGS84MapPoint(), 
                 new SimpleMarkerSymbol(SimpleMarkerSymbolStyle.Circle, color, SCALE_SIZE)
                 { 
-                    OffsetX = offsetX, 
-                    OffsetY = offsetY 
+                    OffsetX = topOffsetX, 
+                    OffsetY = topOffsetY 
                 })
             {
                 // Handles start hidden and carry the obstacle Id, a ScaleHandle name and their
@@ -357,8 +357,8 @@ namespace Galrinor.BoreAssist.AerialView
             ScaleHandleOverlay.Graphics.Add(new Graphic(rightMidpoint.AsWGS84MapPoint(),
                 new SimpleMarkerSymbol(SimpleMarkerSymbolStyle.Circle, color, SCALE_SIZE)
                 { 
-                    OffsetX = offsetX2, 
-                    OffsetY = offsetY2 
+                    OffsetX = rightOffsetX, 
+                    OffsetY = rightOffsetY 
                 })
             {
                 ZIndex = 1,
@@ -375,8 +375,8 @@ namespace Galrinor.BoreAssist.AerialView
             ScaleHandleOverlay.Graphics.Add(new Graphic(bottomMidpoint.AsWGS84MapPoint(),
                 new SimpleMarkerSymbol(SimpleMarkerSymbolStyle.Circle, color, SCALE_SIZE)
                 { 
-                    OffsetX = offsetX3, 
-                    OffsetY = offsetY3 
+                    OffsetX = bottomOffsetX, 
+                    OffsetY = bottomOffsetY 
                 })
             {
                 ZIndex = 1,
@@ -393,8 +393,8 @@ namespace Galrinor.BoreAssist.AerialView
             ScaleHandleOverlay.Graphics.Add(new Graphic(leftMidpoint.AsWGS84MapPoint(),
                 new SimpleMarkerSymbol(SimpleMarkerSymbolStyle.Circle, color, SCALE_SIZE)
                 {
-                    OffsetX = offsetX4,
-                    OffsetY = offsetY4
+                    OffsetX = leftOffsetX,
+                    OffsetY = leftOffsetY
                 })
             {
                 ZIndex = 1,
