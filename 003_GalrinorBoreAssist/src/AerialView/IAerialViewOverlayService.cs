@@ -114,9 +114,9 @@ namespace Galrinor.BoreAssist.AerialView
     /// <summary>
     /// Draw utility path on the overlay based on the utility supplied
     /// </summary>
-    /// <param name="utilityMapPoints"></param>
+    /// <param name="utility"></param>
     /// <returns></returns>
-    List<Graphic> AddUtility(Utility utilityMapPoints);
+    List<Graphic> AddUtility(Utility utility);
 
     /// <summary>
     /// Remove graphics from utility path overlay.
