@@ -81,7 +81,7 @@ namespace Galrinor.BoreAssist.Tests
         public IAerialMapStateManager ScaleObjectStateManager(AerialObstacle obstacle) => throw new NotImplementedException();
         public IAerialMapStateManager AddUtilityStateManager(Point2D startPoint, Action reset) => throw new NotImplementedException();
         public IAerialMapStateManager AddTargetStateManager(Point2D targetPoint, Action reset) => throw new NotImplementedException();
-        public IAerialMapStateManager AddMetaDataStateManager(IToastDisplay state, WorksiteMetadataType type) => throw new NotImplementedException();
+        public IAerialMapStateManager AddMetaDataStateManager(IToastDisplay toastDisplay, WorksiteMetadataType type) => throw new NotImplementedException();
 
         private static Graphic Named(GraphicsOverlay overlay, string name) => overlay.Graphics.First(g => (string)g.Attributes["Name"] == name);
 

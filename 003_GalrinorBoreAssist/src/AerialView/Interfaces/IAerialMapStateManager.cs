@@ -40,6 +40,6 @@ namespace Galrinor.BoreAssist.AerialView.Interfaces
 
     IAerialMapStateManager AddTargetStateManager(Point2D targetPoint, System.Action resetStateManager);
 
-    IAerialMapStateManager AddMetaDataStateManager(IToastDisplay state, WorksiteMetadataType metaDataType);
+    IAerialMapStateManager AddMetaDataStateManager(IToastDisplay toastDisplay, WorksiteMetadataType metaDataType);
   }
 }
