@@ -94,17 +94,17 @@ namespace Galrinor.BoreAssist.Calc
             var boreLineRodPoints = _borePath.GetRodByRodPlan().ToList();
             var rodIndex = 0;
             var remainingDistance = 0.0d;
-            var firstRodLength = _borePath.Equipment.FirstRodLength;
+            var currentRodLength = _borePath.Equipment.FirstRodLength;
 
             // Walks rod by rod, the first of FirstRodLength and the rest of RodLength, until the
             // distance falls within one; with 5 and 10, a distance of 18 stops at index 2 with 15
             // passed.
-            while ((borelineDistance - firstRodLength) > remainingDistance)
+            while ((borelineDistance - currentRodLength) > remainingDistance)
             {
-                remainingDistance += firstRodLength;
+                remainingDistance += currentRodLength;
                 // After the first step every rod has RodLength, and this value is also the segment
                 // length used below.
-                firstRodLength = _borePath.Equipment.RodLength;
+                currentRodLength = _borePath.Equipment.RodLength;
                 rodIndex++;
             }
 
@@ -115,7 +115,7 @@ namespace Galrinor.BoreAssist.Calc
                 return boreLineRodPoints.Last();
             }
             // Interpolates inside the segment using the distance left over after whole rods.
-            return LineMath.GetPointAtDistanceAlongLineSegment(boreLineRodPoints[rodIndex], boreLineRodPoints[rodIndex + 1], firstRodLength, borelineDistance - remainingDistance);
+            return LineMath.GetPointAtDistanceAlongLineSegment(boreLineRodPoints[rodIndex], boreLineRodPoints[rodIndex + 1], currentRodLength, borelineDistance - remainingDistance);
         }
     }
 }
