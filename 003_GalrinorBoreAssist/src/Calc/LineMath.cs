@@ -269,9 +269,9 @@ namespace Galrinor.BoreAssist.Calc
             {
                 // Inside the segment, the distance is |cross product| divided by the segment
                 // length.
-                var p1 = Math.Abs(x_delta * z_dist - z_delta * x_dist);
-                var p2 = Math.Sqrt(Math.Pow(x_delta, 2) + Math.Pow(z_delta, 2));
-                return p1 / p2;
+                var crossProduct = Math.Abs(x_delta * z_dist - z_delta * x_dist);
+                var segmentLength = Math.Sqrt(Math.Pow(x_delta, 2) + Math.Pow(z_delta, 2));
+                return crossProduct / segmentLength;
             }
             return Math.Min(
                 Math.Sqrt(Math.Pow(lineSegmentStart.X - point.X, 2) + Math.Pow(lineSegmentStart.Z - point.Z, 2)), 
