@@ -27,8 +27,7 @@ namespace Galrinor.BoreAssist.Calc
             // Equal X values give a factor of 0, which avoids dividing by zero and returns the
             // earlier point's Z; for X 0 and 10 and x of 4, the factor is 0.4.
             var spaceBetweenPoints = rodPointBefore.X == rodPointAfter.X ? 0 : (x - rodPointBefore.X) / (rodPointAfter.X - rodPointBefore.X);
-            var Z = rodPointBefore.Z + (rodPointAfter.Z - rodPointBefore.Z) * spaceBetweenPoints;
-            return Z;
+            return rodPointBefore.Z + (rodPointAfter.Z - rodPointBefore.Z) * spaceBetweenPoints;
         }
     }
 }
