@@ -9,13 +9,12 @@ using Galrinor.BoreAssist.AerialView.Interfaces;
 using Galrinor.BoreAssist.AerialView.Models;
 using System;
 using Xamarin.Forms;
-using XForms = Xamarin.Forms;
 
 namespace BorePlannerLite.AerialView
 {
     public class AerialAddFab : IFabWheel
     {
-        private readonly XForms.AbsoluteLayout parent;
+        private readonly AbsoluteLayout parent;
         private readonly ImageButton utilityAdd;
         private bool _isVisible = false;
         Point2D centerPoint;

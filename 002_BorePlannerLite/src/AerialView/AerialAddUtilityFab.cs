@@ -8,20 +8,19 @@ using System;
 using Galrinor.BoreAssist.AerialView;
 using Galrinor.BoreAssist.AerialView.Models;
 using Galrinor.BoreAssist.AerialView.Interfaces;
-using XForms = Xamarin.Forms;
 using Xamarin.Forms;
 
 namespace BorePlannerLite.AerialView
 {
     public class AerialAddUtilityFab : IUtilityFabWheel
     {
-        private readonly XForms.AbsoluteLayout parent;
+        private readonly AbsoluteLayout parent;
         private readonly ImageButton addVertex;
         private readonly ImageButton trash;
         private readonly int buttonSize = 80;
 
 
-        public AerialAddUtilityFab(XForms.AbsoluteLayout mapview)
+        public AerialAddUtilityFab(AbsoluteLayout mapview)
         {
             this.parent = mapview;
             this.addVertex = FabButtonManager.CreateButton("AerialConfirmAdd", "checkmark_fab");
