@@ -23,8 +23,7 @@ namespace BorePlannerLite.AerialView
         public bool Contains(Point center)
         {
             var rect = new Rectangle(compass.X, compass.Y, compass.Width, compass.Height);
-            var pt = center;
-            return rect.Contains(pt);
+            return rect.Contains(center);
         }
 
         public double GetRotationToNorth()

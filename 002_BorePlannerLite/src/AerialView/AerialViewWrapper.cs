@@ -116,10 +116,10 @@ namespace BorePlannerLite.AerialView
         public async Task<Graphic> NamedGraphic(Point2D position)
         {
             Xamarin.Forms.Point point = new Xamarin.Forms.Point(position.X, position.Y);
-            var idSketchGraphicTask = await _mapView.IdentifyGraphicsOverlaysAsync(point, 10, false, 1);
-            if (idSketchGraphicTask.Any() && idSketchGraphicTask.First().Graphics.Count > 0)
+            var identifyResults = await _mapView.IdentifyGraphicsOverlaysAsync(point, 10, false, 1);
+            if (identifyResults.Any() && identifyResults.First().Graphics.Count > 0)
             {
-                return idSketchGraphicTask.First().Graphics.FirstOrDefault(g => IsNamedGraphic(g));
+                return identifyResults.First().Graphics.FirstOrDefault(g => IsNamedGraphic(g));
             }
             return null;
         }
@@ -178,10 +178,9 @@ namespace BorePlannerLite.AerialView
                     startScale = currentScale;
                 }
 
-                Double targetScale = (Double)totalScale;
                 // The pinch total is relative to the start, so a 2x spread from scale 10000 gives
                 // 5000 and zooms in.
-                await _mapView.SetViewpointScaleAsync((startScale.Value / targetScale));
+                await _mapView.SetViewpointScaleAsync((startScale.Value / totalScale));
                 asyncViewpointChangeComplete = true;
             }
         }
