@@ -27,10 +27,10 @@ namespace BorePlannerLite.Views
             if (DeviceInfo.Platform == DevicePlatform.iOS)
                 IsGestureEnabled = false;
 
-            AerialBorePathView profileView = new AerialBorePathView(_worksite);
+            AerialBorePathView aerialView = new AerialBorePathView(_worksite);
 
-            Detail = new NavPageWithoutBar(profileView);
-            profileView.NavigationBar.ActionButton.Clicked += ToggleFlyout;
+            Detail = new NavPageWithoutBar(aerialView);
+            aerialView.NavigationBar.ActionButton.Clicked += ToggleFlyout;
 
             MasterBehavior = MasterBehavior.SplitOnPortrait;
             HamburgerMenu.MenuList.ItemSelected += MenuItemSelected;
@@ -43,10 +43,10 @@ namespace BorePlannerLite.Views
             // pushed or modal pages keeps the existing bore path view.
             if (_firstLoad)
             {
-                AerialBorePathView profileView = new AerialBorePathView(_worksite);
+                AerialBorePathView aerialView = new AerialBorePathView(_worksite);
 
-                Detail = new NavPageWithoutBar(profileView);
-                profileView.NavigationBar.ActionButton.Clicked += ToggleFlyout;
+                Detail = new NavPageWithoutBar(aerialView);
+                aerialView.NavigationBar.ActionButton.Clicked += ToggleFlyout;
 
             }
             _firstLoad = false;
