@@ -59,8 +59,8 @@ namespace BorePlannerLite.Views
             }
             else
             {
-                double widthTemp = height > 750 ? height * 0.25 : Math.Min(height / 0.35, 135);
-                AbsoluteLayout.SetLayoutBounds(MainButtonsContainer, new Rectangle(0.5, 0.5, 250, widthTemp));
+                double containerHeight = height > 750 ? height * 0.25 : Math.Min(height / 0.35, 135);
+                AbsoluteLayout.SetLayoutBounds(MainButtonsContainer, new Rectangle(0.5, 0.5, 250, containerHeight));
                 AbsoluteLayout.SetLayoutFlags(MainButtonsContainer, AbsoluteLayoutFlags.PositionProportional);
             }
         }
