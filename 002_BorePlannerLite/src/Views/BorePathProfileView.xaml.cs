@@ -38,7 +38,7 @@ namespace BorePlannerLite.Views
             InitializeComponent();
             _worksite = worksite;
             touchTrackingService = new TouchTrackingService();
-            boreFileService = new BoreFileService(worksite, new WorksiteRepository((IFileSystem)null));
+            boreFileService = new BoreFileService(worksite, new WorksiteRepository(null));
             var rigConfiguration = DependencyService.Resolve<IRigSettingsService>().GetRigConfiguration();
             viewModel = new BorePathProfileViewModel(_worksite, localScale, rigConfiguration);
             touchAction = new Dictionary<SKTouchAction, Action<SKTouchEventArgs>>()
@@ -277,22 +277,22 @@ namespace BorePlannerLite.Views
             // Last Topopoint in the list
             Galrinor.BoreAssist.Models.TopographyPoint lastTopo = allTopos.Last();
 
-            bool isBeyondFirstTopo = Math.Abs(firstTopo.RelativeBorePoint.X - tappedTopo.RelativeBorePoint.X) < precision;
-            bool isBeyondLastTopo = Math.Abs(lastTopo.RelativeBorePoint.X - tappedTopo.RelativeBorePoint.X) < precision;
+            bool isFirstTopo = Math.Abs(firstTopo.RelativeBorePoint.X - tappedTopo.RelativeBorePoint.X) < precision;
+            bool isLastTopo = Math.Abs(lastTopo.RelativeBorePoint.X - tappedTopo.RelativeBorePoint.X) < precision;
             // This throws when no topography point lies at the bore Start X, because
             // FirstOrDefault then returns null.
-            bool isBeyondFirstTopoFromBorePath = Math.Abs(
+            bool isAtBoreStart = Math.Abs(
                 allTopos.FirstOrDefault(t => Math.Abs(t.RelativeBorePoint.X - _worksite.SelectedBore.Start.X) < precision)
                 .RelativeBorePoint.X - tappedTopo.RelativeBorePoint.X)
                 < precision;
             // This throws when no topography point lies at the bore End X, because FirstOrDefault
             // then returns null.
-            bool isBeyondLastTopoFromBorePath = Math.Abs(
+            bool isAtBoreEnd = Math.Abs(
                 allTopos.FirstOrDefault(t => Math.Abs(t.RelativeBorePoint.X - _worksite.SelectedBore.End.X) < precision)
                 .RelativeBorePoint.X - tappedTopo.RelativeBorePoint.X)
                 < precision;
 
-            return isBeyondFirstTopo || isBeyondLastTopo || isBeyondFirstTopoFromBorePath || isBeyondLastTopoFromBorePath;
+            return isFirstTopo || isLastTopo || isAtBoreStart || isAtBoreEnd;
         }
 
         /// <summary>
