@@ -67,8 +67,7 @@ namespace BorePlannerLite.Views
 
         private async void CreateAccount_Pressed(object sender, EventArgs e)
         {
-            var createAccount = new CreateAccount();
-            await Xamarin.Forms.Application.Current.MainPage.Navigation.PushModalAsync(createAccount);
+            await Xamarin.Forms.Application.Current.MainPage.Navigation.PushModalAsync(new CreateAccount());
         }
 
         async void OnAuthCompleted(object sender, AuthenticatorCompletedEventArgs e)

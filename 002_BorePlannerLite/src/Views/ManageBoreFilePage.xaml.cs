@@ -22,9 +22,7 @@ namespace BorePlannerLite.Views
 			NavigationBar.ButtonSource = "back_arrow";
 			NavigationBar.ActionButton.Clicked += GoBack;
 
-			BorePath path = new BorePath();
-			List<BorePath> borePaths = new List<BorePath> { path };
-			Worksite worksite = new Worksite(borePaths);
+			Worksite worksite = new Worksite(new List<BorePath> { new BorePath() });
 
 			repo = DependencyService.Resolve<IWorksiteRepository>();
 			BoreFileService boreFileService = new BoreFileService(worksite, repo);
@@ -53,8 +51,7 @@ namespace BorePlannerLite.Views
 
 		async void OnDeleteBoreClicked(object sender, EventArgs args)
 		{
-			string param = (string)((ImageButton)sender).CommandParameter;
-			await Application.Current.MainPage.Navigation.PushModalAsync(new DeleteBorePage(param, OnConfirmDelete), true);
+			await Application.Current.MainPage.Navigation.PushModalAsync(new DeleteBorePage((string)((ImageButton)sender).CommandParameter, OnConfirmDelete), true);
 		}
 
 		void OnConfirmDelete(object sender, EventArgs args)
