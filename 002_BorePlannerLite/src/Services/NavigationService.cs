@@ -18,7 +18,7 @@ namespace BorePlannerLite.Services
             var persistedData = DependencyService.Resolve<IPersistedDataService>();
             Page legalPage = persistedData.CurrentEulaVersion() != App.EULA_VERSION
                 ? new EulaPage()
-                : (Page)new DisclaimerPage();
+                : new DisclaimerPage();
 
             var navigation = Application.Current.MainPage.Navigation;
             navigation.InsertPageBefore(legalPage, current);

@@ -15,7 +15,7 @@ namespace BorePlannerLite.Services
 
         public RigConfiguration GetRigConfiguration()
         {
-            var json = Preferences.Get(RigConfigurationKey, (string)null);
+            var json = Preferences.Get(RigConfigurationKey, null);
             return json == null ? new RigConfiguration() : JsonConvert.DeserializeObject<RigConfiguration>(json);
         }
 
