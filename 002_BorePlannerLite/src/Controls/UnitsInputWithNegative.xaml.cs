@@ -202,19 +202,19 @@ namespace BorePlannerLite.Controls
         /// </summary>
         private static void SetReadOnly(BindableObject bindable, object oldValue, object newValue)
         {
-            var thisentry = bindable as UnitsInputWithNegative;
-            var thisnewvalue = (bool)newValue;
+            var unitsInput = bindable as UnitsInputWithNegative;
+            var isReadOnly = (bool)newValue;
 
-            thisentry.UnitsEntry.IsReadOnly = thisnewvalue;
-            if (thisnewvalue)
+            unitsInput.UnitsEntry.IsReadOnly = isReadOnly;
+            if (isReadOnly)
             {
-                thisentry.UnitsEntry.TextColor = Color.Gray;
-                thisentry.UnitsLabel.TextColor = Color.Gray;
+                unitsInput.UnitsEntry.TextColor = Color.Gray;
+                unitsInput.UnitsLabel.TextColor = Color.Gray;
             }
             else
             {
-                thisentry.UnitsEntry.TextColor = Color.Black;
-                thisentry.UnitsLabel.TextColor = Color.Black;
+                unitsInput.UnitsEntry.TextColor = Color.Black;
+                unitsInput.UnitsLabel.TextColor = Color.Black;
             }
         }
     }
