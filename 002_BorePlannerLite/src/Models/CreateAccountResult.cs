@@ -6,21 +6,15 @@ namespace BorePlannerLite.Models
 {
     public class CreateAccountResult
     {
-        // Constructors
-
         private CreateAccountResult(int code)
         {
             this.code = code;
         }
 
 
-        // Instance data
-
         private int code;
 
 
-
-        // Static data and methods
 
         private static int successCode = 0;
         /// <summary>

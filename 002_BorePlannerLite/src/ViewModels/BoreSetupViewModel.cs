@@ -491,7 +491,7 @@ namespace BorePlannerLite.ViewModels
         }
 
         /// <summary>
-        /// The rod length the entered ends, depths and angles take (003 BoreLengthCalculator); empty
+        /// The rod length the entered ends, depths and angles take (BoreLengthCalculator); empty
         /// while the distance or a rod length is missing.
         /// </summary>
         private void UpdateBoreLength()
