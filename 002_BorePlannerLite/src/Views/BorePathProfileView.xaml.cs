@@ -236,11 +236,11 @@ namespace BorePlannerLite.Views
                         }
                         if (tapItem is Galrinor.BoreAssist.ProfileView.TargetPoint)
                         {
-                            Application.Current.MainPage.Navigation.PushModalAsync(new TargetInput(_worksite.SelectedBore, new Galrinor.BoreAssist.Services.UnitsService(rigConfiguration), (Galrinor.BoreAssist.Models.TargetPoint)((Galrinor.BoreAssist.ProfileView.TargetPoint)tapItem).GetBoreItemParent(), PersistChanges));
+                            Application.Current.MainPage.Navigation.PushModalAsync(new TargetInput(_worksite.SelectedBore, new Galrinor.BoreAssist.Services.UnitsService(rigConfiguration), (Galrinor.BoreAssist.Models.TargetPoint)tapItem.GetBoreItemParent(), PersistChanges));
                         }
                         if (tapItem is Galrinor.BoreAssist.ProfileView.TopographyPoint)
                         {
-                            Application.Current.MainPage.Navigation.PushModalAsync(new TopographyInput(_worksite.SelectedBore, new Galrinor.BoreAssist.Services.UnitsService(rigConfiguration), (Galrinor.BoreAssist.Models.TopographyPoint)((Galrinor.BoreAssist.ProfileView.TopographyPoint)tapItem).GetBoreItemParent(), PersistChanges));
+                            Application.Current.MainPage.Navigation.PushModalAsync(new TopographyInput(_worksite.SelectedBore, new Galrinor.BoreAssist.Services.UnitsService(rigConfiguration), (Galrinor.BoreAssist.Models.TopographyPoint)tapItem.GetBoreItemParent(), PersistChanges));
                         }
                     };
 
