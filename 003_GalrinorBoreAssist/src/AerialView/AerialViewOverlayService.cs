@@ -416,10 +416,10 @@ namespace Galrinor.BoreAssist.AerialView
         private (double, double) CalculateOffsetFromBearing(double bearing)
         {
             double angle = Math.PI * bearing / 180;
-            double adjacent = SCALE_OFFSET * Math.Sin(angle);
-            double opposite = SCALE_OFFSET * Math.Cos(angle);
+            double offsetX = SCALE_OFFSET * Math.Sin(angle);
+            double offsetY = SCALE_OFFSET * Math.Cos(angle);
 
-            return (adjacent, opposite);
+            return (offsetX, offsetY);
         }
 
         public void RemoveTargetGraphic(Graphic targetGraphic)
