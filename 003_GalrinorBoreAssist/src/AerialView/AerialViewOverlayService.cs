@@ -219,9 +219,7 @@ namespace Galrinor.BoreAssist.AerialView
         {
             Graphic target = new Graphic( 
                 new MapPoint(targetLocation.Longitude, targetLocation.Latitude, SpatialReferences.Wgs84), 
-                new SimpleMarkerSymbol(SimpleMarkerSymbolStyle.Circle, System.Drawing.Color.Red, 15))
-            {
-            };
+                new SimpleMarkerSymbol(SimpleMarkerSymbolStyle.Circle, System.Drawing.Color.Red, 15));
 
             target.Attributes.Add(@"Name", AerialViewConstants.TargetPoint);
             target.Attributes.Add(@"Id", newTarget.Id.ToString());
