@@ -56,7 +56,7 @@ namespace Galrinor.BoreAssist.AerialView.StateManagers
              _aerialViewManager.HideScaleHandles();
         }
 
-        private bool IsScaleHandle => _editGraphic != null && _editGraphic.Attributes["Name"].ToString()== "ScaleHandle";
+        private bool IsScaleHandle => _editGraphic != null && _editGraphic.Attributes["Name"].ToString()== AerialViewConstants.ScaleHandle;
 
         private void RestoreHandles()
         {
