@@ -56,7 +56,7 @@ namespace Galrinor.BoreAssist.AerialView.StateManagers
 
             _addUtilityWheel.CenterWheelOnPoint(startPoint);
             this.resetStateManager = resetStateManager;
-            var mapPoint = _mapView.ToMapPoint(new Point2D(startPoint.X, startPoint.Y));
+            var mapPoint = _mapView.ToMapPoint(startPoint);
             _aerialViewManager.StartAddUtility(mapPoint);
             _addUtilityWheel.ShowWheel();
             // No wheels are passed, so only the pressed or released flag is tracked here.
