@@ -34,7 +34,7 @@ namespace Galrinor.BoreAssist.AerialView.Interfaces
 
     void UpdateStartPoint(MapPoint newStartMapPoint);
 
-    void UpdateEndPoint(MapPoint newEndLocation);
+    void UpdateEndPoint(MapPoint newEndMapPoint);
 
     void StartAddTarget(MapPoint mapPoint);
 

@@ -98,9 +98,9 @@ namespace Galrinor.BoreAssist.AerialView.Services
             DrawWorksite();
         }
 
-        public void UpdateEndPoint(MapPoint newEndLocation)
+        public void UpdateEndPoint(MapPoint newEndMapPoint)
         {
-            _updateEndPointManager.UpdateEndPoint(_worksite, new Location(newEndLocation));
+            _updateEndPointManager.UpdateEndPoint(_worksite, new Location(newEndMapPoint));
             DrawWorksite();
         }
 
