@@ -113,9 +113,9 @@ namespace Galrinor.BoreAssist.Services
                 if (next == null)
                 {
                     var orderedRodPlan = rodPlan.OrderBy(point => point.X).ToList();
-                    var lastIndex = orderedRodPlan.Count();
-                    var possibleLast = orderedRodPlan[lastIndex - 1];
-                    var possibleSecondLast = orderedRodPlan[lastIndex - 2];
+                    var pointCount = orderedRodPlan.Count();
+                    var possibleLast = orderedRodPlan[pointCount - 1];
+                    var possibleSecondLast = orderedRodPlan[pointCount - 2];
 
                     if (rodPlan.IndexOf(possibleLast) > rodPlan.IndexOf(possibleSecondLast))
                         next = possibleLast;
