@@ -169,12 +169,12 @@ namespace Galrinor.BoreAssist.ProfileView
                 .ForEach(obstacle =>
                 {
                     var center = obstacle.CenterPointOn(referenceBore);
-                    var x = obstacle.Length / 2.0;
-                    var y = obstacle.Height / 2.0;
+                    var halfLength = obstacle.Length / 2.0;
+                    var halfHeight = obstacle.Height / 2.0;
                     // Two opposite corners carry the obstacle's full vertical extent, center.Y ±
                     // Height/2.
-                    var start = new Point3D { X = center.X - x, Y = center.Y - y, Z = center.Z };
-                    var end = new Point3D { X = center.X + x, Y = center.Y + y, Z = center.Z };
+                    var start = new Point3D { X = center.X - halfLength, Y = center.Y - halfHeight, Z = center.Z };
+                    var end = new Point3D { X = center.X + halfLength, Y = center.Y + halfHeight, Z = center.Z };
                     result.Add(start);
                     result.Add(end);
                 });
