@@ -203,7 +203,7 @@ namespace Galrinor.BoreAssist.ProfileView
                 }
                 var obstacle = GetClosest<ObstaclePoint>(x, y, itemsHit);
                 _selectedItem = obstacle.Id();
-                return GetClosest<ObstaclePoint>(x, y, itemsHit);
+                return obstacle;
             }
             return null;
             
