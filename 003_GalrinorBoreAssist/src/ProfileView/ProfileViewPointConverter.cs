@@ -134,8 +134,7 @@ namespace Galrinor.BoreAssist.ProfileView
                 // 5% margin, which stops the bore from being dragged away from the edge.
                 if (ToSkiaX(leftest) < _displaySize.Width * .05)
                 {
-                    var newZero = _zero.X + xDelta;
-                    _zero.X = Convert.ToSingle(newZero);
+                    _zero.X = Convert.ToSingle(_zero.X + xDelta);
                 }
             }
             // Allow to pan left if zoomed in
