@@ -20,9 +20,9 @@ namespace BorePlannerLite.AerialView
         Point2D centerPoint;
         public event EventHandler<Point2D> OnAddUtility;
 
-        public AerialAddFab(AbsoluteLayout mapview)
+        public AerialAddFab(AbsoluteLayout mapLayout)
         {
-            this.parent = mapview;
+            this.parent = mapLayout;
             utilityAdd = FabButtonManager.CreateButton("AerialAddUtility", "utility");
             utilityAdd.Clicked += OnAddUtilityClicked;
         }

@@ -20,9 +20,9 @@ namespace BorePlannerLite.AerialView
         private readonly int buttonSize = 80;
 
 
-        public AerialAddUtilityFab(AbsoluteLayout mapview)
+        public AerialAddUtilityFab(AbsoluteLayout mapLayout)
         {
-            this.parent = mapview;
+            this.parent = mapLayout;
             this.addVertex = FabButtonManager.CreateButton("AerialConfirmAdd", "checkmark_fab");
             this.addVertex.Clicked += OnConfirmAdd;
             this.trash = FabButtonManager.CreateButton("AerialCancelAdd", "delete");
