@@ -50,12 +50,10 @@ namespace BorePlannerLite.Views
             this.NavigationBar.HasSecondaryText = true;
             this.NavigationBar.ButtonSource = "hamburger";
 
-            var toggleViewBar = new ToggleViewBar(worksite, false);
-            ToggleViewBarContainer.Children.Add(toggleViewBar);
+            ToggleViewBarContainer.Children.Add(new ToggleViewBar(worksite, false));
 
 
-            var rigSettingsService = DependencyService.Resolve<IRigSettingsService>();
-            var rigConfig = rigSettingsService.GetRigConfiguration();
+            var rigConfig = DependencyService.Resolve<IRigSettingsService>().GetRigConfiguration();
             _aerialViewManager = new AerialViewManager(_worksite, new AerialViewOverlayService(rigConfig), new CoordinateService());
             // Draws the worksite before the wrapper and overlays are set up, so
             // MapBoundingGeometry is ready when CenterMapView runs below.

@@ -54,8 +54,7 @@ namespace BorePlannerLite.Views
 
             BindingContext = viewModel;
 
-            ToggleViewBar toggleViewBar = new ToggleViewBar(_worksite, true);
-            ToggleViewBarContainer.Children.Add(toggleViewBar);
+            ToggleViewBarContainer.Children.Add(new ToggleViewBar(_worksite, true));
 
         }
 
@@ -136,8 +135,7 @@ namespace BorePlannerLite.Views
 
         private void HandleMultitouchMove()
         {
-            float deltaScale = touchTrackingService.DeltaScale();
-            viewModel.Zoom(deltaScale, touchTrackingService.GestureStartX());
+            viewModel.Zoom(touchTrackingService.DeltaScale(), touchTrackingService.GestureStartX());
         }
 
         private void HandleSingleTouchMove(SKTouchEventArgs e)

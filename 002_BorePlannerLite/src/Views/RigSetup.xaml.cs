@@ -23,8 +23,7 @@ namespace BorePlannerLite.Views
             NavigationBar.ButtonSource = "back_arrow";
             NavigationBar.ActionButton.Clicked += GoBack;
 
-            var settingsService = DependencyService.Resolve<IRigSettingsService>();
-            ViewModel = new RigSetupViewModel(settingsService);
+            ViewModel = new RigSetupViewModel(DependencyService.Resolve<IRigSettingsService>());
             BindingContext = ViewModel;
 
             AngleDegreesOptionRadio.IsEnabled = !ViewModel.IsDegrees;
