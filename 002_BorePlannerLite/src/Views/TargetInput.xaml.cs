@@ -114,22 +114,14 @@ namespace BorePlannerLite.Views
 
             // Distance and left/right are whole-plus-part pairs, each typed as integers. Pitch and
             // azimuth alone take decimals.
-            var distWholeEntry = TargetDistanceWhole.Children[0] as Entry;
-            distWholeEntry.TextChanged += OnEntryForNegativeValueChanged;
-            var distPartEntry = TargetDistancePart.Children[0] as Entry;
-            distPartEntry.TextChanged += OnEntryForNegativeValueChanged;
-            var depthWhole = TargetDepthWhole.Children[0] as Entry;
-            depthWhole.TextChanged += OnEntryForPositiveValueChanged;
-            var depthPart = TargetDepthPart.Children[0] as Entry;
-            depthPart.TextChanged += OnEntryForPositiveValueChanged;
-            var pitchEntry = TargetPitch.Children[0] as Entry;
-            pitchEntry.TextChanged += OnEntryForNegativeDecimalValueChanged;
-            var azimuthEntry = TargetAzimuth.Children[0] as Entry;
-            azimuthEntry.TextChanged += OnEntryForNegativeDecimalValueChanged;
-            var leftRightWhole = TargetLeftRightWhole.Children[0] as Entry;
-            leftRightWhole.TextChanged += OnEntryForNegativeValueChanged;
-            var leftRightPart = TargetLeftRightPart.Children[0] as Entry;
-            leftRightPart.TextChanged += OnEntryForNegativeValueChanged;
+            (TargetDistanceWhole.Children[0] as Entry).TextChanged += OnEntryForNegativeValueChanged;
+            (TargetDistancePart.Children[0] as Entry).TextChanged += OnEntryForNegativeValueChanged;
+            (TargetDepthWhole.Children[0] as Entry).TextChanged += OnEntryForPositiveValueChanged;
+            (TargetDepthPart.Children[0] as Entry).TextChanged += OnEntryForPositiveValueChanged;
+            (TargetPitch.Children[0] as Entry).TextChanged += OnEntryForNegativeDecimalValueChanged;
+            (TargetAzimuth.Children[0] as Entry).TextChanged += OnEntryForNegativeDecimalValueChanged;
+            (TargetLeftRightWhole.Children[0] as Entry).TextChanged += OnEntryForNegativeValueChanged;
+            (TargetLeftRightPart.Children[0] as Entry).TextChanged += OnEntryForNegativeValueChanged;
         }
     }
 }
