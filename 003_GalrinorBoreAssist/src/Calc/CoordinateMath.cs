@@ -90,9 +90,9 @@ namespace Galrinor.BoreAssist.Calc
             var distance = semiMinorAxis * bigA * (sigma - deltaSigma);
             // Atan2 returns radians in the range -PI to PI, and NormalizeBearing maps that to 0 to
             // 360 degrees.
-            var bearingDeg = Math.Atan2(Math.Cos(reducedLatitudeTwo) * Math.Sin(lambda),
+            var bearing = Math.Atan2(Math.Cos(reducedLatitudeTwo) * Math.Sin(lambda),
                 Math.Cos(reducedLatitudeOne) * Math.Sin(reducedLatitudeTwo) - Math.Sin(reducedLatitudeOne) * Math.Cos(reducedLatitudeTwo) * Math.Cos(lambda));
-            return (distance, NormalizeBearing(bearingDeg));
+            return (distance, NormalizeBearing(bearing));
         }
 
         /// <summary>
