@@ -70,13 +70,13 @@ namespace Galrinor.BoreAssist.Calc
                 return null; // parallel lines
 
             var x = (_b2 * _c1 - _b1 * _c2) / _determinant;
-            var zOfXAxis = (_a1 * _c2 - _a2 * _c1) / _determinant;
+            var z = (_a1 * _c2 - _a2 * _c1) / _determinant;
 
             var intersection = new Point3D()
             {
                 X = x,
                 Y = 0,
-                Z = zOfXAxis
+                Z = z
             };
 
             var isOnLine1 = IsOnLineTopDown(_line1Point1, _line1Point2, intersection);
