@@ -107,13 +107,13 @@ namespace Galrinor.BoreAssist.Calc
                     new Vec3(pointList[i].X, pointList[i].Y, pointList[i].Z),
                     new Vec3(pointList[i + 1].X, pointList[i + 1].Y, pointList[i + 1].Z));
 
-                var line_point_check = line.PosTanNear(new Vec3(searchPoint.X, searchPoint.Y, searchPoint.Z));
+                var nearestPosTan = line.PosTanNear(new Vec3(searchPoint.X, searchPoint.Y, searchPoint.Z));
 
                 var closestPoint = new Point3D
                 {
-                    X = line_point_check.Pos.X,
-                    Y = line_point_check.Pos.Y,
-                    Z = line_point_check.Pos.Z
+                    X = nearestPosTan.Pos.X,
+                    Y = nearestPosTan.Pos.Y,
+                    Z = nearestPosTan.Pos.Z
                 };
 
                 var distance = DistanceBetween(closestPoint, searchPoint);
