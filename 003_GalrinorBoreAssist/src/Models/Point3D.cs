@@ -27,9 +27,9 @@ namespace Galrinor.BoreAssist.Models
 
       try
       {
-        var lookup = new LineMath();
+        var lineMath = new LineMath();
 
-        var intersection = lookup.FindOnVectorSegment(lineStart, lineEnd, this.X, this.Z);
+        var intersection = lineMath.FindOnVectorSegment(lineStart, lineEnd, this.X, this.Z);
         if (double.IsNaN(intersection.Y))
         {
           // This is an inclusive test of Y between lineStart.Y and lineEnd.Y in either order; for
