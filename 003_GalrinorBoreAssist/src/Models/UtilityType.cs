@@ -86,14 +86,14 @@ namespace Galrinor.BoreAssist.Models
       return _types[name];
     }
 
-    public static UtilityType ByPotholeIntersectionId(string name)
+    public static UtilityType ByPotholeIntersectionId(string potholeIntersectionId)
     {
-      if (!_typesByPotholeId.ContainsKey(name))
+      if (!_typesByPotholeId.ContainsKey(potholeIntersectionId))
       {
         return Unknown;
       }
 
-      return _typesByPotholeId[name];
+      return _typesByPotholeId[potholeIntersectionId];
     }
 
     public override string ToString()
