@@ -16,8 +16,7 @@ namespace Galrinor.BoreAssist.Repository
             // Only the rod length is rounded to 3 decimals; the first rod length is passed on
             // unrounded.
             var bore = BorePlan(start, targetPoints, end);
-            var rodLen = Math.Round(rodLength, 3);
-            return bore.PlanRod(firstRodLength, rodLen);
+            return bore.PlanRod(firstRodLength, Math.Round(rodLength, 3));
         }
 
         public static BorePlan BorePlan(TargetPoint start, List<TargetPoint> targetPoints, TargetPoint end)
