@@ -107,8 +107,7 @@ namespace Galrinor.BoreAssist.Repository
 
                 topoData.ForEach(p =>
                 {
-                    var topo = new TopographyPoint(borePath, p.X, p.Y);
-                    borePath.TopographyPoints.Add(topo);
+                    borePath.TopographyPoints.Add(new TopographyPoint(borePath, p.X, p.Y));
                 });
             }
 
@@ -303,14 +302,12 @@ namespace Galrinor.BoreAssist.Repository
             // UtilityDataPoints must be present; a utility with no point list throws here.
             return utility.UtilityDataPoints.Select(point =>
                 {
-                    var p = new Point3D
+                    return new UtilityDataPoint(borePath, new Point3D
                     {
                         X = double.Parse(point.X),
                         Y = double.Parse(point.Y),
                         Z = double.Parse(point.Z)
-                    };
-
-                    return new UtilityDataPoint(borePath, p)
+                    })
                     {
                         GpsAccuracy = ParseNullable(point.GpsAccuracy),
                         ElevationAccuracy = ParseNullable(point.ElevationAccuracy),
