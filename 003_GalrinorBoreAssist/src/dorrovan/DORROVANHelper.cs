@@ -111,13 +111,13 @@ namespace Galrinor.BoreAssist.dorrovan
                 // radius.
                 for (var i = 0; i < utility.Points.Count - 1; i++)
                 {
-                    var pointXYZ = utility.Points[i].PointOn(worksite.SelectedBore);
-                    var start = new DORROVAN.Vec3(pointXYZ.X, pointXYZ.Y, pointXYZ.Z);
-                    var pointXYZ2 = utility.Points[i + 1].PointOn(worksite.SelectedBore);
+                    var startPoint = utility.Points[i].PointOn(worksite.SelectedBore);
+                    var start = new DORROVAN.Vec3(startPoint.X, startPoint.Y, startPoint.Z);
+                    var endPoint = utility.Points[i + 1].PointOn(worksite.SelectedBore);
 
 
                     const int utilityId = 0;
-                    var end = new DORROVAN.Vec3(pointXYZ2.X, pointXYZ2.Y, pointXYZ2.Z);
+                    var end = new DORROVAN.Vec3(endPoint.X, endPoint.Y, endPoint.Z);
                     var utilityLine = new DORROVAN.Util(utilityId, clearance, radius, start, end);
 
                     hazards.Add(utilityLine);
