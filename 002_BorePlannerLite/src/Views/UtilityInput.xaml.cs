@@ -78,7 +78,7 @@ namespace BorePlannerLite.Views
             var entry = sender as Entry;
 
             entry.Text = Int32.TryParse(e.NewTextValue, out var value) && value >= 0 || String.IsNullOrEmpty(e.NewTextValue)
-                ? entry.Text = e.NewTextValue
+                ? e.NewTextValue
                 : e.OldTextValue;
         }
 
@@ -87,7 +87,7 @@ namespace BorePlannerLite.Views
             var entry = sender as Entry;
 
             entry.Text = Double.TryParse(e.NewTextValue, out var value) && value >= 0 || String.IsNullOrEmpty(e.NewTextValue)
-                ? entry.Text = e.NewTextValue
+                ? e.NewTextValue
                 : e.OldTextValue;
         }
 
@@ -96,7 +96,7 @@ namespace BorePlannerLite.Views
             var entry = sender as Entry;
 
             entry.Text = Int32.TryParse(e.NewTextValue, out var value) || String.IsNullOrEmpty(e.NewTextValue) || e.NewTextValue == "-"
-                ? entry.Text = e.NewTextValue
+                ? e.NewTextValue
                 : e.OldTextValue;
         }
 
